@@ -1,0 +1,10 @@
+namespace lorlaVel.Connectors
+{
+    public enum AuthScheme
+    {
+        None, 
+        ApiKey,
+        Basic,
+        OAuthClientCredentials
+    }
+}

@@ -1,0 +1,11 @@
+// ReSharper disable once CheckNamespace
+namespace lorlaVel.Connectors
+{
+    public enum ConnectorScope
+    {
+        Device,
+        Store,
+        OrgUnit,
+        Client
+    }
+}

@@ -1,0 +1,11 @@
+namespace lorlaVel.Connectors
+{
+    public enum LogMessageFormat
+    {
+        Text = 0, 
+        HTML, 
+        XML, 
+        Json,
+        Binary
+    }
+}

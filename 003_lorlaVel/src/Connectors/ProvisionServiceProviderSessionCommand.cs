@@ -1,0 +1,10 @@
+using lorlaVel.Commands;
+
+namespace lorlaVel.Connectors
+{
+    public class ProvisionServiceProviderSessionCommand: ProvisionSessionCommand
+    {
+        public ProvisionServiceProviderSessionCommand()
+        { }
+    }
+}

@@ -1,0 +1,7 @@
+namespace lorlaVel
+{
+    public interface IbLoyalEntityExternal
+    {
+        string ExternalId { get; set; }
+    }
+}

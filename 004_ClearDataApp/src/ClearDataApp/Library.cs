@@ -1,0 +1,46 @@
+using System;
+using System.Data.SqlClient;
+using System.IO;
+using System.Configuration.Install;
+using System.ServiceProcess;
+using System.Security.Cryptography;
+
+
+namespace ClearDataApp
+{
+    public static class Library
+    {
+        public static void WriteErrorLog(Exception ex)
+        {
+            try
+            {
+                if (ex != null && !string.IsNullOrEmpty(ex.Message))
+                {
+                    using (StreamWriter sw = new StreamWriter(@"D:\RMHLogging.txt", true))
+                    {
+                        sw.WriteLine("Error = " + ex.Message);
+                    }
+                }
+            }
+            catch (Exception)
+            {
+
+            }
+        }
+
+        public static void WriteMsgLog(string Message)
+        {
+            try
+            {
+                using (StreamWriter sw = new StreamWriter(@"D:\RMHLogging.txt", true))
+                {
+                    sw.WriteLine(Message + System.DateTime.Now.ToString());
+                }
+            }
+            catch (Exception)
+            {
+
+            }
+        }
+    }
+}
