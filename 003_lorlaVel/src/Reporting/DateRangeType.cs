@@ -16,6 +16,7 @@ namespace lorlaVel.Reporting
         CurrentQuarter = 8,
         LastQuarter = 9,
         CurrentYear = 10,
-        LastYear = 11
+        LastYear = 11,
+        None = 12
     }
 }
