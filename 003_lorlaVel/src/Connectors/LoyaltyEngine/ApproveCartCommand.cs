@@ -1,0 +1,9 @@
+using System;
+
+namespace lorlaVel.Connectors.LoyaltyEngine
+{
+    public class ApproveCartCommand
+    {
+        public Guid CartUid { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace lorlaVel.Connectors.LoyaltyEngine
+{
+    public class CapabilityOrderedListField
+    {
+        public string Code { get; set; }
+    }
+}

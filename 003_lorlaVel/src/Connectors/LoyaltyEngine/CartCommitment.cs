@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace lorlaVel.Connectors.LoyaltyEngine
+{
+    public class CartCommitment
+    {
+        public List<string> ReceiptMessage { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace lorlaVel.Connectors.LoyaltyEngine
+{
+    /// <summary>
+    /// A shipment of the cart; the POS sends none.
+    /// </summary>
+    public class CartShipment
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace lorlaVel.Connectors.LoyaltyEngine
+{
+    public class DeleteCartShipmentCommand
+    {
+    }
+}

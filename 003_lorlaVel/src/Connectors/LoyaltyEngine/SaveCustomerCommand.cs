@@ -1,0 +1,7 @@
+namespace lorlaVel.Connectors.LoyaltyEngine
+{
+    public class SaveCustomerCommand
+    {
+        public Customer Customer { get; set; }
+    }
+}
