@@ -1,5 +1,6 @@
 using lorlaVel.Connectors.LoyaltyEngine;
 using lorlaVel.Utilities;
+using PriceSource = RetailHero.POS.Core.Shared.Enumerations.PriceSource;
 using RetailHero.POS.Core.Shared.Contracts.Extensions;
 using RetailHero.POS.Core.Shared.Contracts.Models;
 using RetailHero.POS.Core.Shared.Contracts.ViewModels;

@@ -5,6 +5,7 @@ using RetailHero.POS.Core.Shared.Contracts.Models;
 using RetailHero.POS.Core.Shared.Contracts.ViewModels;
 using RetailHero.POS.Core.Shared.Contracts.Views;
 using RetailHero.POS.Core.Shared.Enumerations;
+using PriceLevel = RetailHero.POS.Core.Shared.Enumerations.PriceLevel;
 using RMHExtension.Helpers;
 using RMHExtension.Provider;
 using System;

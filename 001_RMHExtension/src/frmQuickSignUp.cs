@@ -6,6 +6,7 @@ using RetailHero.POS.Core.Shared.Contracts.Models;
 using bRetailDataModel;
 using RetailHero.POS.Core.Shared.Services;
 using RetailHero.POS.Core.Shared.Enumerations;
+using PriceLevel = RetailHero.POS.Core.Shared.Enumerations.PriceLevel;
 using RetailHero.POS.Core.Shared.Extensions;
 using RMHExtension.Helpers;
 using RMHExtension.Provider;

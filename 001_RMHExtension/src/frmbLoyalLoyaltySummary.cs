@@ -21,7 +21,7 @@ namespace RMHExtension
         {
             InitializeComponent();
         }
-        public frmbLoyalLoyaltySummary(CalculateTransaction calTransaction, CalculatedCart calculatedCart, ITransaction transaction, bool isNoPreviewDiscount, List<ITransactionItem> removeItem)
+        public frmbLoyalLoyaltySummary(CalculateTransaction calTransaction, CalculatedCart calculatedCart, ITransaction transaction, bool isNoPreviewDiscount, List<ITransactionItem> removeItem = null)
         {
             InitializeComponent();
             _calculatedCart = calculatedCart;

@@ -55,7 +55,7 @@ begin | cancel | login <name> | logout | show | help | quit";
             ServiceProvider.Instance.Register(typeof(ITransactionViewModel), viewModel);
             ServiceProvider.Instance.Register(typeof(IPOSMainWindow), new MainWindow());
 
-            var container = new CompositionContainer(new DirectoryCatalog(args[0], "*.dll"));
+            var container = new CompositionContainer(new DirectoryCatalog(System.IO.Path.GetFullPath(args[0]), "*.dll"));
             var extensions = container.GetExportedValues<ICustomExtension>().ToList();
             var panels = container.GetExportedValues<ICustomInfoPanelContent>().ToList();
             if (extensions.Count == 0)

@@ -27,6 +27,13 @@ namespace System.Windows
             return MessageBoxResult.OK;
         }
     }
+
+    namespace Controls
+    {
+        public class UserControl : UIElement
+        {
+        }
+    }
 #else
     public class UIElement
     {

@@ -42,12 +42,12 @@ namespace RMHExtension.Helpers
 
         public static string GetOrderDiscountCode()
         {
-            // If fetching fails or is skipped, _deviceProfile stays null and the next line throws.
+            // If fetching fails or is skipped, _deviceProfile stays null and there is no code.
             if (_deviceProfile == null)
             {
                 GetDeviceProfile();
             }
-            return _deviceProfile.OrderDiscountAllocationCode;
+            return _deviceProfile?.OrderDiscountAllocationCode;
         }
         
         /// <summary>

@@ -34,7 +34,7 @@ namespace RMHExtension.Helpers
                 {
                     // Blocks the calling thread until the lookup finishes.
                     ServiceUrls = lorlaVel.Utilities.AsyncHelper.RunSync(() =>
-                        lorlaVelService.GetServiceUrlsAsync(_httpClient,_configurationHelper.LOGIN_DOMAIN));
+                        lorlaVelService.GetServiceUrlsAsync(_httpClient,_configurationHelper.LOGIN_DOMAIN, _configurationHelper.DOMAIN_URL));
                     IsbLoyalServiceUrlDown = false;
                 }
 
@@ -93,7 +93,7 @@ namespace RMHExtension.Helpers
                     _configurationHelper.ENABLE_lorlaVel.Equals("true"))
                 {
                     ServiceUrls =lorlaVel.Utilities.AsyncHelper.RunSync(() =>
-                        lorlaVelService.GetServiceUrlsAsync(_httpClient,_configurationHelper.LOGIN_DOMAIN));
+                        lorlaVelService.GetServiceUrlsAsync(_httpClient,_configurationHelper.LOGIN_DOMAIN, _configurationHelper.DOMAIN_URL));
                     IsbLoyalServiceUrlDown = false;
                     return ServiceUrls;
                 }

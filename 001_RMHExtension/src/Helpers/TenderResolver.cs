@@ -58,7 +58,7 @@ namespace RMHExtension.Helpers
         /// The lorlaVel tender code to send in a lorlaVel request: the configured gift card
         /// code for a gift card, otherwise the configured loyalty code.
         /// </summary>
-        public static string CodeToSend(string rmhTenderCode, bool isGiftCard)
+        public static string CodeToSend(string rmhTenderCode, bool isGiftCard = false)
         {
             // The tender code passed in is not used; only the flag picks which configured code is
             // returned.

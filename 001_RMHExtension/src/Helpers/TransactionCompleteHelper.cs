@@ -136,7 +136,7 @@ namespace RMHExtension.Helpers
                     if (localCustomer != null && localCustomer != null && localCustomer.Uid != Guid.Empty)
                     {
                         _paymentEngine = new PaymentEngineConnector(_configurationHelper.LOGIN_DOMAIN, _configurationHelper.ACCESS_KEY, string.Empty, string.Empty);
-                        string response = _paymentEngine.CardRedeem(string.Empty, TenderResolver.CodeToSend(loyaltyCard.Tender?.Code), transactionNumber.ToString(), loyaltyCard.Amount, localCustomer.Uid, isLoyaltyUse: true);
+                        string response = _paymentEngine.CardRedeem(string.Empty, TenderResolver.CodeToSend(loyaltyCard.Tender?.Code), transactionNumber.ToString(), loyaltyCard.Amount, localCustomer.Uid, retryOnError: true);
                         // Set before the save on purpose. If TenderEntry_Save throws after lorlaVel
                         // has approved the redeem, the catch below sees this flag and leaves the
                         // result true, so a charged redeem is never reported to the cashier as a

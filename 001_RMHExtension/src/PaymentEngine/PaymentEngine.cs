@@ -21,6 +21,9 @@ namespace RMHExtension.PaymentEngine {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
         Error,
+        
+        // The connector's name for an approved answer; not part of the service's contract.
+        Success = Approved,
     }
 }
 
