@@ -41,7 +41,8 @@ namespace RetailHero.POS.Core.Model
         public IReadOnlyDictionary<int, string> ReceiptMessages => _receiptMessages;
 
         public decimal Transaction_Total => Math.Round(Lines.Sum(l => l.EffectivePrice * (decimal)l.Quantity), 2);
-        public decimal Transaction_TotalTendered => TenderEntryCollection.Sum(t => t.Amount);
+        /// <summary>On a return every tender pays money out, whichever sign its amount is entered with.</summary>
+        public decimal Transaction_TotalTendered => TenderEntryCollection.Sum(t => Transaction_Total < 0 ? -Math.Abs(t.Amount) : t.Amount);
         public decimal Transaction_Balance => Transaction_Total - Transaction_TotalTendered;
         public decimal Order_RemainingBalance => Transaction_Balance;
         public bool Transaction_IsReturn => RecallTransaction != null || Lines.Any(l => l.IsReturn);
@@ -278,19 +279,27 @@ namespace RetailHero.POS.Core.Model
             CustomActionEvent?.Invoke(guid, EventArgs.Empty);
         }
 
+        /// <summary>The tender screen opens with the store's first tender active.</summary>
         public void OpenTender()
         {
             TenderEvent_Invoked?.Invoke(EventArgs.Empty);
+            var first = Query("SELECT Code FROM Tender ORDER BY DisplayOrder, ID", r => r.GetString(0)).FirstOrDefault();
+            if (first != null)
+                SelectTender(first);
         }
 
-        /// <summary>The cashier presses a tender: a new entry for it becomes the active one.</summary>
+        /// <summary>The cashier presses a tender: its entry, new or earlier, becomes the active one.</summary>
         public ITenderEntry SelectTender(string code)
         {
-            var tender = Query("SELECT Code, Description FROM Tender WHERE Code = @Code", r => new Tender { Code = r.GetString(0), Description = Text(r, 1) }, ("@Code", code)).FirstOrDefault();
-            if (tender == null)
-                return null;
-            var entry = new TenderEntry { Tender = tender };
-            TenderEntryCollection.Add(entry);
+            var entry = TenderEntryCollection.FirstOrDefault(t => string.Equals(t.Tender.Code, code, StringComparison.OrdinalIgnoreCase));
+            if (entry == null)
+            {
+                var tender = Query("SELECT Code, Description FROM Tender WHERE Code = @Code", r => new Tender { Code = r.GetString(0), Description = Text(r, 1) }, ("@Code", code)).FirstOrDefault();
+                if (tender == null)
+                    return null;
+                entry = new TenderEntry { Tender = tender };
+                TenderEntryCollection.Add(entry);
+            }
             TenderEvent_ActiveTenderChanged?.Invoke(entry);
             return entry;
         }
@@ -308,7 +317,7 @@ namespace RetailHero.POS.Core.Model
             TenderEvent_Completed?.Invoke(TenderEntryCollection.LastOrDefault(), EventArgs.Empty);
             Transaction_Number = Query("SELECT MAX(TransactionNumber) FROM TenderEntry", r => r.IsDBNull(0) ? 0 : Convert.ToInt32(r.GetValue(0))).First() + 1;
             TransactionEvent_Completed?.Invoke();
-            foreach (var entry in TenderEntryCollection)
+            foreach (var entry in TenderEntryCollection.Where(t => t.Amount != 0))
                 Execute("INSERT INTO TenderEntry (TransactionNumber, Description, Amount, CreditCardNumber, TransitNumber) VALUES (@Number, @Description, @Amount, @Card, @Transit)",
                     ("@Number", Transaction_Number), ("@Description", entry.Tender.Description), ("@Amount", entry.Amount), ("@Card", entry.CreditCardNumber), ("@Transit", entry.TransitNumber));
             return true;

@@ -1,7 +1,9 @@
 using System;
 using System.ComponentModel.Composition.Hosting;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using LorlaVelCloud;
 using RetailHero.POS.Core.Model;
 using RetailHero.POS.Core.Shared.Contracts.Extensions;
@@ -93,6 +95,25 @@ namespace LorlaVel.Tests.Support
             Plugin = (RMHExtensionController)container.GetExportedValues<ICustomExtension>().Single();
             Sale.Begin();
             return this;
+        }
+
+        public TransactionItem Line(string itemLookupCode)
+        {
+            return Sale.TransactionItemCollection.Cast<TransactionItem>().First(l => l.ItemLookupCode == itemLookupCode);
+        }
+
+        /// <summary>The cart of this sale, as the cloud keeps it.</summary>
+        public CartState Cart => Cloud.Store.Carts[Guid.Parse(TransactionDictionary.TransactionCartId)];
+
+        /// <summary>What the cashier does in the snippet page of this sale's cart: its form posted.</summary>
+        public void Snippet(string page, params (string Name, string Value)[] fields)
+        {
+            using (var client = new HttpClient())
+            {
+                var url = Cloud.Store.BaseUrl + "POS/" + page + "/Submit?SessionKey=" + Cloud.Store.Sessions.Last() + "&CartUID=" + TransactionDictionary.TransactionCartId;
+                var reply = client.PostAsync(url, new FormUrlEncodedContent(fields.Select(f => new KeyValuePair<string, string>(f.Name, f.Value)))).Result;
+                reply.EnsureSuccessStatusCode();
+            }
         }
 
         public void Dispose()

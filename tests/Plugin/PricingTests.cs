@@ -1,0 +1,113 @@
+using System.Linq;
+using LorlaVel.Tests.Support;
+using RMHExtension.Helpers;
+using Xunit;
+
+namespace LorlaVel.Tests.Plugin
+{
+    /// <summary>The engine's prices and discounts on the ticket, and the snippets that change them.</summary>
+    [Collection(SettingsFile.Collection)]
+    public class PricingTests
+    {
+        [Fact]
+        public void Opening_the_tender_screen_prices_the_sale_with_the_engines_discounts()
+        {
+            using (var register = new Register().Start())
+            {
+                register.Sale.AddItem("SKU1", 2);
+                register.Sale.AddItem("SKU2", 1);
+                register.Sale.SelectCustomer("A1");
+
+                register.Sale.OpenTender();
+
+                Assert.Equal(11.25m, register.Line("SKU1").EffectivePrice);
+                Assert.Equal("BIDS", register.Line("SKU1").DiscountReasonCode.Code);
+                Assert.Equal(3.25m, register.Line("SKU2").EffectivePrice);
+                Assert.Equal(25.75m, register.Sale.Transaction_Total);
+                Assert.Contains(register.Dialogs.Seen, s => s.StartsWith("frmbLoyalLoyaltySummary:"));
+                Assert.Contains(register.Dialogs.Seen, s => s.StartsWith("frmAlerts:"));
+            }
+        }
+
+        [Fact]
+        public void A_ticket_change_after_pricing_marks_the_cart_not_current()
+        {
+            using (var register = new Register().Start())
+            {
+                register.Sale.AddItem("SKU2", 1);
+                register.Sale.OpenTender();
+                Assert.Equal("CalculatedCurrent", TransactionDictionary.Dictionary[TransactionDictionary.TransactionCartId]);
+
+                register.Sale.AddItem("SKU3", 1);
+
+                Assert.Equal("CalculatedNotCurrent", TransactionDictionary.Dictionary[TransactionDictionary.TransactionCartId]);
+            }
+        }
+
+        [Fact]
+        public void Preview_Discount_shows_the_summary_and_OK_applies_the_discounts()
+        {
+            using (var register = new Register().Start())
+            {
+                register.Sale.AddItem("SKU1", 2);
+                register.Dialogs.Then(form => Dialogs.Click(form, "okBtn"));
+
+                register.Sale.PressCustomButton(Buttons.PreviewDiscount);
+
+                Assert.StartsWith("frmbLoyalLoyaltySummary", Assert.Single(register.Dialogs.Seen));
+                Assert.Equal(11.25m, register.Line("SKU1").EffectivePrice);
+            }
+        }
+
+        [Fact]
+        public void Apply_Coupon_takes_the_coupon_off_the_order()
+        {
+            using (var register = new Register().Start())
+            {
+                register.Sale.AddItem("SKU3", 1);
+                register.Sale.AddItem("SKU2", 1);
+                register.Dialogs.Then(form => { register.Snippet("ApplyCoupon", ("coupon", "SAVE5")); form.Close(); });
+
+                register.Sale.PressCustomButton(Buttons.ApplyCoupon);
+
+                Assert.Equal(38.25m, register.Sale.Transaction_Total);
+                Assert.Equal("BODS", register.Line("SKU3").DiscountReasonCode.Code);
+            }
+        }
+
+        [Fact]
+        public void Exclude_Discount_takes_the_engines_discount_off_the_excluded_line()
+        {
+            using (var register = new Register().Start())
+            {
+                register.Sale.AddItem("SKU1", 2);
+                register.Dialogs.Then(form => Dialogs.Click(form, "okBtn"));
+                register.Sale.PressCustomButton(Buttons.PreviewDiscount);
+                Assert.Equal(11.25m, register.Line("SKU1").EffectivePrice);
+                register.Dialogs.Then(form => { register.Snippet("ExcludeDiscount", ("exclude_" + register.Line("SKU1").Key, "on")); form.Close(); });
+
+                register.Sale.PressCustomButton(Buttons.ExcludeDiscount);
+
+                Assert.Equal(12.50m, register.Line("SKU1").EffectivePrice);
+            }
+        }
+
+        [Fact]
+        public void Create_Order_prices_the_cart_opens_the_order_snippet_and_closes_it_again()
+        {
+            using (var register = new Register().Start())
+            {
+                register.Sale.AddItem("SKU1", 1);
+                register.Sale.SelectCustomer("A1");
+                register.Dialogs.Then(form => { register.Snippet("CreateOrder"); form.Close(); });
+
+                register.Sale.PressCustomButton(Buttons.CreateOrder);
+
+                Assert.StartsWith("frmCreateOrder", register.Dialogs.Seen.Last());
+                Assert.NotNull(register.Cart.OrderNumber);
+                Assert.Equal(11.25m, register.Line("SKU1").EffectivePrice);
+                Assert.False(SnippetServiceHelper.IsbLoyalSnippetOpen);
+            }
+        }
+    }
+}
