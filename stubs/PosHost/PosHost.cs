@@ -49,6 +49,9 @@ begin | cancel | login <name> | logout | show | help | quit";
                 return 1;
             }
             Application.EnableVisualStyles();
+            // Under Mono, a synchronous WCF call (the plug-in's PaymentEngine client) made on a thread
+            // with a Windows Forms synchronization context waits for work posted to that same thread.
+            WindowsFormsSynchronizationContext.AutoInstall = false;
             var transaction = new Transaction(args[1]);
             var viewModel = new TransactionViewModel();
             ServiceProvider.Instance.Register(typeof(ITransaction), transaction);

@@ -39,7 +39,8 @@ namespace LorlaVel.Tests.Support
                     continue;
                 Seen.Add(form.GetType().Name + ": " + string.Join(" | ", Controls(form).OfType<Label>().Where(l => l.Visible && l.Text.Length > 0).Select(l => l.Text)));
                 var answer = _answers.Count > 0 ? _answers.Dequeue() : (f => f.Close());
-                answer(form);
+                try { answer(form); }
+                catch (Exception e) { Seen.Add("answer failed: " + e.Message); form.Close(); }
             }
         }
 

@@ -46,6 +46,9 @@ namespace LorlaVel.Tests.Support
         /// <summary>configured: the settings file of a register whose Master Settings were saved.</summary>
         public Register(bool configured = true)
         {
+            // As in PosHost: under Mono, a synchronous WCF call on a thread with a Windows Forms
+            // synchronization context waits for work posted to that same thread.
+            System.Windows.Forms.WindowsFormsSynchronizationContext.AutoInstall = false;
             var seed = Path.Combine(Path.GetDirectoryName(typeof(Register).Assembly.Location), "sample-seed.json");
             Cloud = new CloudServer(Store.Load(File.ReadAllText(seed)));
             Cloud.Start(TestHttpServer.FreePort());

@@ -177,8 +177,7 @@ namespace lorlaVel.Connectors
         public async Task<TResponse> GetRawAsync<TResponse>(RestRequest request, CancellationToken? token = null, string accessToken = null)
         {
             using var httpRequest = GetHttpRequest(HttpMethod.Get, request.Resource, accessToken);
-            // This response is not disposed here.
-            var httpResponse = await Client.SendAsync(httpRequest, token ?? CancellationToken.None).ConfigureAwait(false);
+            using var httpResponse = await Client.SendAsync(httpRequest, token ?? CancellationToken.None).ConfigureAwait(false);
             return await ProcessHttpResponseAsync<TResponse>(httpResponse);
         }
 
