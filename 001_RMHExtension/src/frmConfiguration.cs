@@ -644,9 +644,9 @@ namespace RMHExtension
 		{
 			try
 			{
-				// Service URLs are resolved here without the custom domain URL, unlike the test
-				// and lock paths. They are also kept in _serviceUrls, which
-				// SaveConfigurationOnStore then hands to ServiceURLHelper.
+				// Service URLs are resolved through the Domain URL box, as in the test and lock
+				// paths. They are also kept in _serviceUrls, which SaveConfigurationOnStore then
+				// hands to ServiceURLHelper.
 				_serviceUrls = GetServiceURL(txtLoginDomain.Text);
 				if (_serviceUrls != null)
 				{
@@ -691,7 +691,7 @@ namespace RMHExtension
 			try
 			{
                 ServiceUrls res = new ServiceUrls();
-                return AsyncHelper.RunSync<ServiceUrls>(() => lorlaVelService.GetServiceUrlsAsync(_httpClient, loginDomain, null));
+                return AsyncHelper.RunSync<ServiceUrls>(() => lorlaVelService.GetServiceUrlsAsync(_httpClient, loginDomain, domainUrltxt.Text));
             }
 			catch (ApiException ex)
 			{

@@ -1,0 +1,59 @@
+using System;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using LorlaVel.Tests.Support;
+using RMHExtension;
+using RMHExtension.Helpers;
+using Xunit;
+
+namespace LorlaVel.Tests.Plugin
+{
+    [Collection(SettingsFile.Collection)]
+    public class SettingsTests
+    {
+        [Fact]
+        public void Master_Settings_locks_the_api_key_and_saves_the_settings_file()
+        {
+            using (var register = new Register(configured: false).Start())
+            {
+                register.Dialogs.Then(form =>
+                {
+                    Dialogs.Type(form, "txtLoginDomain", Register.LoginDomain);
+                    Dialogs.Type(form, "txtApiKey", "API-KEY-1");
+                    Dialogs.Type(form, "domainUrltxt", register.Cloud.Store.BaseUrl.TrimEnd('/'));
+                    // Lock is an async handler: its continuation comes back to the form's thread,
+                    // as it does in the POS's own window.
+                    var context = SynchronizationContext.Current;
+                    SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                    Dialogs.Click(form, "lockBtn");
+                    SynchronizationContext.SetSynchronizationContext(context);
+                }).Then(locked =>
+                {
+                    locked.Close();
+                    var form = Application.OpenForms.OfType<frmConfiguration>().Single();
+                    Dialogs.Type(form, "txtDBDataSource", "127.0.0.1," + register.Db.ConnectionString.Split(',', ';')[1]);
+                    Dialogs.Type(form, "txtDBName", "store");
+                    Dialogs.Find<ComboBox>(form, "authenticationComboBox").SelectedItem = "SQL Server Authentication";
+                    Dialogs.Type(form, "txtUserId", "sa");
+                    Dialogs.Type(form, "txtPassword", "pw");
+                    Dialogs.Find<ComboBox>(form, "cmbLoyaltytenderCode").SelectedValue = "LOY";
+                    Dialogs.Find<ComboBox>(form, "cmbGiftCardTenderCode").SelectedValue = "GC";
+                    Dialogs.Click(form, "enableDisableBtn");
+                    Dialogs.Click(form, "btnAddConfiguration");
+                });
+
+                register.Sale.PressCustomButton(Buttons.MasterSettings);
+
+                var settings = ConfigurationHelper.Reload();
+                Assert.Equal("ACCESS-KEY-1", settings.ACCESS_KEY);
+                Assert.DoesNotContain("ACCESS-KEY-1", System.IO.File.ReadAllText(SettingsFile.Path));
+                Assert.Equal("true", settings.ENABLE_lorlaVel, ignoreCase: true);
+                Assert.Equal("LOY", settings.TENDERCODE);
+                Assert.True(settings.IS_Test_LorlaVel_Connection);
+                Assert.True(settings.IS_Test_Database_Connection);
+                Assert.Equal("lorlaVel Loyalty", register.Db.Scalar("SELECT Description FROM Tender WHERE Code = 'LOY'"));
+            }
+        }
+    }
+}
