@@ -54,7 +54,7 @@ namespace ConfigSampleApp
                 DOMAIN_URL = (!string.IsNullOrEmpty(_xmlDoc.DocumentElement.SelectSingleNode("DomainUrl").InnerText)) ? _xmlDoc.DocumentElement.SelectSingleNode("DomainUrl").InnerText : "https://domain.lorlavel.com";
                 DOMAINURL = _xmlDoc.DocumentElement.SelectSingleNode("DomainUrl").InnerText;
                 GIFTCARDTENDERCODE = _xmlDoc.DocumentElement.SelectSingleNode("GiftCardTenderCode").InnerText;
-                GIFTCARDSKU = _xmlDoc.DocumentElement.SelectSingleNode("GiftCardSKU").InnerText;
+                GIFTCARDSKU = _xmlDoc.DocumentElement.SelectSingleNode("GiftCardSkus").InnerText;
                 IS_WINDOWS_AUTH =  _xmlDoc.DocumentElement.SelectSingleNode("IsWindowsAuthentication").InnerText == "true" ? true: false;
                 IS_Test_LorlaVel_Connection =  _xmlDoc.DocumentElement.SelectSingleNode("ISTestLorlaVelConnection").InnerText == "true" ? true: false;
                 IS_Test_Database_Connection = _xmlDoc.DocumentElement.SelectSingleNode("ISTestDatabaseConnection").InnerText == "true" ? true : false;
