@@ -165,7 +165,7 @@ namespace RMHExtension
                                 IItem itemToAdd = this._transaction.Item_GetByID(tranItem.ID);
                                 itemToAdd.ItemType = RetailHero.POS.Core.Shared.Enumerations.ItemType.Retail;
                                 ITransactionItem newTransactionItem = this._transaction.TransactionItem_Add(itemToAdd, 1, false, true);
-                                _transaction.TransactionItem_SetDiscount(newTransactionItem, RetailHero.POS.Core.Shared.Enumerations.DiscountItemMethod.Percent, 100, item.DiscountReasonCode.Code);
+                                _transaction.TransactionItem_SetDiscount(newTransactionItem, RetailHero.POS.Core.Shared.Enumerations.DiscountItemMethod.Percent, 100, item.DiscountReasonCode?.Code);
                                 List<ITransactionItem> list = new List<ITransactionItem>(_transaction.TransactionItemCollection);
                                 // The search requires EffectivePrice > 0 so it never picks the
                                 // fully discounted line added just above.

@@ -60,6 +60,25 @@ namespace LorlaVel.Tests.Plugin
         }
 
         [Fact]
+        public void Preview_Discount_Cancel_puts_back_a_free_line_that_has_no_reason_code()
+        {
+            using (var register = new Register().Start())
+            {
+                register.Sale.AddItem("SKU1", 2);
+                register.Sale.AddItem("SKU3", 1);
+                register.Sale.SetPrice(register.Sale.AddItem("SKU1", 1), 0);
+                string Ticket() => string.Join(" ", register.Sale.TransactionItemCollection.Select(l => $"{l.ItemLookupCode}x{l.Quantity}@{l.EffectivePrice:0.00}{l.DiscountReasonCode?.Code}"));
+                var before = Ticket();
+                register.Dialogs.Then(form => Dialogs.Click(form, "calcelBtn"));
+
+                register.Sale.PressCustomButton(Buttons.PreviewDiscount);
+
+                Assert.Equal(before, Ticket());
+                Assert.Equal(65.00m, register.Sale.Transaction_Total);
+            }
+        }
+
+        [Fact]
         public void Apply_Coupon_takes_the_coupon_off_the_order()
         {
             using (var register = new Register().Start())
