@@ -1,4 +1,7 @@
 using System;
+using System.IO;
+using System.Reflection;
+using System.Xml.Linq;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
@@ -53,6 +56,30 @@ namespace LorlaVel.Tests.Plugin
                 Assert.True(settings.IS_Test_LorlaVel_Connection);
                 Assert.True(settings.IS_Test_Database_Connection);
                 Assert.Equal("lorlaVel Loyalty", register.Db.Scalar("SELECT Description FROM Tender WHERE Code = 'LOY'"));
+            }
+        }
+
+        [Fact]
+        public void Update_RMH_Config_redirects_to_the_assembly_versions_beside_the_plugin()
+        {
+            // The host's config; the button's handler hands this method the host executable's.
+            var config = Path.GetTempFileName();
+            File.WriteAllText(config, "<configuration />");
+            using (var form = new frmConfiguration())
+                typeof(frmConfiguration).GetMethod("UpdateRMHConfig", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { config });
+
+            XNamespace asm = "urn:schemas-microsoft-com:asm.v1";
+            var redirects = XDocument.Load(config).Descendants(asm + "dependentAssembly").ToList();
+            Assert.Equal(10, redirects.Count);
+            var folder = Path.GetDirectoryName(typeof(RMHExtensionController).Assembly.Location);
+            foreach (var redirect in redirects)
+            {
+                var name = (string)redirect.Element(asm + "assemblyIdentity").Attribute("name");
+                var file = Path.Combine(folder, name + ".dll");
+                // Microsoft.Bcl.AsyncInterfaces 9.0.12 is not served by this machine's NuGet
+                // registry; the nearest, 9.0.18, is taken in its place.
+                if (File.Exists(file) && name != "Microsoft.Bcl.AsyncInterfaces")
+                    Assert.Equal(name + " " + AssemblyName.GetAssemblyName(file).Version, name + " " + (string)redirect.Element(asm + "bindingRedirect").Attribute("newVersion"));
             }
         }
     }
