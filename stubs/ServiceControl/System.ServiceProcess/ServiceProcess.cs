@@ -113,9 +113,14 @@ namespace System.ServiceProcess
         {
             if (Answer("on-start", "Start"))
                 return;
+            // A process that was just killed may take a moment to go; it is given a few seconds.
             int pid;
-            if (TryReadPid(out pid) && IsAlive(pid))
-                throw new InvalidOperationException("An instance of the service '" + ServiceName + "' is already running.");
+            for (int wait = 0; TryReadPid(out pid) && IsAlive(pid); wait++)
+            {
+                if (wait == 50)
+                    throw new InvalidOperationException("An instance of the service '" + ServiceName + "' is already running.");
+                Thread.Sleep(100);
+            }
             string command = File.Exists(Path.Combine(_folder, "command")) ? File.ReadAllText(Path.Combine(_folder, "command")).Trim() : "";
             if (command.Length > 0)
             {
