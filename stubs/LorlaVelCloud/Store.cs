@@ -18,6 +18,8 @@ namespace LorlaVelCloud
         public Dictionary<string, string> ApiKeys { get; set; } = new Dictionary<string, string>();
         public List<string> Capabilities { get; set; } = new List<string>();
         public string OrderDiscountAllocationCode { get; set; }
+        /// <summary>Whether the order discount goes on one line of the allocation product instead of being spread over the lines.</summary>
+        public bool AllocateOrderDiscount { get; set; }
         public List<string> ExcludedItems { get; set; } = new List<string>();
         public List<SeedTender> Tenders { get; set; } = new List<SeedTender>();
         public List<SeedCustomer> Customers { get; set; } = new List<SeedCustomer>();
@@ -91,7 +93,8 @@ namespace LorlaVelCloud
 
         /// <summary>
         /// Prices the cart: a fixed-price or excluded line keeps its price; every other line takes
-        /// the product rules; the order rules and coupons are then spread over those lines by value.
+        /// the product rules; the order rules and coupons are then spread over those lines by value,
+        /// or put on one line of the allocation product when the store allocates them.
         /// </summary>
         public CalculatedCart Calculate(CartState state)
         {
@@ -136,11 +139,19 @@ namespace LorlaVelCloud
             var coupons = Coupons.Where(c => state.Coupons.Contains(c.Code, StringComparer.OrdinalIgnoreCase)).ToList();
             orderDiscount += coupons.Sum(c => c.Amount);
             orderDiscount = Math.Min(orderDiscount, value);
-            foreach (var line in open)
+            if (AllocateOrderDiscount && !string.IsNullOrEmpty(OrderDiscountAllocationCode))
             {
-                if (value == 0) break;
-                line.OrderDiscount = Math.Round(orderDiscount * line.NetPrice / value, 4);
-                line.NetPrice -= line.OrderDiscount;
+                if (orderDiscount > 0)
+                    lines.Add(new CartLine { ProductCode = OrderDiscountAllocationCode, ProductName = "Order discount", Quantity = 1, Discount = orderDiscount, NetPrice = -orderDiscount, DiscountDetails = new List<CartLineDiscount>() });
+            }
+            else
+            {
+                foreach (var line in open)
+                {
+                    if (value == 0) break;
+                    line.OrderDiscount = Math.Round(orderDiscount * line.NetPrice / value, 4);
+                    line.NetPrice -= line.OrderDiscount;
+                }
             }
             foreach (var line in lines)
                 line.ExtendedNetPrice = Math.Round(line.NetPrice * line.Quantity, 2);

@@ -30,6 +30,31 @@ namespace LorlaVel.Tests.Plugin
         }
 
         [Fact]
+        public void An_order_discount_on_the_allocation_line_stays_on_one_order_discount_item()
+        {
+            using (var register = new Register().Start())
+            {
+                register.Cloud.Store.AllocateOrderDiscount = true;
+                register.Sale.AddItem("SKU1", 2);
+                var gizmo = register.Sale.AddItem("SKU3", 1);
+
+                register.Sale.OpenTender();
+                register.Sale.OpenTender();
+
+                Assert.Equal(-2.00m, Assert.Single(register.Sale.TransactionItemCollection, l => l.ItemLookupCode == "ORDDISC").EffectivePrice);
+                Assert.Equal(11.25m, register.Line("SKU1").EffectivePrice);
+                Assert.Equal(40.00m, register.Line("SKU3").EffectivePrice);
+                Assert.Equal(60.50m, register.Sale.Transaction_Total);
+
+                register.Sale.TransactionItem_Remove(gizmo);
+                register.Sale.OpenTender();
+
+                Assert.DoesNotContain(register.Sale.TransactionItemCollection, l => l.ItemLookupCode == "ORDDISC");
+                Assert.Equal(22.50m, register.Sale.Transaction_Total);
+            }
+        }
+
+        [Fact]
         public void A_ticket_change_after_pricing_marks_the_cart_not_current()
         {
             using (var register = new Register().Start())
