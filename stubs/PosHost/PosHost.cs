@@ -4,11 +4,13 @@
 // then reads one cashier action a line from standard input, raises the host event it raises,
 // and prints the ticket. Type "help" for the commands.
 using System;
+using System.Collections.Concurrent;
 using System.ComponentModel.Composition.Hosting;
 using System.Data.SqlClient;
 using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading;
 using System.Windows.Forms;
 using RetailHero.POS.Core.Model;
 using RetailHero.POS.Core.Shared.Contracts.Extensions;
@@ -72,9 +74,24 @@ begin | cancel | login <name> | logout | show | help | quit";
                 Console.WriteLine("Info panel: " + panel.Title + (viewModel.SelectedInfoPanelTitle == panel.Title ? " (selected)" : ""));
 
             transaction.Begin();
-            string line;
-            while ((line = Console.ReadLine()) != null)
+            // Standard input is read on its own thread; this (UI) thread pumps Windows Forms messages
+            // while it waits, so that a modeless window paints and takes input and a closed one goes.
+            var lines = new BlockingCollection<string>();
+            new Thread(() =>
             {
+                string read;
+                while ((read = Console.ReadLine()) != null)
+                    lines.Add(read);
+                lines.CompleteAdding();
+            }) { IsBackground = true }.Start();
+            while (!lines.IsCompleted)
+            {
+                string line;
+                if (!lines.TryTake(out line, 20))
+                {
+                    Application.DoEvents();
+                    continue;
+                }
                 var words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                 if (words.Length == 0)
                     continue;
