@@ -15,7 +15,7 @@ namespace LorlaVel.Tests.Connectors
         public async Task Calculate_posts_the_cart_with_the_access_key_and_reads_its_alerts()
         {
             var alert = Guid.NewGuid();
-            using (var server = new TestHttpServer(r => (200, "{\"status\":\"success\",\"data\":{\"Cart\":{\"Uid\":\"" + alert + "\"},\"LoyaltySummary\":{\"Alerts\":[{\"Uid\":\"" + alert + "\",\"SnippetUrl\":\"http://x/alert\",\"Category\":\"Problem\",\"Extra\":5}]}}}")))
+            using (var server = new TestHttpServer(r => (200, "{\"status\":\"success\",\"data\":{\"Cart\":{\"Uid\":\"" + alert + "\"},\"LoyaltySummary\":{\"Alerts\":[{\"Uid\":\"" + alert + "\",\"SnippetUrl\":\"http://x/alert\",\"Category\":\"Problem\",\"Extra\":5,\"Item\":\"mug\"}]}}}")))
             {
                 var cart = await new LoyaltyService(new HttpClient(), server.Url + "engine", "KEY 1").CartResource.CalculateAsync(
                     new CalculateCartCommand { Cart = new Cart { Lines = { } } });
@@ -28,6 +28,9 @@ namespace LorlaVel.Tests.Connectors
                 Assert.Equal("http://x/alert", read.SnippetUrl);
                 Assert.Equal(lorlaVel.Entities.AlertCategory.Problem, read.Category);
                 Assert.Equal(5L, Convert.ToInt64(read.CustomFields["Extra"].ToString()));
+                Assert.Equal("mug", read.CustomFields["Item"]);
+                read["Category"] = null;
+                Assert.Equal(default(lorlaVel.Entities.AlertCategory), read.Category);
             }
         }
 

@@ -38,6 +38,19 @@ namespace LorlaVel.Tests.Connectors
         }
 
         [Fact]
+        public async Task An_empty_body_reads_as_nothing_when_declared_JSON_and_is_refused_otherwise()
+        {
+            using (var server = new TestHttpServer(r => (200, r.Path.EndsWith("json") ? "" : null)))
+            {
+                var client = new RestClient(new HttpClient(), server.Url);
+
+                Assert.Null(await client.GetRawAsync<string>("api/v4/json"));
+                var ex = await Assert.ThrowsAsync<ApiException>(() => client.GetRawAsync<string>("api/v4/none"));
+                Assert.Equal("BadFormat", ex.Code);
+            }
+        }
+
+        [Fact]
         public async Task Envelope_without_status_throws_InvalidResponse()
         {
             var ex = await Assert.ThrowsAsync<ApiException>(() => GetThrough("{\"data\":\"x\"}"));

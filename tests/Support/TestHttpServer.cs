@@ -10,7 +10,7 @@ namespace LorlaVel.Tests.Support
 {
     /// <summary>
     /// An HttpListener on 127.0.0.1 that answers each request with what the test's handler returns
-    /// and keeps what it was sent.
+    /// (as JSON; a null body as an empty one with no content type) and keeps what it was sent.
     /// </summary>
     public sealed class TestHttpServer : IDisposable
     {
@@ -62,7 +62,8 @@ namespace LorlaVel.Tests.Support
                 var (status, body) = _handler(received);
                 var bytes = Encoding.UTF8.GetBytes(body ?? "");
                 context.Response.StatusCode = status;
-                context.Response.ContentType = "application/json";
+                if (body != null)
+                    context.Response.ContentType = "application/json";
                 context.Response.ContentLength64 = bytes.Length;
                 context.Response.OutputStream.Write(bytes, 0, bytes.Length);
                 context.Response.Close();

@@ -39,8 +39,8 @@ namespace lorlaVel.Connectors
         public int Count { get { return _logCount; } }
 
         /// <summary>
-        /// The first read creates a GUID, and later reads return that same GUID. The getter is not
-        /// synchronized, so two threads reading it at once can each create a different id.
+        /// The first read creates a GUID, and later reads return that same GUID, also when two
+        /// threads read it at once.
         /// </summary>
         public string ContextExternalId
         {
@@ -48,7 +48,7 @@ namespace lorlaVel.Connectors
             {
                 // Lazy instantiated
                 if (_contextExternalId == null)
-                    _contextExternalId = Guid.NewGuid().ToString();
+                    Interlocked.CompareExchange(ref _contextExternalId, Guid.NewGuid().ToString(), null);
                 return _contextExternalId;
             }
             set

@@ -310,11 +310,11 @@ namespace lorlaVel.Connectors
             await ProcessHttpStatusCodeAsync(response).ConfigureAwait(false);
 
             // ContentLength is null when the length is unknown, so this check runs only for an
-            // explicit zero. ContentType must then be non-null or this dereference throws.
+            // explicit zero. An empty body must then be declared JSON; it reads as nothing.
             if (response.Content.Headers.ContentLength == 0)
             {
-                if (response.Content.Headers.ContentType.MediaType.Equals("application/json", StringComparison.InvariantCultureIgnoreCase)
-                    || response.Content.Headers.ContentType.MediaType.Equals("text/json", StringComparison.InvariantCultureIgnoreCase))
+                if (!string.Equals(response.Content.Headers.ContentType?.MediaType, "application/json", StringComparison.InvariantCultureIgnoreCase)
+                    && !string.Equals(response.Content.Headers.ContentType?.MediaType, "text/json", StringComparison.InvariantCultureIgnoreCase))
                 {
                     throw new ApiException("BadFormat", "Response must be in JSON");
                 }
@@ -347,7 +347,7 @@ namespace lorlaVel.Connectors
         /// </summary>
         private void ProcessRestResponse(RestResponse restResponse)
         {
-            switch (restResponse.Status)
+            switch (restResponse?.Status)
             {
                 case "success":
                     return;
@@ -360,7 +360,7 @@ namespace lorlaVel.Connectors
 
         private TEntity ProcessRestResponse<TEntity>(RestResponse<TEntity> restResponse)
         {
-            switch (restResponse.Status)
+            switch (restResponse?.Status)
             {
                 case "success":
                     return restResponse.Data;

@@ -181,7 +181,7 @@ namespace lorlaVel.Entities
                 // Only the first match is used; an indexer or a non-property member falls back to
                 // the custom fields.
                 var member = members[0];
-                if (member.MemberType == MemberTypes.Property)
+                if (member.MemberType == MemberTypes.Property && ((PropertyInfo)member).GetIndexParameters().Length == 0)
                 {
                     result = ((PropertyInfo)member).GetValue(this, null);
                     return true;
@@ -198,7 +198,8 @@ namespace lorlaVel.Entities
             if (members != null && members.Length > 0)
             {
                 var member = members[0];
-                if (member.MemberType == MemberTypes.Property)
+                // A read-only property or an indexer falls back to the custom fields.
+                if (member.MemberType == MemberTypes.Property && ((PropertyInfo)member).CanWrite && ((PropertyInfo)member).GetIndexParameters().Length == 0)
                 {
                     ((PropertyInfo)member).SetValue(this, value, null);
                     return true;

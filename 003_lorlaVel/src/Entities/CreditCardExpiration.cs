@@ -69,6 +69,8 @@ namespace lorlaVel.Entities
 		/// <exception cref="T:System.ArgumentException">Thrown when unable to compare to the provided object.</exception>
 		public int CompareTo(object obj)
 		{
+			if (obj is CreditCardExpiration)
+				return CompareTo((CreditCardExpiration)obj);
 			// Other dates are cut to the first of their month so any day in the same month
 			// compares equal.
 			if (obj is Date)
@@ -145,7 +147,7 @@ namespace lorlaVel.Entities
 			bool separated = false;
 			// Accepted lengths: 4 (mmyy), 5 (mm/yy), 6 (mmyyyy) and 7 (mm/yyyy); odd lengths must
 			// have a separator at index 2.
-			if (s.Length < 4 || s.Length > 7)
+			if (s == null || s.Length < 4 || s.Length > 7)
 			{
 				return @default;
 			}

@@ -306,7 +306,8 @@ namespace lorlaVel.Entities
 			var props = _allPropertiesCache.GetOrAdd(type, t =>
 			{
 				var dict = new Dictionary<string, PropertyInfo>(StringComparer.OrdinalIgnoreCase);
-				foreach (var prop in t.GetProperties(BindingFlags.Public | BindingFlags.Instance))
+				// The indexer ("Item") is left out, so a custom field of that name stays a custom field.
+				foreach (var prop in t.GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(p => p.GetIndexParameters().Length == 0))
 				{
 					dict[prop.Name] = prop;
 				}
@@ -483,7 +484,11 @@ namespace lorlaVel.Entities
 					}
 				}
 
-				// Standard property handling
+				// Standard property handling; null sets a value type to its default.
+				if (value == null && property.PropertyType.IsValueType)
+				{
+					value = Activator.CreateInstance(property.PropertyType);
+				}
 				if (value != null && !property.PropertyType.IsInstanceOfType(value))
 				{
 					var converter = GetCachedTypeConverter(property.PropertyType);

@@ -208,8 +208,8 @@ namespace lorlaVel.Utilities
 
         /// <summary>
         /// Protobuf messages are left out and handled by the ToString fallback instead of being
-        /// walked by reflection. Indexers would also be read here, and GetValue throws for them, so
-        /// a type with an indexer fails.
+        /// walked by reflection. Indexers are skipped, as GetValue cannot read them without an
+        /// index.
         /// </summary>
         private static Google.Protobuf.WellKnownTypes.Struct? TryPocoToStruct(object poco)
         {
@@ -223,7 +223,7 @@ namespace lorlaVel.Utilities
             bool any = false;
             foreach (var p in props)
             {
-                if (!p.CanRead) continue;
+                if (!p.CanRead || p.GetIndexParameters().Length > 0) continue;
                 var val = p.GetValue(poco);
                 s.Fields[p.Name] = ToProtoValue(val);
                 any = true;

@@ -42,7 +42,7 @@ namespace lorlaVel.Entities.Loyalty
 		/// <summary>
 		/// Colours are hex strings in #RRGGBB form, matching the defaults.
 		/// </summary>
-		public string Foreground { get; set; } = "#FFFFFF";
+		public string Foreground { get; set; } = "#000000";
 
 		public string Background { get; set; } = "#FFFFFF";
 

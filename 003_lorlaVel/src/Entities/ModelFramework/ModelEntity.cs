@@ -414,9 +414,7 @@ namespace lorlaVel.Entities.ModelFramework
         {
             if (!fDoNotChangeUpdatedDate)
                 Updated = DateTime.UtcNow;
-            // Datestamp is filled in only when unset, so an existing value survives updates.
-            if (Datestamp == DateTime.MinValue)
-                Datestamp = DateTime.UtcNow;
+            Datestamp = DateTime.UtcNow;
 
             var brokenRules = GetBrokenRules();
             if (brokenRules.Count > 0)
