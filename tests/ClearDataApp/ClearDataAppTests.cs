@@ -36,6 +36,14 @@ namespace LorlaVel.Tests.ClearDataApp
 
             Assert.Equal(2L, System.Convert.ToInt64(_db.Scalar("SELECT COUNT(*) FROM CustomButtons")));
             Assert.Equal(2L, System.Convert.ToInt64(_db.Scalar("SELECT COUNT(*) FROM CustomButtons WHERE Caption IN ('lorlaVel Exclude Discount', 'Void')")));
+
+            // Without a settings file it says why in its log, D:\RMHLogging.txt (under Mono, D:/ below its working folder).
+            File.Delete(SettingsFile.Path);
+            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(Path.Combine(folder, "D:"));
+            using (var run = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\"") { UseShellExecute = false, WorkingDirectory = folder }))
+                Assert.True(run.WaitForExit(60000));
+            Assert.Contains("POSConnectorSettings", File.ReadAllText(Path.Combine(folder, "D:", "RMHLogging.txt")));
         }
 
         [Fact]

@@ -31,8 +31,9 @@ namespace CustomApplication
                 string password = root.SelectSingleNode("PASSWORD").InnerText;
                 PASSWORD = !string.IsNullOrEmpty(password) ? CryptoGraphy.DecryptCipherTextToPlainText(password) : string.Empty;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                ClearDataApp.Library.WriteErrorLog(ex);
                 return;
             }
         }

@@ -47,9 +47,9 @@ namespace RemoveAppLocalFile
                     File.Delete(filePath);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                ClearDataApp.Library.WriteErrorLog(ex);
             }
         }
 
@@ -90,8 +90,9 @@ namespace RemoveAppLocalFile
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                ClearDataApp.Library.WriteErrorLog(ex);
             }
         }
     }
