@@ -773,11 +773,12 @@ namespace LorlaVel.ConnectorWatchdog
 
         private static ServiceController TryOpenService(string serviceName)
         {
+            ServiceController controller = null;
             try
             {
                 // Constructing a ServiceController does not contact the Service Control Manager;
                 // reading Status does.
-                var controller = new ServiceController(serviceName);
+                controller = new ServiceController(serviceName);
 
                 // Reading Status here makes a missing service fail inside this try block, so the
                 // caller can treat null as exactly that.
@@ -786,6 +787,7 @@ namespace LorlaVel.ConnectorWatchdog
             }
             catch
             {
+                controller?.Dispose();
                 return null;
             }
         }
