@@ -58,8 +58,7 @@ namespace RMHExtension
 		{
 			try
 			{
-				ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3
-					| SecurityProtocolType.Tls
+				ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls
 					| SecurityProtocolType.Tls11
 					| SecurityProtocolType.Tls12;
 				ServiceURLHelper.GetServiceURL();
@@ -1373,6 +1372,7 @@ namespace RMHExtension
 				{
 					ReportLogHelper.Logger.LogError("**** RMHExtensionController GetLoyaltyBalance FAILURE:  InnerException Error = " + ex.InnerException.Message);
 				}
+				return -1;
 			}
 			return loyaltyBalance;
 		}

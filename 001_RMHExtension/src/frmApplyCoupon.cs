@@ -73,6 +73,7 @@ namespace RMHExtension
             // start the timer
             timer.Start();
             timer.Tick += Ticks;
+            FormClosed += (_, _) => timer.Dispose();
             InitializeComponent();
             transUniqueIdentifier = transactionId;
             deviceSessionKey = sessionKey;

@@ -231,13 +231,25 @@ namespace RMHExtension
 				lblDatabaseConnName.Text = "Fail";
 				lblDatabaseConnName.ForeColor = Color.Red;
 			}
+			// The flag and the closing handler are set before the tender fetch awaits, so a window
+			// closed while it waits still clears the flag.
+			SnippetServiceHelper.IsbLoyalSnippetOpen = true;
+			base.FormClosing += frmConfiguration_FormClosing;
 			if (!string.IsNullOrEmpty(txtLoginDomain.Text) && !string.IsNullOrEmpty(_lorlaVelAccessApiKey))
 			{
-				// The same default domain applies wherever no domain URL is entered: in the test,
-				// lock and save paths.
-				string serviceDomainUrl = ((!string.IsNullOrEmpty(domainUrltxt.Text)) ? domainUrltxt.Text : "https://domain.lorlavel.com");
-				ServiceUrls serviceUrls = GetServiceUrls(txtLoginDomain.Text, serviceDomainUrl);
-				await GetLorlavelTenderCode(serviceUrls);
+				try
+				{
+					// The same default domain applies wherever no domain URL is entered: in the
+					// test, lock and save paths.
+					string serviceDomainUrl = ((!string.IsNullOrEmpty(domainUrltxt.Text)) ? domainUrltxt.Text : "https://domain.lorlavel.com");
+					ServiceUrls serviceUrls = GetServiceUrls(txtLoginDomain.Text, serviceDomainUrl);
+					await GetLorlavelTenderCode(serviceUrls);
+				}
+				catch (Exception ex)
+				{
+					ShowException(ex);
+					ReportLogHelper.Logger.LogErrorEx(ex, "**** frmConfiguration frmConfiguration_Load FAILURE ***");
+				}
 			}
 			else
 			{
@@ -266,12 +278,8 @@ namespace RMHExtension
 				enableDisableBtn.Text = "Enable lorlaVel";
 				enableDisableBtn.BackColor = Color.Red;
 			}
-			// This flag is set only after the tender fetch has finished awaiting, and it is
-			// cleared again on close.
-			SnippetServiceHelper.IsbLoyalSnippetOpen = true;
 			// Handlers are attached after the boxes are filled, so loading the saved values does
 			// not fire them.
-			base.FormClosing += frmConfiguration_FormClosing;
 			txtLoginDomain.TextChanged += FrmConfiguration_txtLoginDomain;
 			txtApiKey.TextChanged += FrmConfiguration_txtApiKey;
 			txtDBDataSource.TextChanged += FrmConfiguration_txtDBDataSource;
@@ -888,9 +896,9 @@ namespace RMHExtension
 				if (GetStoreConfig((string)obj))
 				{
 					string cmdText = "UPDATE lorlaVelConfiguration set LOGIN_DOMAIN=@LOGIN_DOMAIN, ACCESS_KEY=@ACCESS_KEY, API_KEY=@API_KEY, LOYALTYTENDERCODE=@LOYALTYTENDERCODE, GIFTCARDTENDERCODE=@GIFTCARDTENDERCODE, GIFTCARDSKU=@GIFTCARDSKU where STOREID=@STOREID";
-					// The update opens the helper's stored DATABASE_CONNECTION_STR, while the
-					// insert below opens the connection string built from the form.
-					using (SqlConnection sqlConnection = new SqlConnection(_configurationHelper.DATABASE_CONNECTION_STR))
+					// The update, like the insert below, opens the connection string built from
+					// the form.
+					using (SqlConnection sqlConnection = new SqlConnection(text))
 					{
 						sqlConnection.Open();
 						SqlCommand sqlCommand = new SqlCommand(cmdText, sqlConnection);
@@ -947,9 +955,9 @@ namespace RMHExtension
 				sqlCommand.Parameters.Add("@STOREID", SqlDbType.VarChar).Value = store;
 				sqlCommand.Connection = sqlConnection;
 				sqlConnection.Open();
-				// When no row matches, ExecuteScalar returns null and ToString throws. The empty
-				// catch then returns false, which sends SaveConfiguration to the insert branch.
-				if (!string.IsNullOrEmpty(sqlCommand.ExecuteScalar().ToString()))
+				// When no row matches, ExecuteScalar returns null and the result is false, which
+				// sends SaveConfiguration to the insert branch.
+				if (!string.IsNullOrEmpty(sqlCommand.ExecuteScalar()?.ToString()))
 				{
 					result = true;
 				}
@@ -1203,27 +1211,28 @@ namespace RMHExtension
 
 		private async void lockBtn_Click(object sender, EventArgs e)
 		{
-			// The test button is re-enabled only on the success path. Every early return, failure
-			// or exception leaves it disabled.
-			btnTestbLoyalConnection.Enabled = false;
 			try
 			{
 				if (!ValidDomainURL())
 				{
 					return;
 				}
-				// A key that is already present needs confirmation. Cancel keeps the current key.
+				// A key that is already present needs confirmation. Cancel keeps the current key
+				// and the test button as they were.
 				if (!string.IsNullOrEmpty(_lorlaVelAccessApiKey) && !MessageBox.Show("Connector is already locked. Are you sure you want to connect to a different device?", "Device Lock Confirmation", MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk).Equals(DialogResult.OK))
 				{
 					return;
 				}
+				// The test button is re-enabled only on the success path. Every later failure or
+				// exception leaves it disabled.
+				btnTestbLoyalConnection.Enabled = false;
 				string domainURL = ((!string.IsNullOrEmpty(domainUrltxt.Text)) ? domainUrltxt.Text : "https://domain.lorlavel.com");
 				ServiceUrls serviceUrls = GetServiceUrls(txtLoginDomain.Text, domainURL);
 				// This call passes isCreateBtn, so it binds to the overload with the optional
 				// parameter. If no key comes back, _lorlaVelAccessApiKey keeps its previous value,
-				// and the checks below run against that value.
-				CreatebLoyalAccessKey(isCreateBtn: true);
-				if (serviceUrls != null && !string.IsNullOrWhiteSpace(_lorlaVelAccessApiKey) && !string.IsNullOrWhiteSpace(txtLoginDomain.Text))
+				// and the lock fails below.
+				string accessKey = CreatebLoyalAccessKey(isCreateBtn: true);
+				if (serviceUrls != null && !string.IsNullOrWhiteSpace(accessKey) && !string.IsNullOrWhiteSpace(txtLoginDomain.Text))
 				{
 					ContextInfo contextInfo = GetConnectorContextInfo(serviceUrls);
 					// Tenders are loaded before the context is checked, so the combo boxes refresh
@@ -1371,7 +1380,7 @@ namespace RMHExtension
 			}
 			else
 			{
-				cmbLoyaltytenderCode.SelectedValue = 0;
+				cmbLoyaltytenderCode.SelectedIndex = list2.Count > 0 ? 0 : -1;
 			}
 			cmbLoyaltytenderCode.DropDownStyle = ComboBoxStyle.DropDownList;
 			List<Tender> list3 = new List<Tender>();
@@ -1391,7 +1400,7 @@ namespace RMHExtension
 			}
 			else
 			{
-				cmbGiftCardTenderCode.SelectedValue = 0;
+				cmbGiftCardTenderCode.SelectedIndex = list3.Count > 0 ? 0 : -1;
 			}
 			cmbGiftCardTenderCode.DropDownStyle = ComboBoxStyle.DropDownList;
 		}

@@ -84,6 +84,7 @@ namespace RMHExtension
             timer.Interval = 300000; // in milliseconds
             timer.Start();
             timer.Tick += Ticks;
+            FormClosed += (_, _) => timer.Dispose();
             InitializeComponent();
             transUniqueIdentifier = transactionId;
             deviceSessionKey = sessionKey;
@@ -217,11 +218,11 @@ namespace RMHExtension
                         if (!String.IsNullOrEmpty(customer.LastName)) { rbs_Customer.LastName = customer.LastName; }
                         if (!String.IsNullOrEmpty(customer.EmailAddress)) { rbs_Customer.EmailAddress = customer.EmailAddress; }
                         if (!String.IsNullOrEmpty(customer.Code)) { rbs_Customer.AccountNumber = customer.Code; }
-                        // A null Address throws here. The catch logs it, and no save happens.
-                        if (!String.IsNullOrEmpty(customer.Address.Address1)) { rbs_Customer.Address = customer.Address.Address1; }
-                        if (!String.IsNullOrEmpty(customer.Address.Address2)) { rbs_Customer.Address2 = customer.Address.Address2; }
-                        if (!String.IsNullOrEmpty(customer.Address.City)) { rbs_Customer.City = customer.Address.City; }
-                        if (!String.IsNullOrEmpty(customer.Address.PostalCode)) { rbs_Customer.Zip = customer.Address.PostalCode; }
+                        // A customer without an address keeps the till's address fields.
+                        if (!String.IsNullOrEmpty(customer.Address?.Address1)) { rbs_Customer.Address = customer.Address.Address1; }
+                        if (!String.IsNullOrEmpty(customer.Address?.Address2)) { rbs_Customer.Address2 = customer.Address.Address2; }
+                        if (!String.IsNullOrEmpty(customer.Address?.City)) { rbs_Customer.City = customer.Address.City; }
+                        if (!String.IsNullOrEmpty(customer.Address?.PostalCode)) { rbs_Customer.Zip = customer.Address.PostalCode; }
                         if (!String.IsNullOrEmpty(customer.Phone1)) { rbs_Customer.PhoneNumber = customer.Phone1; }
                         if (!String.IsNullOrWhiteSpace(customer.PriceLevel?.Code))
                         {

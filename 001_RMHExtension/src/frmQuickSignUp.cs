@@ -90,6 +90,7 @@ namespace RMHExtension
             timer.Interval = 300000; // in milliseconds
             timer.Start();
             timer.Tick += Ticks;
+            FormClosed += (_, _) => timer.Dispose();
             InitializeComponent();
             transUniqueIdentifier = transactionId;
             deviceSessionKey = sessionKey;
@@ -239,11 +240,11 @@ namespace RMHExtension
                         // Sets the account number to the loyalty code, which ties a newly created
                         // record to later lookups.
                         if (!String.IsNullOrEmpty(customer.Code)) { rbs_Customer.AccountNumber = customer.Code; }
-                        // A null Address throws here. The catch logs it, and no save happens.
-                        if (!String.IsNullOrEmpty(customer.Address.Address1)) { rbs_Customer.Address = customer.Address.Address1; }
-                        if (!String.IsNullOrEmpty(customer.Address.Address2)) { rbs_Customer.Address2 = customer.Address.Address2; }
-                        if (!String.IsNullOrEmpty(customer.Address.City)) { rbs_Customer.City = customer.Address.City; }
-                        if (!String.IsNullOrEmpty(customer.Address.PostalCode)) { rbs_Customer.Zip = customer.Address.PostalCode; }
+                        // A customer without an address keeps the till's address fields.
+                        if (!String.IsNullOrEmpty(customer.Address?.Address1)) { rbs_Customer.Address = customer.Address.Address1; }
+                        if (!String.IsNullOrEmpty(customer.Address?.Address2)) { rbs_Customer.Address2 = customer.Address.Address2; }
+                        if (!String.IsNullOrEmpty(customer.Address?.City)) { rbs_Customer.City = customer.Address.City; }
+                        if (!String.IsNullOrEmpty(customer.Address?.PostalCode)) { rbs_Customer.Zip = customer.Address.PostalCode; }
                         if (!String.IsNullOrEmpty(customer.Phone1)) { rbs_Customer.PhoneNumber = customer.Phone1; }
                         if (!String.IsNullOrWhiteSpace(customer.PriceLevel?.Code))
                         {

@@ -31,6 +31,7 @@ namespace RMHExtension
             var timer = new Timer { Interval = 300000 };
             timer.Tick += (sender, e) => Close();
             timer.Start();
+            FormClosed += (_, _) => timer.Dispose();
             InitializeComponent();
             Text = title;
             _page = page;

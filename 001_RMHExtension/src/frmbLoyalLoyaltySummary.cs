@@ -43,6 +43,7 @@ namespace RMHExtension
             closeTimer.Interval = 300000;
             closeTimer.Start();
             closeTimer.Tick += Ticks;
+            FormClosed += (_, _) => closeTimer.Dispose();
             // When this flag is false, only one button is left. Enter and Esc both go to it, so
             // they just close the form.
             if (!_isPreviewDiscount)
@@ -137,6 +138,8 @@ namespace RMHExtension
             }
             catch (Exception ex)
             {
+                ReportLogHelper.Logger.LogErrorEx(ex, "**** frmbLoyalLoyaltySummary okBtn_Click FAILURE ***");
+                MessageBox.Show("Unable to apply the lorlaVel discounts: " + ex.Message);
             }
             this.Close();
         }
@@ -183,7 +186,8 @@ namespace RMHExtension
             }
             catch (Exception ex)
             {
-
+                ReportLogHelper.Logger.LogErrorEx(ex, "**** frmbLoyalLoyaltySummary calcelBtn_Click FAILURE ***");
+                MessageBox.Show("Unable to put back the removed discounted items: " + ex.Message);
             }
             this.Close();
             // The flag is reset again after Close, matching what FormClosing does.
@@ -193,9 +197,8 @@ namespace RMHExtension
         {
             try
             {
-                // The cart is approved only when this flag is false. Otherwise OK applies the
-                // discounts without approving.
-                if (!_isPreviewDiscount)
+                // OK is shown only when this flag is true, so the cart is approved then.
+                if (_isPreviewDiscount)
                 {
                     if (_calculatedCart != null && _calculatedCart.Cart != null)
                     {
@@ -218,6 +221,8 @@ namespace RMHExtension
             }
             catch (Exception ex)
             {
+                // A failed approval reaches okBtn_Click, so the cart is not marked calculated.
+                throw;
             }
         }
         /// <summary>

@@ -276,6 +276,7 @@ namespace RMHExtension
             // Subscribing after Start is fine. A Tick needs the UI message loop and the 300000 ms
             // (5 minute) interval, so it cannot fire before Load returns.
             timer.Tick += Ticks;
+            FormClosed += (_, _) => timer.Dispose();
 
             this.lblAvailableBalance.Enabled = true;
             this.lblAvailableBalance.Visible = false;
@@ -319,7 +320,7 @@ namespace RMHExtension
             // Prefills the smaller of the balance and the amount due, rounded to cents. Example:
             // balance 50.00 and due 30.00 gives "30"; balance 20.00 and due 30.00 gives "20". A
             // zero on either side prefills "0", which the Apply checks reject.
-            if (availableBalance != 0 && transactionAmountDue != 0 && availableBalance > transactionAmountDue)
+            if (availableBalance != 0 && transactionAmountDue != 0 && availableBalance >= transactionAmountDue)
             {
                 textApplyBalance.Text = Math.Round(transactionAmountDue, 2).ToString();
             }
@@ -338,11 +339,11 @@ namespace RMHExtension
         /// <returns></returns>
         private bool TextApplyBalance_TextChanged()
         {
-            // Accepts up to ten integer digits, an optional fraction of one to three digits, and
-            // an optional trailing %. No sign or leading dot is allowed, so "-5", ".5" and empty
-            // text fail, while "12.345" passes. Despite the name, this is a plain validator called
+            // Accepts up to ten integer digits and an optional fraction of one to three digits. No
+            // sign, leading dot or percent sign is allowed, so "-5", ".5", "5%" and empty text
+            // fail, while "12.345" passes. Despite the name, this is a plain validator called
             // from Apply, not a TextChanged handler.
-            bool isValid = System.Text.RegularExpressions.Regex.IsMatch(textApplyBalance.Text.ToString(), @"^[0-9]\d{0,9}(\.\d{1,3})?%?$");
+            bool isValid = System.Text.RegularExpressions.Regex.IsMatch(textApplyBalance.Text.ToString(), @"^[0-9]\d{0,9}(\.\d{1,3})?$");
             if (isValid)
             {
                 return true;
@@ -416,16 +417,17 @@ namespace RMHExtension
                         }
                         else if (cardBalanceResponse.AvailableBalance == 0 && cardBalanceResponse.Status == CardRequestStatus.Success)
                         {
+                            availableBalance = 0;
                             // A maximum width of 350 pixels with zero height lets the auto-sized
                             // label wrap long service messages onto several lines instead of
                             // running off the form.
                             lblApplyBalanceError.MaximumSize = new System.Drawing.Size(350, 0);
                             lblApplyBalanceError.AutoSize = true;
                             lblApplyBalanceError.Text = !string.IsNullOrEmpty(cardBalanceResponse.Message) && cardBalanceResponse.Message.StartsWith("Current balance is $0.00") ? "Available balance is $0.00." : (string.IsNullOrEmpty(cardBalanceResponse.Message) ? "Please check tender configurations in master setting." : cardBalanceResponse.Message);
-                            lblApplyBalanceError.Text = !string.IsNullOrEmpty(cardBalanceResponse.Message) && cardBalanceResponse.Message.StartsWith("Invalid: Gift number () was not found.") ? "Please check tender configurations in master setting." : cardBalanceResponse.Message;
+                            lblApplyBalanceError.Text = !string.IsNullOrEmpty(cardBalanceResponse.Message) && cardBalanceResponse.Message.StartsWith("Invalid: Gift number () was not found.") ? "Please check tender configurations in master setting." : lblApplyBalanceError.Text;
                             // Normalize the success-message-with-zero-balance case so it doesn't show the
                             // raw "Approved" string to the customer.
-                            lblApplyBalanceError.Text = !string.IsNullOrEmpty(cardBalanceResponse.Message) && cardBalanceResponse.Message.Equals("Approved") ? "Available balance is $0.00." : cardBalanceResponse.Message;
+                            lblApplyBalanceError.Text = !string.IsNullOrEmpty(cardBalanceResponse.Message) && cardBalanceResponse.Message.Equals("Approved") ? "Available balance is $0.00." : lblApplyBalanceError.Text;
 
                             lblAvailableBalance.Visible = false;
                             lblAvailableBalance.Enabled = false;

@@ -119,7 +119,9 @@ namespace LorlaVelCloud
             customer.LastName = field("LastName");
             customer.EmailAddress = field("EmailAddress");
             customer.Phone1 = field("Phone1");
-            customer.Address = new Address { Address1 = field("Address1"), City = field("City"), PostalCode = field("PostalCode") };
+            // A member who gives no address has none, as after a minimal sign-up.
+            customer.Address = string.IsNullOrEmpty(field("Address1") + field("City") + field("PostalCode")) ? null
+                : new Address { Address1 = field("Address1"), City = field("City"), PostalCode = field("PostalCode") };
         }
 
         private static string CustomerFields(SeedCustomer c)

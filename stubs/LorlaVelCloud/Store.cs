@@ -241,7 +241,7 @@ namespace LorlaVelCloud
             return new Customer
             {
                 Uid = Uid, Code = Code, FirstName = FirstName, LastName = LastName, CompanyName = CompanyName, EmailAddress = EmailAddress,
-                Phone1 = Phone1, LoyaltyCardNumber = LoyaltyCardNumber, Address = Address ?? new Address(),
+                Phone1 = Phone1, LoyaltyCardNumber = LoyaltyCardNumber, Address = Address,
                 PriceLevel = string.IsNullOrEmpty(PriceLevel) ? null : new PriceLevel { Code = PriceLevel, Name = PriceLevel },
                 ClubMemberships = Clubs, LoyaltyProgramMemberships = Programs, SubscriberGroupMemberships = new List<CustomerMembership>()
             };

@@ -58,6 +58,27 @@ namespace LorlaVel.Tests.Plugin
         }
 
         [Fact]
+        public void Completing_redeems_each_loyalty_tender_line()
+        {
+            using (var register = new Register().Start())
+            {
+                register.Sale.AddItem("SKU3", 1);
+                register.Sale.SelectCustomer("A1");
+                register.Sale.OpenTender();
+                register.Sale.SelectTender("CASH").Amount = 15;
+                register.Dialogs.Then(form => { Dialogs.Type(form, "textApplyBalance", "10"); Dialogs.Click(form, "applyBtn"); });
+                var first = register.Sale.SelectTender("LOY");
+                var second = new RetailHero.POS.Core.Model.TenderEntry { Tender = first.Tender, Amount = 15 };
+                register.Sale.TenderEntryCollection.Add(second);
+
+                Assert.True(register.Sale.Complete());
+
+                Assert.Equal(0.80m, register.Cloud.Store.CustomerByCode("A1").LoyaltyBalance);
+                Assert.False(string.IsNullOrEmpty(second.TransitNumber));
+            }
+        }
+
+        [Fact]
         public void A_gift_card_sold_is_activated_with_its_price()
         {
             using (var register = new Register().Start())

@@ -55,6 +55,12 @@ namespace LorlaVel.Tests.Plugin
                 var code = register.Cloud.Store.Find(null, "cy@example.com").Code;
                 Assert.Equal(code, register.Sale.Customer.AccountNumber);
                 Assert.Equal("Leeds", register.Db.Scalar("SELECT City FROM Customer WHERE AccountNumber = @Code", ("@Code", code)));
+
+                // A member who gives no address.
+                register.Dialogs.Then(form => { register.Snippet("quicksignup", ("FirstName", "Di"), ("LastName", "Wu"), ("EmailAddress", "di@example.com")); form.Close(); });
+                register.Sale.PressCustomButton(Buttons.QuickSignUp);
+
+                Assert.Equal(register.Cloud.Store.Find(null, "di@example.com").Code, register.Sale.Customer.AccountNumber);
             }
         }
 

@@ -85,6 +85,61 @@ namespace LorlaVel.Tests.Plugin
         }
 
         [Fact]
+        public void Preview_Discount_OK_has_the_cart_approved_and_shows_its_alerts()
+        {
+            using (var register = new Register().Start())
+            {
+                register.Sale.AddItem("SKU1", 2);
+                register.Sale.SelectCustomer("A1");
+                // Clicked from the summary's own message loop, so the alerts it opens are answered too.
+                register.Dialogs.Then(form => form.BeginInvoke(new System.Action(() => Dialogs.Click(form, "okBtn"))));
+
+                register.Sale.PressCustomButton(Buttons.PreviewDiscount);
+
+                Assert.StartsWith("frmbLoyalLoyaltySummary", register.Dialogs.Seen[0]);
+                Assert.StartsWith("frmAlerts", register.Dialogs.Seen[1]);
+            }
+        }
+
+        [Fact]
+        public void A_manual_sale_price_goes_to_the_engine_as_the_sale_price()
+        {
+            using (var register = new Register().Start())
+            {
+                register.Db.Scalar("UPDATE Item SET SalePrice = 10.00 WHERE ItemLookupCode = 'SKU1'");
+                var line = (RetailHero.POS.Core.Model.TransactionItem)register.Sale.AddItem("SKU1", 1);
+                line.Price = 9.00m;
+                line.PriceSource = RetailHero.POS.Core.Shared.Enumerations.PriceSource.ManualSale;
+
+                register.Sale.OpenTender();
+
+                var sent = Assert.Single(register.Cart.Lines);
+                Assert.Equal(12.50m, sent.Price);
+                Assert.Equal(9.00m, sent.SalePrice);
+            }
+        }
+
+        [Fact]
+        public void A_cashier_markdown_taken_off_again_is_no_longer_reported()
+        {
+            using (var register = new Register().Start())
+            {
+                var line = (RetailHero.POS.Core.Model.TransactionItem)register.Sale.AddItem("SKU2", 1);
+                line.PriceSource = RetailHero.POS.Core.Shared.Enumerations.PriceSource.OriginalDiscount;
+                line.DiscountMethod = RetailHero.POS.Core.Shared.Enumerations.DiscountItemMethod.DiscountAmount;
+                line.DiscountAmount = 1.00m;
+                register.Sale.OpenTender();
+                Assert.Equal(1.00m, Assert.Single(register.Cart.Lines).Discount);
+
+                line.PriceSource = RetailHero.POS.Core.Shared.Enumerations.PriceSource.Item;
+                line.DiscountAmount = 0;
+                register.Sale.OpenTender();
+
+                Assert.False(Assert.Single(register.Cart.Lines).ExternallyAppliedDiscount);
+            }
+        }
+
+        [Fact]
         public void Preview_Discount_Cancel_puts_back_a_free_line_that_has_no_reason_code()
         {
             using (var register = new Register().Start())

@@ -9,6 +9,7 @@ using LorlaVel.Tests.Support;
 using RMHExtension;
 using RMHExtension.Helpers;
 using Xunit;
+using CryptoGraphy = ConfigSampleApp.CryptoGraphy;
 
 namespace LorlaVel.Tests.Plugin
 {
@@ -20,21 +21,28 @@ namespace LorlaVel.Tests.Plugin
         {
             using (var register = new Register(configured: false).Start())
             {
+                object loyaltyOffered = null, giftCardOffered = null;
                 register.Dialogs.Then(form =>
                 {
                     Dialogs.Type(form, "txtLoginDomain", Register.LoginDomain);
                     Dialogs.Type(form, "txtApiKey", "API-KEY-1");
                     Dialogs.Type(form, "domainUrltxt", register.Cloud.Store.BaseUrl.TrimEnd('/'));
                     // Lock is an async handler: its continuation comes back to the form's thread,
-                    // as it does in the POS's own window.
-                    var context = SynchronizationContext.Current;
-                    SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-                    Dialogs.Click(form, "lockBtn");
-                    SynchronizationContext.SetSynchronizationContext(context);
+                    // as it does in the POS's own window. It is clicked from the form's own message
+                    // loop, so the message it shows is answered too.
+                    form.BeginInvoke(new Action(() =>
+                    {
+                        var context = SynchronizationContext.Current;
+                        SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                        Dialogs.Click(form, "lockBtn");
+                        SynchronizationContext.SetSynchronizationContext(context);
+                    }));
                 }).Then(locked =>
                 {
                     locked.Close();
                     var form = Application.OpenForms.OfType<frmConfiguration>().Single();
+                    loyaltyOffered = Dialogs.Find<ComboBox>(form, "cmbLoyaltytenderCode").SelectedValue;
+                    giftCardOffered = Dialogs.Find<ComboBox>(form, "cmbGiftCardTenderCode").SelectedValue;
                     Dialogs.Type(form, "txtDBDataSource", "127.0.0.1," + register.Db.ConnectionString.Split(',', ';')[1]);
                     Dialogs.Type(form, "txtDBName", "store");
                     Dialogs.Find<ComboBox>(form, "authenticationComboBox").SelectedItem = "SQL Server Authentication";
@@ -48,6 +56,7 @@ namespace LorlaVel.Tests.Plugin
 
                 register.Sale.PressCustomButton(Buttons.MasterSettings);
 
+                Assert.Equal(("LOY", "GC"), (loyaltyOffered, giftCardOffered));
                 var settings = ConfigurationHelper.Reload();
                 Assert.Equal("ACCESS-KEY-1", settings.ACCESS_KEY);
                 Assert.DoesNotContain("ACCESS-KEY-1", System.IO.File.ReadAllText(SettingsFile.Path));
@@ -56,6 +65,47 @@ namespace LorlaVel.Tests.Plugin
                 Assert.True(settings.IS_Test_LorlaVel_Connection);
                 Assert.True(settings.IS_Test_Database_Connection);
                 Assert.Equal("lorlaVel Loyalty", register.Db.Scalar("SELECT Description FROM Tender WHERE Code = 'LOY'"));
+            }
+        }
+
+        [Fact]
+        public void Saving_updates_the_stores_row_in_the_database_named_on_the_form()
+        {
+            using (var register = new Register().Start())
+            {
+                register.Sale.AddItem("SKU2", 1);
+                register.Sale.OpenTender();
+                register.Db.Scalar("CREATE TABLE lorlaVelConfiguration (STOREID, LOGIN_DOMAIN, ACCESS_KEY, API_KEY, LOYALTYTENDERCODE, GIFTCARDTENDERCODE, GIFTCARDSKU)");
+                register.Db.Scalar("INSERT INTO lorlaVelConfiguration (STOREID, LOGIN_DOMAIN) VALUES ('1', 'old')");
+                // The database moved: the form names the new one, the saved connection the old one.
+                register.WriteSettings(("DATASOURCE", "127.0.0.1," + register.Db.ConnectionString.Split(',', ';')[1]),
+                    ("DATABASE_CONNECTION_STR", CryptoGraphy.EncryptPlainTextToCipherText("Data Source=127.0.0.1,1;Initial Catalog=store;User ID=sa;Password=pw")));
+                ConfigurationHelper.Reload();
+                register.Dialogs.Then(form => form.BeginInvoke(new Action(() => Dialogs.Click(form, "btnAddConfiguration"))));
+
+                // The form's async Load comes back to the form's thread, as in the POS's own window.
+                var context = SynchronizationContext.Current;
+                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                register.Sale.PressCustomButton(Buttons.MasterSettings);
+                SynchronizationContext.SetSynchronizationContext(context);
+
+                Assert.Equal("store1", register.Db.Scalar("SELECT LOGIN_DOMAIN FROM lorlaVelConfiguration WHERE STOREID = '1'"));
+            }
+        }
+
+        [Fact]
+        public void Master_Settings_opens_when_the_lorlaVel_service_cannot_be_reached()
+        {
+            using (var register = new Register().Start())
+            {
+                register.WriteSettings(("DomainUrl", "http://127.0.0.1:" + TestHttpServer.FreePort()));
+                ConfigurationHelper.Reload();
+
+                register.Sale.PressCustomButton(Buttons.MasterSettings);
+
+                Assert.StartsWith("MessageBoxForm", register.Dialogs.Seen[0]);
+                Assert.StartsWith("frmConfiguration", register.Dialogs.Seen[1]);
+                Assert.False(SnippetServiceHelper.IsbLoyalSnippetOpen);
             }
         }
 

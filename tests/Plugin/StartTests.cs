@@ -16,6 +16,7 @@ namespace LorlaVel.Tests.Plugin
                 register.Start();
 
                 Assert.Equal(register.Cloud.Store.BaseUrl, ServiceURLHelper.ServiceUrls.LoyaltyEngineApiUrl);
+                Assert.False(System.Net.ServicePointManager.SecurityProtocol.HasFlag(System.Net.SecurityProtocolType.Ssl3));
                 Assert.Contains("QuickSignup", DeviceProfileHelper._deviceProfile.POSSnippetSettings.Capabilities);
                 Assert.Equal("lorlaVel", register.Panels.SelectedInfoPanelTitle);
                 Assert.Equal(12L, System.Convert.ToInt64(register.Db.Scalar("SELECT COUNT(*) FROM CustomButtons WHERE Caption LIKE 'lorlaVel %'")));

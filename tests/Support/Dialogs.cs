@@ -33,9 +33,10 @@ namespace LorlaVel.Tests.Support
 
         private void Answer()
         {
-            foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+            // Only the newest window takes input: one still loading under a dialog waits for it.
+            foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Visible).Reverse().Take(1).ToList())
             {
-                if (!form.Visible || !_seen.Add(form))
+                if (!_seen.Add(form))
                     continue;
                 Seen.Add(form.GetType().Name + ": " + string.Join(" | ", Controls(form).OfType<Label>().Where(l => l.Visible && l.Text.Length > 0).Select(l => l.Text)));
                 var answer = _answers.Count > 0 ? _answers.Dequeue() : (f => f.Close());

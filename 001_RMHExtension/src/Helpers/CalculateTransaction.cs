@@ -184,8 +184,8 @@ namespace RMHExtension.Helpers
             //MANUAL SALE PRICE
             if (entry.PriceSource == PriceSource.ManualSale)
             {
-                line.Price = entry.Price;
-                line.SalePrice = (entry.Item.SalePrice);
+                line.Price = entry.Item.Price;
+                line.SalePrice = entry.Price;
                 line.ExternallyAppliedSalePrice = true;
             }
         }

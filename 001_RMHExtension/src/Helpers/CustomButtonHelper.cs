@@ -163,7 +163,7 @@ namespace RMHExtension.Helpers
         
         /// <summary>
         /// Deletes buttons whose capability is absent from a non-empty capability list. Only these
-        /// seven captions are covered, so the Exclude Discount button is never removed here.
+        /// eight captions are covered.
         /// </summary>
         private void SetCustomCommandButtons()
         {
@@ -209,6 +209,11 @@ namespace RMHExtension.Helpers
                     if (string.IsNullOrEmpty(DeviceProfileHelper._deviceProfile.POSSnippetSettings.Capabilities.Find(t => t == "CheckInventory")))
                     {
                         this.DeleteCustomCommand("lorlaVel Check Inventory");
+                    }
+
+                    if (string.IsNullOrEmpty(DeviceProfileHelper._deviceProfile.POSSnippetSettings.Capabilities.Find(t => t == "ExcludeDiscount")))
+                    {
+                        this.DeleteCustomCommand("lorlaVel Exclude Discount");
                     }
                 }
             }

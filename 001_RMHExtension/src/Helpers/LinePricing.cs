@@ -88,6 +88,8 @@ namespace RMHExtension.Helpers
                 ? priceAndDiscount.Item2.Value - appliedLorlaVelDiscount
                 : 0;
             ReasonCode = entry.DiscountReasonCode;
+            CashierReasonCode = null;
+            CashierMarkdown = null;
 
             // Only these price sources can carry a cashier markdown; level, sale and item prices
             // never set one.
@@ -105,7 +107,7 @@ namespace RMHExtension.Helpers
                     }
 
                     // Example: Price 10.00, EffectivePrice 8.50 gives a markdown of 1.50. Zero or
-                    // negative differences leave CashierMarkdown unchanged.
+                    // negative differences leave no markdown.
                     var markdown = entry.Price - entry.EffectivePrice;
 
                     if (markdown > 0)

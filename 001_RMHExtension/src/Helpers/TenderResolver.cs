@@ -124,8 +124,11 @@ namespace RMHExtension.Helpers
                 if (!ConfigurationHelper.Instance.HasGiftCardTenderCode)
                     return false;
 
-                Resolve();
-                return _giftCardTenderExists;
+                lock (_sync)
+                {
+                    Resolve();
+                    return _giftCardTenderExists;
+                }
             }
         }
 
@@ -137,8 +140,11 @@ namespace RMHExtension.Helpers
                 if (!ConfigurationHelper.Instance.HasLoyaltyTenderCode)
                     return false;
 
-                Resolve();
-                return _loyaltyTenderExists;
+                lock (_sync)
+                {
+                    Resolve();
+                    return _loyaltyTenderExists;
+                }
             }
         }
 

@@ -697,6 +697,7 @@ return isApproved;
             }
             catch (Exception ex)
             {
+                isApproved = false;
                 ReportLogHelper.Logger.LogErrorEx(ex, "**** TransactionCompleteHelper - RefundbLoyalGiftCardTender FAILURE ****");
                 MessageBox.Show("RefundbLoyalGiftCardTender - Ex: " + ex.Message, "lorlaVel RMH POS Connector");
             }

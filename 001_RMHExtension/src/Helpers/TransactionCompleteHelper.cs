@@ -126,41 +126,44 @@ namespace RMHExtension.Helpers
             {
                 this._services = new LoyaltyEngineServices();
                 var listTenders = new List<ITenderEntry>(transaction.TenderEntryCollection);
-                // Only the first loyalty tender line is redeemed. A zero or negative amount
-                // redeems nothing and leaves the result true.
-                var loyaltyCard = listTenders.Find(t => TenderResolver.IsLoyaltyTender(t.Tender.Code));
-                if (loyaltyCard != null && loyaltyCard.Amount > 0)
+                // Each loyalty tender line is redeemed. A zero or negative amount redeems nothing
+                // and leaves the result true.
+                foreach (var loyaltyCard in listTenders.FindAll(t => TenderResolver.IsLoyaltyTender(t.Tender.Code)))
                 {
-                    var localCustomer = ResolveTransactionCustomer(transaction, customer);
-
-                    if (localCustomer != null && localCustomer != null && localCustomer.Uid != Guid.Empty)
+                    alreadyApproved = false;
+                    if (loyaltyCard != null && loyaltyCard.Amount > 0)
                     {
-                        _paymentEngine = new PaymentEngineConnector(_configurationHelper.LOGIN_DOMAIN, _configurationHelper.ACCESS_KEY, string.Empty, string.Empty);
-                        string response = _paymentEngine.CardRedeem(string.Empty, TenderResolver.CodeToSend(loyaltyCard.Tender?.Code), transactionNumber.ToString(), loyaltyCard.Amount, localCustomer.Uid, retryOnError: true);
-                        // Set before the save on purpose. If TenderEntry_Save throws after lorlaVel
-                        // has approved the redeem, the catch below sees this flag and leaves the
-                        // result true, so a charged redeem is never reported to the cashier as a
-                        // failure.
-                        alreadyApproved = !string.IsNullOrEmpty(response);
-                        loyaltyCard.TransitNumber = response;
+                        var localCustomer = ResolveTransactionCustomer(transaction, customer);
 
-                        // The tender is saved even when the response is empty. TransitNumber is
-                        // then stored as the empty response, and the line carries no approval
-                        // reference.
-                        transaction.TenderEntry_Save(loyaltyCard);
+                        if (localCustomer != null && localCustomer != null && localCustomer.Uid != Guid.Empty)
+                        {
+                            _paymentEngine = new PaymentEngineConnector(_configurationHelper.LOGIN_DOMAIN, _configurationHelper.ACCESS_KEY, string.Empty, string.Empty);
+                            string response = _paymentEngine.CardRedeem(string.Empty, TenderResolver.CodeToSend(loyaltyCard.Tender?.Code), transactionNumber.ToString(), loyaltyCard.Amount, localCustomer.Uid, retryOnError: true);
+                            // Set before the save on purpose. If TenderEntry_Save throws after lorlaVel
+                            // has approved the redeem, the catch below sees this flag and leaves the
+                            // result true, so a charged redeem is never reported to the cashier as a
+                            // failure.
+                            alreadyApproved = !string.IsNullOrEmpty(response);
+                            loyaltyCard.TransitNumber = response;
 
-                        if (string.IsNullOrEmpty(response))
+                            // The tender is saved even when the response is empty. TransitNumber is
+                            // then stored as the empty response, and the line carries no approval
+                            // reference.
+                            transaction.TenderEntry_Save(loyaltyCard);
+
+                            if (string.IsNullOrEmpty(response))
+                            {
+                                result = false;
+                                LastRedeemFailure = _paymentEngine.LastFailure;
+                            }
+                        }
+                        else
                         {
                             result = false;
-                            LastRedeemFailure = _paymentEngine.LastFailure;
-                        }
-                    }
-                    else
-                    {
-                        result = false;
-                        LastRedeemFailure = "Unable to identify the loyalty customer for this transaction.";
-                        ReportLogHelper.Logger.LogError($"**** TransactionCompleteHelper - CustomerLoyaltyCardRedeem FAILURE: no lorlaVel customer for transaction {transactionNumber}, tender '{loyaltyCard.Tender?.Code}' {loyaltyCard.Amount:C} not redeemed.  Reference='{transaction.Transaction_ReferenceNumber}', RMH customer email='{transaction.Customer?.EmailAddress}'");
+                            LastRedeemFailure = "Unable to identify the loyalty customer for this transaction.";
+                            ReportLogHelper.Logger.LogError($"**** TransactionCompleteHelper - CustomerLoyaltyCardRedeem FAILURE: no lorlaVel customer for transaction {transactionNumber}, tender '{loyaltyCard.Tender?.Code}' {loyaltyCard.Amount:C} not redeemed.  Reference='{transaction.Transaction_ReferenceNumber}', RMH customer email='{transaction.Customer?.EmailAddress}'");
 
+                        }
                     }
                 }
             }
@@ -196,6 +199,7 @@ namespace RMHExtension.Helpers
             {
                 return localCustomer;
             }
+            localCustomer = null;
 
             if (this._services == null)
             {
@@ -212,6 +216,7 @@ namespace RMHExtension.Helpers
             // Fall back to the RMH customer attached to the transaction.
             if (localCustomer == null && transaction.Customer != null && !string.IsNullOrEmpty(transaction.Customer.EmailAddress))
             {
+                searchCustomer.LoyaltyCardNumber = null;
                 searchCustomer.EmailAddress = transaction.Customer.EmailAddress;
                 localCustomer = AsyncHelper.RunSync(() => this._services.ResolveCustomer(searchCustomer));
             }

@@ -59,7 +59,7 @@ namespace RMHExtension.Provider
             }
             catch (Exception ex)
             {
-               
+                ReportLogHelper.Logger.LogErrorEx(ex, "**** LoyaltyEngineServices FAILURE: the loyalty service client was not created ****");
             }
             
         }
@@ -785,10 +785,10 @@ namespace RMHExtension.Provider
                         ErrorDescription = "A lorlaVel error occurred. Please restart your RMH POS and try again.",
                         ErrorApi = "CommitAsync"
                     };
-                    ReportLogHelper.Logger.LogError(string.Format("****  FAILURE: CommitAsync Exception Error={0}", ex.Message));
-                    if (ex.InnerException != null)
-                        ReportLogHelper.Logger.LogError(string.Format("**** FAILURE: CommitAsync InnerException Exception Error={0}", ex.InnerException.Message));
                 }
+                ReportLogHelper.Logger.LogError(string.Format("****  FAILURE: CommitAsync Exception Error={0}", ex.Message));
+                if (ex.InnerException != null)
+                    ReportLogHelper.Logger.LogError(string.Format("**** FAILURE: CommitAsync InnerException Exception Error={0}", ex.InnerException.Message));
             }
             catch (Exception ex)
             {

@@ -284,11 +284,11 @@ namespace RMHExtension.Provider
                 if (ex != null && !string.IsNullOrEmpty(ex.Code) && ex.Code == "ServiceRedirect")
                 {
                     ServiceURLHelper.IsbLoyalServiceUrlDown = true;
-                    ReportLogHelper.Logger.LogError($"**** PaymentEngine  FAILURE: CardAuthorize Exception Error={ex.Message}");
-                    if (ex.InnerException != null)
-                    {
-                        ReportLogHelper.Logger.LogError($"**** PaymentEngine FAILURE: CardAuthorize InnerException Exception Error={ex.InnerException.Message}");
-                    }
+                }
+                ReportLogHelper.Logger.LogError($"**** PaymentEngine  FAILURE: CardAuthorize Exception Error={ex.Message}");
+                if (ex.InnerException != null)
+                {
+                    ReportLogHelper.Logger.LogError($"**** PaymentEngine FAILURE: CardAuthorize InnerException Exception Error={ex.InnerException.Message}");
                 }
             }
             catch (Exception ex)
@@ -349,11 +349,11 @@ namespace RMHExtension.Provider
                 if (ex != null && !string.IsNullOrEmpty(ex.Code) && ex.Code == "ServiceRedirect")
                 {
                     ServiceURLHelper.IsbLoyalServiceUrlDown = true;
-                    ReportLogHelper.Logger.LogError($"**** PaymentEngine  FAILURE: CardRefund Exception Error={ex.Message}");
-                    if (ex.InnerException != null)
-                    {
-                        ReportLogHelper.Logger.LogError($"**** PaymentEngine FAILURE: CardRefund InnerException Exception Error={ex.InnerException.Message}");
-                    }
+                }
+                ReportLogHelper.Logger.LogError($"**** PaymentEngine  FAILURE: CardRefund Exception Error={ex.Message}");
+                if (ex.InnerException != null)
+                {
+                    ReportLogHelper.Logger.LogError($"**** PaymentEngine FAILURE: CardRefund InnerException Exception Error={ex.InnerException.Message}");
                 }
             }
             catch (Exception ex)
@@ -401,11 +401,11 @@ namespace RMHExtension.Provider
                 if (ex != null && !string.IsNullOrEmpty(ex.Code) && ex.Code == "ServiceRedirect")
                 {
                     ServiceURLHelper.IsbLoyalServiceUrlDown = true;
-                    ReportLogHelper.Logger.LogError($"**** PaymentEngine  FAILURE: CardReleaseAuth Exception Error={ex.Message}");
-                    if (ex.InnerException != null)
-                    {
-                        ReportLogHelper.Logger.LogError($"**** PaymentEngine FAILURE: CardReleaseAuth InnerException Exception Error={ex.InnerException.Message}");
-                    }
+                }
+                ReportLogHelper.Logger.LogError($"**** PaymentEngine  FAILURE: CardReleaseAuth Exception Error={ex.Message}");
+                if (ex.InnerException != null)
+                {
+                    ReportLogHelper.Logger.LogError($"**** PaymentEngine FAILURE: CardReleaseAuth InnerException Exception Error={ex.InnerException.Message}");
                 }
             }
             catch (Exception ex)
@@ -466,11 +466,11 @@ namespace RMHExtension.Provider
                 if (ex != null && !string.IsNullOrEmpty(ex.Code) && ex.Code == "ServiceRedirect")
                 {
                     ServiceURLHelper.IsbLoyalServiceUrlDown = true;
-                    ReportLogHelper.Logger.LogError($"**** PaymentEngine  FAILURE: CardCapture Exception Error={ex.Message}");
-                    if (ex.InnerException != null)
-                    {
-                        ReportLogHelper.Logger.LogError($"**** PaymentEngine FAILURE: CardCapture InnerException Exception Error={ex.InnerException.Message}");
-                    }
+                }
+                ReportLogHelper.Logger.LogError($"**** PaymentEngine  FAILURE: CardCapture Exception Error={ex.Message}");
+                if (ex.InnerException != null)
+                {
+                    ReportLogHelper.Logger.LogError($"**** PaymentEngine FAILURE: CardCapture InnerException Exception Error={ex.InnerException.Message}");
                 }
             }
             catch (Exception ex)
@@ -542,11 +542,11 @@ namespace RMHExtension.Provider
                 if (ex != null && !string.IsNullOrEmpty(ex.Code) && ex.Code == "ServiceRedirect")
                 {
                     ServiceURLHelper.IsbLoyalServiceUrlDown = true;
-                    ReportLogHelper.Logger.LogError($"**** PaymentEngine  FAILURE: CardRedeem Exception Error={ex.Message}");
-                    if (ex.InnerException != null)
-                    {
-                        ReportLogHelper.Logger.LogError($"**** PaymentEngine FAILURE: CardRedeem InnerException Exception Error={ex.InnerException.Message}");
-                    }
+                }
+                ReportLogHelper.Logger.LogError($"**** PaymentEngine  FAILURE: CardRedeem Exception Error={ex.Message}");
+                if (ex.InnerException != null)
+                {
+                    ReportLogHelper.Logger.LogError($"**** PaymentEngine FAILURE: CardRedeem InnerException Exception Error={ex.InnerException.Message}");
                 }
             }
             catch (Exception ex)
@@ -619,11 +619,11 @@ namespace RMHExtension.Provider
                 if (ex != null && !string.IsNullOrEmpty(ex.Code) && ex.Code == "ServiceRedirect")
                 {
                     ServiceURLHelper.IsbLoyalServiceUrlDown = true;
-                    ReportLogHelper.Logger.LogError($"**** PaymentEngine  FAILURE: CardCredit Exception Error={ex.Message}");
-                    if (ex.InnerException != null)
-                    {
-                        ReportLogHelper.Logger.LogError($"**** PaymentEngine FAILURE: CardCredit InnerException Exception Error={ex.InnerException.Message}");
-                    }
+                }
+                ReportLogHelper.Logger.LogError($"**** PaymentEngine  FAILURE: CardCredit Exception Error={ex.Message}");
+                if (ex.InnerException != null)
+                {
+                    ReportLogHelper.Logger.LogError($"**** PaymentEngine FAILURE: CardCredit InnerException Exception Error={ex.InnerException.Message}");
                 }
             }
             catch (Exception ex)
