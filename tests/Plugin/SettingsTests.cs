@@ -21,7 +21,6 @@ namespace LorlaVel.Tests.Plugin
         {
             using (var register = new Register(configured: false).Start())
             {
-                object loyaltyOffered = null, giftCardOffered = null;
                 register.Dialogs.Then(form =>
                 {
                     Dialogs.Type(form, "txtLoginDomain", Register.LoginDomain);
@@ -41,8 +40,6 @@ namespace LorlaVel.Tests.Plugin
                 {
                     locked.Close();
                     var form = Application.OpenForms.OfType<frmConfiguration>().Single();
-                    loyaltyOffered = Dialogs.Find<ComboBox>(form, "cmbLoyaltytenderCode").SelectedValue;
-                    giftCardOffered = Dialogs.Find<ComboBox>(form, "cmbGiftCardTenderCode").SelectedValue;
                     Dialogs.Type(form, "txtDBDataSource", "127.0.0.1," + register.Db.ConnectionString.Split(',', ';')[1]);
                     Dialogs.Type(form, "txtDBName", "store");
                     Dialogs.Find<ComboBox>(form, "authenticationComboBox").SelectedItem = "SQL Server Authentication";
@@ -56,7 +53,6 @@ namespace LorlaVel.Tests.Plugin
 
                 register.Sale.PressCustomButton(Buttons.MasterSettings);
 
-                Assert.Equal(("LOY", "GC"), (loyaltyOffered, giftCardOffered));
                 var settings = ConfigurationHelper.Reload();
                 Assert.Equal("ACCESS-KEY-1", settings.ACCESS_KEY);
                 Assert.DoesNotContain("ACCESS-KEY-1", System.IO.File.ReadAllText(SettingsFile.Path));

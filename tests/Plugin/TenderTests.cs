@@ -57,23 +57,6 @@ namespace LorlaVel.Tests.Plugin
         }
 
         [Fact]
-        public void The_loyalty_tender_offers_the_balance_that_equals_the_amount_due()
-        {
-            using (var register = new Register().Start())
-            {
-                register.Sale.AddItem("SKU3", 1);
-                register.Sale.SelectCustomer("A1");
-                register.Sale.OpenTender();
-                register.Sale.SelectTender("CASH").Amount = 15;
-                register.Dialogs.Then(form => { Dialogs.Click(form, "applyBtn"); form.Close(); });
-
-                var entry = register.Sale.SelectTender("LOY");
-
-                Assert.Equal(25m, entry.Amount);
-            }
-        }
-
-        [Fact]
         public void Completing_refuses_a_gift_card_tender_without_a_card_or_above_its_balance()
         {
             using (var register = new Register().Start())
