@@ -34,15 +34,13 @@ namespace LorlaVel.Tests.Support
         private void Answer()
         {
             // Only the newest window takes input: one still loading under a dialog waits for it.
-            foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Visible).Reverse().Take(1).ToList())
-            {
-                if (!_seen.Add(form))
-                    continue;
-                Seen.Add(form.GetType().Name + ": " + string.Join(" | ", Controls(form).OfType<Label>().Where(l => l.Visible && l.Text.Length > 0).Select(l => l.Text)));
-                var answer = _answers.Count > 0 ? _answers.Dequeue() : (f => f.Close());
-                try { answer(form); }
-                catch (Exception e) { Seen.Add("answer failed: " + e.Message); form.Close(); }
-            }
+            var form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible);
+            if (form == null || !_seen.Add(form))
+                return;
+            Seen.Add(form.GetType().Name + ": " + string.Join(" | ", Controls(form).OfType<Label>().Where(l => l.Visible && l.Text.Length > 0).Select(l => l.Text)));
+            var answer = _answers.Count > 0 ? _answers.Dequeue() : (f => f.Close());
+            try { answer(form); }
+            catch (Exception e) { Seen.Add("answer failed: " + e.Message); form.Close(); }
         }
 
         public static IEnumerable<Control> Controls(Control parent)
