@@ -1663,6 +1663,7 @@ namespace RMHExtension
 
 										if (transactionCustomer == null && _transaction.Customer != null && !string.IsNullOrEmpty(_transaction.Customer.EmailAddress))
 										{
+											searchCustomer.LoyaltyCardNumber = null;
 											searchCustomer.EmailAddress = _transaction.Customer.EmailAddress;
 											transactionCustomer = AsyncHelper.RunSync(() => _services.ResolveCustomer(searchCustomer));
 										}
@@ -2159,6 +2160,7 @@ namespace RMHExtension
 
 							if (transactionCustomer == null && _transaction.Customer != null && !string.IsNullOrEmpty(_transaction.Customer.EmailAddress))
 							{
+								searchCustomer.LoyaltyCardNumber = null;
 								searchCustomer.EmailAddress = _transaction.Customer.EmailAddress;
 								transactionCustomer = AsyncHelper.RunSync(() => _services.ResolveCustomer(searchCustomer));
 							}

@@ -890,7 +890,7 @@ namespace RMHExtension
 				string text = ((authenticationComboBox.SelectedItem.ToString() == "Windows Authentication") ? $"Data Source={txtDBDataSource.Text};Initial Catalog={txtDBName.Text};Integrated Security=True;" : string.Format(_connectionStr, txtDBDataSource.Text, txtDBName.Text, txtUserId.Text, txtPassword.Text));
 				// The store id comes from the first tender entry of the current transaction. With
 				// no registered ITransaction or no tender entry this throws. The catch below logs
-				// it, and the file save above still stands.
+				// it and tells the user, and the file save above still stands.
 				List<ITenderEntry> list = new List<ITenderEntry>(_transaction.TenderEntryCollection);
 				object obj = list[0].StoreID.ToString();
 				if (GetStoreConfig((string)obj))
@@ -937,6 +937,7 @@ namespace RMHExtension
 			catch (Exception ex)
 			{
 				ReportLogHelper.Logger.LogErrorEx(ex, "**** frmConfiguration SaveConfiguration FAILURE ***");
+				MessageBox.Show("The settings could not be saved to the store database: " + ex.Message);
 			}
 			return result;
 		}

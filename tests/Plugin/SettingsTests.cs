@@ -48,7 +48,8 @@ namespace LorlaVel.Tests.Plugin
                     Dialogs.Find<ComboBox>(form, "cmbLoyaltytenderCode").SelectedValue = "LOY";
                     Dialogs.Find<ComboBox>(form, "cmbGiftCardTenderCode").SelectedValue = "GC";
                     Dialogs.Click(form, "enableDisableBtn");
-                    Dialogs.Click(form, "btnAddConfiguration");
+                    // From the form's own message loop, so the message Save shows is answered too.
+                    form.BeginInvoke(new Action(() => Dialogs.Click(form, "btnAddConfiguration")));
                 });
 
                 register.Sale.PressCustomButton(Buttons.MasterSettings);
@@ -61,6 +62,9 @@ namespace LorlaVel.Tests.Plugin
                 Assert.True(settings.IS_Test_LorlaVel_Connection);
                 Assert.True(settings.IS_Test_Database_Connection);
                 Assert.Equal("lorlaVel Loyalty", register.Db.Scalar("SELECT Description FROM Tender WHERE Code = 'LOY'"));
+                // Lock's message, and Save's: no sale is on the tender screen, so there is no store
+                // id for the database's row.
+                Assert.Equal(2, register.Dialogs.Seen.Count(s => s.StartsWith("MessageBoxForm")));
             }
         }
 

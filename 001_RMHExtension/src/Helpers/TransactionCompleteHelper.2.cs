@@ -135,11 +135,10 @@ bool isApproved = true;
 try
 {
     _services = new Provider.LoyaltyEngineServices();
-    // Only the first loyalty tender found is redeemed.
+    // Each loyalty tender found is redeemed.
     var tenderEntryCollection = new List<ITenderEntry>(transaction.TenderEntryCollection);
 
-    ITenderEntry tender = tenderEntryCollection.Find(t => TenderResolver.IsLoyaltyTender(t.Tender.Code));
-
+    foreach (ITenderEntry tender in tenderEntryCollection.FindAll(t => TenderResolver.IsLoyaltyTender(t.Tender.Code)))
     if (tender != null && tender.Amount > decimal.Zero)
     {
         Customer transactionCustomer = ResolveTransactionCustomer(transaction, customer);
@@ -196,6 +195,7 @@ return isApproved;
             {
                 return resolved;
             }
+            resolved = null;
 
             if (_services == null)
             {
@@ -215,10 +215,11 @@ return isApproved;
                 resolved = AsyncHelper.RunSync(() => _services.ResolveCustomer(searchCustomer));
             }
 
-            // Runs only when the card lookup found nothing or was skipped. searchCustomer still
-            // holds any card number set above, so both fields go into this search.
+            // Runs only when the card lookup found nothing or was skipped. The card number is
+            // cleared so this search uses email alone.
             if (resolved == null && transaction.Customer != null && !string.IsNullOrEmpty(transaction.Customer.EmailAddress))
             {
+                searchCustomer.LoyaltyCardNumber = null;
                 searchCustomer.EmailAddress = transaction.Customer.EmailAddress;
                 resolved = AsyncHelper.RunSync(() => _services.ResolveCustomer(searchCustomer));
             }
