@@ -25,10 +25,10 @@ namespace LorlaVel.ConnectorWatchdog
     /// </summary>
     internal sealed class WatchdogService : ServiceBase
     {
-        public const string EventLogSource = "LorlaVel.ConnectorWatchdog";
+        public const string EventLogSource = ConnectorStateContract.DefaultWatchdogServiceName;
 
         /// <summary>The only connector service that records whether a stop was requested.</summary>
-        private const string ConnectorServiceName = "LorlaVel.RMHStoreConnector";
+        private const string ConnectorServiceName = ConnectorStateContract.DefaultConnectorServiceName;
 
         /// <summary>
         /// These IDs are also the keys WriteEventLogThrottled throttles by, so messages sharing an
@@ -716,9 +716,10 @@ namespace LorlaVel.ConnectorWatchdog
 
                 // Delayed automatic start, only where the service is set to automatic start and
                 // not already delayed.
-                bool hasOperatorStopHistory = false;
+                bool isUndelayedAutomaticStart = false;
                 // A missing key leaves the start type as it is.
-                using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Services\" + ServiceName)) {
+                using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Services\" + ServiceName))
+                {
                     if (key != null)
                     {
                         object rawStart = key.GetValue("Start");
@@ -726,12 +727,13 @@ namespace LorlaVel.ConnectorWatchdog
                         // Start 2 is ServiceStartMode.Automatic, and DelayedAutostart 1 means
                         // already delayed. Registry DWORD values come back as int, so a missing
                         // value or any other type leaves this false.
-                        hasOperatorStopHistory = rawStart is int && (int)rawStart == (int)ServiceStartMode.Automatic
+                        isUndelayedAutomaticStart = rawStart is int && (int)rawStart == (int)ServiceStartMode.Automatic
                             && !(rawDelayed is int && (int)rawDelayed == 1);
                     }
                 }
 
-                if (hasOperatorStopHistory) {
+                if (isUndelayedAutomaticStart)
+                {
                     // Only the start type is changed.
                     RunSc("config \"" + ServiceName + "\" start= delayed-auto");
                 }

@@ -1,5 +1,6 @@
 using System;
 using System.Configuration;
+using LorlaVel.StoreConnector.Shared;
 
 namespace LorlaVel.ConnectorWatchdog
 {
@@ -12,9 +13,8 @@ namespace LorlaVel.ConnectorWatchdog
         /// <summary>The service whose health this watchdog is for.</summary>
         public static string ConnectorServiceName
         {
-            // Must stay equal to WatchdogService.ConnectorServiceName. Any other service is
-            // reported when stopped but never restarted.
-            get { return GetString("ConnectorServiceName", "LorlaVel.RMHStoreConnector"); }
+            // Any other service than the default is reported when stopped but never restarted.
+            get { return GetString("ConnectorServiceName", ConnectorStateContract.DefaultConnectorServiceName); }
         }
 
         /// <summary>Executable name used only if Stop does not terminate the connector process.</summary>
