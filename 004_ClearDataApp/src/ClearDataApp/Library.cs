@@ -1,10 +1,5 @@
 using System;
-using System.Data.SqlClient;
 using System.IO;
-using System.Configuration.Install;
-using System.ServiceProcess;
-using System.Security.Cryptography;
-
 
 namespace ClearDataApp
 {

@@ -1,6 +1,5 @@
-using ClearDataApp;
 using RemoveAppLocalFile;
-using System.Data.SqlClient;
+
 namespace ClearDataApp
 {
     static class Program
@@ -10,9 +9,5 @@ namespace ClearDataApp
             DeleteCustomButtons objDeleteCustomButtons = new DeleteCustomButtons();
             objDeleteCustomButtons.DeleteCustomButtonsCommand();
         }
-
-
-
-
     }
 }

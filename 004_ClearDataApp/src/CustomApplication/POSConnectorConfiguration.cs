@@ -20,7 +20,7 @@ namespace CustomApplication
             {
                 var xmlDocument = new XmlDocument();
 
-                var path = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "lorlaVel\\Settings\\POSConnectorSettings-V-3.5.1.xml");
+                var path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "lorlaVel\\Settings\\POSConnectorSettings-V-3.5.1.xml");
                 xmlDocument.Load(path);
                 XmlElement root = xmlDocument.DocumentElement;
                 var connStr = root.SelectSingleNode("DATABASE_CONNECTION_STR").InnerText;
@@ -34,7 +34,6 @@ namespace CustomApplication
             catch (Exception ex)
             {
                 ClearDataApp.Library.WriteErrorLog(ex);
-                return;
             }
         }
     }
@@ -45,7 +44,7 @@ namespace CustomApplication
 
         public static string EncryptPlainTextToCipherText(string PlainText)
         {
-            byte[] MyEncryptedArray = UTF8Encoding.UTF8.GetBytes(PlainText);
+            byte[] MyPlainTextArray = UTF8Encoding.UTF8.GetBytes(PlainText);
 
             MD5CryptoServiceProvider MyMD5CryptoService = new MD5CryptoServiceProvider();
 
@@ -62,9 +61,9 @@ namespace CustomApplication
             MytripleDESCryptoService.Padding = PaddingMode.PKCS7;
 
 
-            var MyCrytpoTransform = MytripleDESCryptoService.CreateEncryptor();
+            var MyCryptoTransform = MytripleDESCryptoService.CreateEncryptor();
 
-            byte[] MyresultArray = MyCrytpoTransform.TransformFinalBlock(MyEncryptedArray, 0, MyEncryptedArray.Length);
+            byte[] MyresultArray = MyCryptoTransform.TransformFinalBlock(MyPlainTextArray, 0, MyPlainTextArray.Length);
 
             MytripleDESCryptoService.Clear();
 
@@ -90,9 +89,9 @@ namespace CustomApplication
             MytripleDESCryptoService.Padding = PaddingMode.PKCS7;
 
 
-            var MyCrytpoTransform = MytripleDESCryptoService.CreateDecryptor();
+            var MyCryptoTransform = MytripleDESCryptoService.CreateDecryptor();
 
-            byte[] MyresultArray = MyCrytpoTransform.TransformFinalBlock(MyDecryptArray, 0, MyDecryptArray.Length);
+            byte[] MyresultArray = MyCryptoTransform.TransformFinalBlock(MyDecryptArray, 0, MyDecryptArray.Length);
 
             MytripleDESCryptoService.Clear();
 

@@ -68,7 +68,7 @@ namespace RemoveAppLocalFile
                 DeleteCustomCommand("lorlaVel GiftCard Balance");
                 DeleteCustomCommand("lorlaVel Loyalty Balance");
                 DeleteCustomCommand("lorlaVel Master Settings");
-                }
+            }
             catch (Exception)
             {
 
