@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using System.IO;
-using System.Data.SqlClient;
 
 namespace ConfigSampleApp
 {
@@ -37,7 +36,7 @@ namespace ConfigSampleApp
                 
                 String PATH = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), @"lorlaVel\Settings\POSConnectorSettings-V-3.5.1.xml");
 
-                _xmlDoc.Load(PATH.ToString());
+                _xmlDoc.Load(PATH);
                 ENABLE_lorlaVel = _xmlDoc.DocumentElement.SelectSingleNode("EnablebLoyal").InnerText;
                 SNIPPET_URL = _xmlDoc.DocumentElement.SelectSingleNode("SNIPPET_URL").InnerText;
                 SNIPPETURL = _xmlDoc.DocumentElement.SelectSingleNode("SNIPPET_URL").InnerText;
@@ -55,14 +54,14 @@ namespace ConfigSampleApp
                 DOMAINURL = _xmlDoc.DocumentElement.SelectSingleNode("DomainUrl").InnerText;
                 GIFTCARDTENDERCODE = _xmlDoc.DocumentElement.SelectSingleNode("GiftCardTenderCode").InnerText;
                 GIFTCARDSKU = _xmlDoc.DocumentElement.SelectSingleNode("GiftCardSkus").InnerText;
-                IS_WINDOWS_AUTH =  _xmlDoc.DocumentElement.SelectSingleNode("IsWindowsAuthentication").InnerText == "true" ? true: false;
-                IS_Test_LorlaVel_Connection =  _xmlDoc.DocumentElement.SelectSingleNode("ISTestLorlaVelConnection").InnerText == "true" ? true: false;
-                IS_Test_Database_Connection = _xmlDoc.DocumentElement.SelectSingleNode("ISTestDatabaseConnection").InnerText == "true" ? true : false;
+                IS_WINDOWS_AUTH = _xmlDoc.DocumentElement.SelectSingleNode("IsWindowsAuthentication").InnerText == "true";
+                IS_Test_LorlaVel_Connection = _xmlDoc.DocumentElement.SelectSingleNode("ISTestLorlaVelConnection").InnerText == "true";
+                IS_Test_Database_Connection = _xmlDoc.DocumentElement.SelectSingleNode("ISTestDatabaseConnection").InnerText == "true";
             }
             catch (Exception)
             {
                 ENABLE_lorlaVel = "false";
-                    CONNECTOR_KEY = "YOUR_CONNECTOR_KEY";
+                CONNECTOR_KEY = "YOUR_CONNECTOR_KEY";
             }
         }
     }

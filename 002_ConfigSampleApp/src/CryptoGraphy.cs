@@ -10,7 +10,7 @@ namespace ConfigSampleApp
 
         public static string EncryptPlainTextToCipherText(string PlainText)
         {
-            byte[] MyEncryptedArray = UTF8Encoding.UTF8.GetBytes(PlainText);
+            byte[] MyPlainTextArray = UTF8Encoding.UTF8.GetBytes(PlainText);
             MD5CryptoServiceProvider MyMD5CryptoService = new MD5CryptoServiceProvider();
             byte[] MysecurityKeyArray = MyMD5CryptoService.ComputeHash(UTF8Encoding.UTF8.GetBytes(_securityKey));
             MyMD5CryptoService.Clear();
@@ -18,8 +18,8 @@ namespace ConfigSampleApp
             MyTripleDESCryptoService.Key = MysecurityKeyArray;
             MyTripleDESCryptoService.Mode = CipherMode.ECB;
             MyTripleDESCryptoService.Padding = PaddingMode.PKCS7;
-            var MyCrytpoTransform = MyTripleDESCryptoService.CreateEncryptor();
-            byte[] MyresultArray = MyCrytpoTransform.TransformFinalBlock(MyEncryptedArray, 0, MyEncryptedArray.Length);
+            var MyCryptoTransform = MyTripleDESCryptoService.CreateEncryptor();
+            byte[] MyresultArray = MyCryptoTransform.TransformFinalBlock(MyPlainTextArray, 0, MyPlainTextArray.Length);
             MyTripleDESCryptoService.Clear();
             return Convert.ToBase64String(MyresultArray, 0, MyresultArray.Length);
         }
@@ -33,8 +33,8 @@ namespace ConfigSampleApp
             MyTripleDESCryptoService.Key = MysecurityKeyArray;
             MyTripleDESCryptoService.Mode = CipherMode.ECB;
             MyTripleDESCryptoService.Padding = PaddingMode.PKCS7;
-            var MyCrytpoTransform = MyTripleDESCryptoService.CreateDecryptor();
-            byte[] MyresultArray = MyCrytpoTransform.TransformFinalBlock(MyDecryptArray, 0, MyDecryptArray.Length);
+            var MyCryptoTransform = MyTripleDESCryptoService.CreateDecryptor();
+            byte[] MyresultArray = MyCryptoTransform.TransformFinalBlock(MyDecryptArray, 0, MyDecryptArray.Length);
             MyTripleDESCryptoService.Clear();
             return UTF8Encoding.UTF8.GetString(MyresultArray);
         }
