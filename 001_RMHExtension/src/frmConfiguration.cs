@@ -267,7 +267,7 @@ namespace RMHExtension
 				cmbGiftCardTenderCode.DropDownStyle = ComboBoxStyle.DropDownList;
 			}
 			LoadGiftCardItems(_configurationHelper.GIFTCARDSKUS);
-			_isRMHDataAccessSettings = (string.IsNullOrEmpty(_configurationHelper.DATASOURCE) || string.IsNullOrEmpty(_configurationHelper.DBNAME) || string.IsNullOrEmpty(_configurationHelper.USERID) || string.IsNullOrEmpty(_configurationHelper.PASSWORD)) ? false : true;
+			_isRMHDataAccessSettings = !(string.IsNullOrEmpty(_configurationHelper.DATASOURCE) || string.IsNullOrEmpty(_configurationHelper.DBNAME) || string.IsNullOrEmpty(_configurationHelper.USERID) || string.IsNullOrEmpty(_configurationHelper.PASSWORD));
 			if (!string.IsNullOrEmpty(_configurationHelper.ENABLE_lorlaVel) && _configurationHelper.ENABLE_lorlaVel == "true")
 			{
 				enableDisableBtn.Text = "Disable lorlaVel";
@@ -292,26 +292,26 @@ namespace RMHExtension
 		{
 			try
 			{
-				List<string> list = new List<string>();
+				List<string> problems = new List<string>();
 
-			    string loyaltyCode = cmbLoyaltytenderCode.SelectedValue?.ToString();
-			    // The check is skipped while no tenders have loaded, for example when the service
-			    // never answered, so saving goes ahead without a prompt. Codes are compared
-			    // case-insensitively.
-			    if (!string.IsNullOrWhiteSpace(loyaltyCode) && _lorlaVelTenders.Count > 0 && !_lorlaVelTenders.Any((Tender t) => string.Equals(t.Code, loyaltyCode, StringComparison.OrdinalIgnoreCase)))
-			    {
-			        list.Add("Loyalty Tender Code '" + loyaltyCode + "' is not a tender lorlaVel knows about.");
-			    }
-			    string giftCardCode = cmbGiftCardTenderCode.SelectedValue?.ToString();
-			    if (!string.IsNullOrWhiteSpace(giftCardCode) && _lorlaVelTenders.Count > 0 && !_lorlaVelTenders.Any((Tender t) => string.Equals(t.Code, giftCardCode, StringComparison.OrdinalIgnoreCase)))
-			    {
-			        list.Add("Gift Card Tender Code '" + giftCardCode + "' is not a tender lorlaVel knows about.");
-			    }
-			    if (list.Count == 0)
-			    {
-			        return true;
-			    }
-			    return MessageBox.Show(string.Join(Environment.NewLine, list) + Environment.NewLine + Environment.NewLine + "Tendering with a code lorlaVel does not recognise will fail at the till." + Environment.NewLine + "Save anyway?", "lorlaVel - check tender codes", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.Yes;
+				string loyaltyCode = cmbLoyaltytenderCode.SelectedValue?.ToString();
+				// The check is skipped while no tenders have loaded, for example when the service
+				// never answered, so saving goes ahead without a prompt. Codes are compared
+				// case-insensitively.
+				if (!string.IsNullOrWhiteSpace(loyaltyCode) && _lorlaVelTenders.Count > 0 && !_lorlaVelTenders.Any((Tender t) => string.Equals(t.Code, loyaltyCode, StringComparison.OrdinalIgnoreCase)))
+				{
+					problems.Add("Loyalty Tender Code '" + loyaltyCode + "' is not a tender lorlaVel knows about.");
+				}
+				string giftCardCode = cmbGiftCardTenderCode.SelectedValue?.ToString();
+				if (!string.IsNullOrWhiteSpace(giftCardCode) && _lorlaVelTenders.Count > 0 && !_lorlaVelTenders.Any((Tender t) => string.Equals(t.Code, giftCardCode, StringComparison.OrdinalIgnoreCase)))
+				{
+					problems.Add("Gift Card Tender Code '" + giftCardCode + "' is not a tender lorlaVel knows about.");
+				}
+				if (problems.Count == 0)
+				{
+					return true;
+				}
+				return MessageBox.Show(string.Join(Environment.NewLine, problems) + Environment.NewLine + Environment.NewLine + "Tendering with a code lorlaVel does not recognise will fail at the till." + Environment.NewLine + "Save anyway?", "lorlaVel - check tender codes", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.Yes;
 			}
 			catch (Exception ex)
 			{
@@ -405,13 +405,13 @@ namespace RMHExtension
 				// The extension runs inside the host process, so this is the host's executable.
 				// For example, "C:\App\RetailHero.POS.App.exe" becomes
 				// "C:\App\RetailHero.POS.App.exe.config".
-				string text = Path.ChangeExtension(Application.ExecutablePath, ".exe.config");
-				if (!File.Exists(text))
+				string configPath = Path.ChangeExtension(Application.ExecutablePath, ".exe.config");
+				if (!File.Exists(configPath))
 				{
-					MessageBox.Show("Could not find RMH config file at:\n" + text, "File Not Found", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+					MessageBox.Show("Could not find RMH config file at:\n" + configPath, "File Not Found", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					return;
 				}
-				UpdateRMHConfig(text);
+				UpdateRMHConfig(configPath);
 				MessageBox.Show("RMH config updated successfully.", "Success", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 			}
 			catch (Exception ex)
@@ -423,21 +423,21 @@ namespace RMHExtension
 
 		private void UpdateRMHConfig(string configPath)
 		{
-			string text = Path.Combine(Path.GetDirectoryName(configPath), "Extensions\\lorlaVel\\Newtonsoft.Json.dll");
-			string text2 = "13.0.0.0";
-			if (File.Exists(text))
+			string newtonsoftJsonPath = Path.Combine(Path.GetDirectoryName(configPath), "Extensions\\lorlaVel\\Newtonsoft.Json.dll");
+			string newtonsoftJsonVersion = "13.0.0.0";
+			if (File.Exists(newtonsoftJsonPath))
 			{
 				try
 				{
-					text2 = AssemblyName.GetAssemblyName(text).Version.ToString();
+					newtonsoftJsonVersion = AssemblyName.GetAssemblyName(newtonsoftJsonPath).Version.ToString();
 				}
 				catch
 				{
 				}
 			}
-			(string Name, string Token, string OldVersion, string NewVersion, string CodeBase)[] array = new(string, string, string, string, string)[10]
+			(string Name, string Token, string OldVersion, string NewVersion, string CodeBase)[] bindingRedirects = new(string, string, string, string, string)[10]
 			{
-				("Newtonsoft.Json", "30ad4fe6b2a6aeed", "0.0.0.0-" + text2, text2, "Extensions/lorlaVel/Newtonsoft.Json.dll"),
+				("Newtonsoft.Json", "30ad4fe6b2a6aeed", "0.0.0.0-" + newtonsoftJsonVersion, newtonsoftJsonVersion, "Extensions/lorlaVel/Newtonsoft.Json.dll"),
 				("System.Net.Http.Formatting", "31bf3856ad364e35", "0.0.0.0-6.0.0.0", "6.0.0.0", null),
 				("System.ComponentModel.Annotations", "b03f5f7f11d50a3a", "0.0.0.0-4.2.1.0", "4.2.1.0", null),
 				("System.Runtime.CompilerServices.Unsafe", "b03f5f7f11d50a3a", "0.0.0.0-6.0.0.0", "6.0.0.0", null),
@@ -454,71 +454,71 @@ namespace RMHExtension
 			// The assemblyBinding elements live in the asm.v1 namespace, and an unprefixed XPath
 			// would not match them.
 			xmlNamespaceManager.AddNamespace("asm", "urn:schemas-microsoft-com:asm.v1");
-			XmlNode xmlNode = xmlDocument.SelectSingleNode("configuration/runtime");
-			if (xmlNode == null)
+			XmlNode runtime = xmlDocument.SelectSingleNode("configuration/runtime");
+			if (runtime == null)
 			{
-				xmlNode = xmlDocument.CreateElement("runtime");
-				xmlDocument.DocumentElement.AppendChild(xmlNode);
+				runtime = xmlDocument.CreateElement("runtime");
+				xmlDocument.DocumentElement.AppendChild(runtime);
 			}
-			XmlNode xmlNode2 = xmlNode.SelectSingleNode("asm:assemblyBinding", xmlNamespaceManager);
-			if (xmlNode2 == null)
+			XmlNode assemblyBinding = runtime.SelectSingleNode("asm:assemblyBinding", xmlNamespaceManager);
+			if (assemblyBinding == null)
 			{
 				// The element is created in the asm.v1 namespace so that the lookups below and the
 				// runtime recognise it.
-				xmlNode2 = xmlDocument.CreateElement("assemblyBinding", "urn:schemas-microsoft-com:asm.v1");
-				xmlNode.AppendChild(xmlNode2);
+				assemblyBinding = xmlDocument.CreateElement("assemblyBinding", "urn:schemas-microsoft-com:asm.v1");
+				runtime.AppendChild(assemblyBinding);
 			}
-			foreach (var (text3, text4, text5, text6, text7) in array)
+			foreach (var (name, publicKeyToken, oldVersion, newVersion, codeBaseHref) in bindingRedirects)
 			{
-				XmlNode xmlNode3 = xmlNode2.SelectSingleNode("asm:dependentAssembly[asm:assemblyIdentity/@name='" + text3 + "']", xmlNamespaceManager);
-				if (xmlNode3 != null)
+				XmlNode existingDependentAssembly = assemblyBinding.SelectSingleNode("asm:dependentAssembly[asm:assemblyIdentity/@name='" + name + "']", xmlNamespaceManager);
+				if (existingDependentAssembly != null)
 				{
 					// An existing entry that has no bindingRedirect gets none added; only its
 					// codeBase is refreshed.
-					XmlElement xmlElement = (XmlElement)xmlNode3.SelectSingleNode("asm:bindingRedirect", xmlNamespaceManager);
-					if (xmlElement != null)
+					XmlElement bindingRedirect = (XmlElement)existingDependentAssembly.SelectSingleNode("asm:bindingRedirect", xmlNamespaceManager);
+					if (bindingRedirect != null)
 					{
-						xmlElement.SetAttribute("oldVersion", text5);
-						xmlElement.SetAttribute("newVersion", text6);
+						bindingRedirect.SetAttribute("oldVersion", oldVersion);
+						bindingRedirect.SetAttribute("newVersion", newVersion);
 					}
 					// Only the Newtonsoft.Json entry carries a codeBase, pointing the runtime at
 					// the copy under Extensions/lorlaVel.
-					if (text7 != null)
+					if (codeBaseHref != null)
 					{
-						XmlElement xmlElement2 = (XmlElement)xmlNode3.SelectSingleNode("asm:codeBase", xmlNamespaceManager);
-						if (xmlElement2 != null)
+						XmlElement codeBase = (XmlElement)existingDependentAssembly.SelectSingleNode("asm:codeBase", xmlNamespaceManager);
+						if (codeBase != null)
 						{
-							xmlElement2.SetAttribute("version", text6);
-							xmlElement2.SetAttribute("href", text7);
+							codeBase.SetAttribute("version", newVersion);
+							codeBase.SetAttribute("href", codeBaseHref);
 						}
 						else
 						{
-							XmlElement xmlElement3 = xmlDocument.CreateElement("codeBase", "urn:schemas-microsoft-com:asm.v1");
-							xmlElement3.SetAttribute("version", text6);
-							xmlElement3.SetAttribute("href", text7);
-							xmlNode3.AppendChild((XmlNode)xmlElement3);
+							XmlElement newCodeBase = xmlDocument.CreateElement("codeBase", "urn:schemas-microsoft-com:asm.v1");
+							newCodeBase.SetAttribute("version", newVersion);
+							newCodeBase.SetAttribute("href", codeBaseHref);
+							existingDependentAssembly.AppendChild(newCodeBase);
 						}
 					}
 					continue;
 				}
-				XmlElement xmlElement4 = xmlDocument.CreateElement("dependentAssembly", "urn:schemas-microsoft-com:asm.v1");
-				XmlElement xmlElement5 = xmlDocument.CreateElement("assemblyIdentity", "urn:schemas-microsoft-com:asm.v1");
-				xmlElement5.SetAttribute("name", text3);
-				xmlElement5.SetAttribute("publicKeyToken", text4);
-				xmlElement5.SetAttribute("culture", "neutral");
-				xmlElement4.AppendChild((XmlNode)xmlElement5);
-				XmlElement xmlElement6 = xmlDocument.CreateElement("bindingRedirect", "urn:schemas-microsoft-com:asm.v1");
-				xmlElement6.SetAttribute("oldVersion", text5);
-				xmlElement6.SetAttribute("newVersion", text6);
-				xmlElement4.AppendChild((XmlNode)xmlElement6);
-				if (text7 != null)
+				XmlElement dependentAssembly = xmlDocument.CreateElement("dependentAssembly", "urn:schemas-microsoft-com:asm.v1");
+				XmlElement assemblyIdentity = xmlDocument.CreateElement("assemblyIdentity", "urn:schemas-microsoft-com:asm.v1");
+				assemblyIdentity.SetAttribute("name", name);
+				assemblyIdentity.SetAttribute("publicKeyToken", publicKeyToken);
+				assemblyIdentity.SetAttribute("culture", "neutral");
+				dependentAssembly.AppendChild(assemblyIdentity);
+				XmlElement newBindingRedirect = xmlDocument.CreateElement("bindingRedirect", "urn:schemas-microsoft-com:asm.v1");
+				newBindingRedirect.SetAttribute("oldVersion", oldVersion);
+				newBindingRedirect.SetAttribute("newVersion", newVersion);
+				dependentAssembly.AppendChild(newBindingRedirect);
+				if (codeBaseHref != null)
 				{
-					XmlElement xmlElement7 = xmlDocument.CreateElement("codeBase", "urn:schemas-microsoft-com:asm.v1");
-					xmlElement7.SetAttribute("version", text6);
-					xmlElement7.SetAttribute("href", text7);
-					xmlElement4.AppendChild((XmlNode)xmlElement7);
+					XmlElement newCodeBase = xmlDocument.CreateElement("codeBase", "urn:schemas-microsoft-com:asm.v1");
+					newCodeBase.SetAttribute("version", newVersion);
+					newCodeBase.SetAttribute("href", codeBaseHref);
+					dependentAssembly.AppendChild(newCodeBase);
 				}
-				xmlNode2.AppendChild((XmlNode)xmlElement4);
+				assemblyBinding.AppendChild(dependentAssembly);
 			}
 			xmlDocument.Save(configPath);
 		}
@@ -568,10 +568,10 @@ namespace RMHExtension
 		{
 			// Prefers the outer message and falls back to the inner one. Nothing is shown when
 			// both are empty.
-			string text = ((!string.IsNullOrEmpty(ex.Message)) ? ex.Message : ((ex.InnerException != null) ? ex.InnerException.Message : string.Empty));
-			if (!string.IsNullOrEmpty(text))
+			string message = ((!string.IsNullOrEmpty(ex.Message)) ? ex.Message : ((ex.InnerException != null) ? ex.InnerException.Message : string.Empty));
+			if (!string.IsNullOrEmpty(message))
 			{
-				MessageBox.Show(text);
+				MessageBox.Show(message);
 			}
 		}
 
@@ -585,34 +585,34 @@ namespace RMHExtension
 				{
 					Directory.CreateDirectory(folderName);
 				}
-				StringWriter w = new StringWriter();
-				XmlTextWriter obj = new XmlTextWriter(w)
+				StringWriter stringWriter = new StringWriter();
+				XmlTextWriter xmlWriter = new XmlTextWriter(stringWriter)
 				{
 					Formatting = Formatting.Indented
 				};
-				obj.WriteStartDocument();
-				obj.WriteStartElement("LorlaVelConfiguration");
-				obj.WriteElementString("SNIPPET_URL", string.Empty);
-				obj.WriteElementString("LOGIN_DOMAIN", string.Empty);
-				obj.WriteElementString("ACCESS_KEY", string.Empty);
-				obj.WriteElementString("API_KEY", string.Empty);
-				obj.WriteElementString("DATABASE_CONNECTION_STR", string.Empty);
-				obj.WriteElementString("DATASOURCE", string.Empty);
-				obj.WriteElementString("DBNAME", string.Empty);
-				obj.WriteElementString("USERID", string.Empty);
-				obj.WriteElementString("PASSWORD", string.Empty);
-				obj.WriteElementString("LoyaltyTenderCode", string.Empty);
-				obj.WriteElementString("GiftCardTenderCode", string.Empty);
-				obj.WriteElementString("GiftCardSkus", string.Empty);
-				obj.WriteElementString("EnablebLoyal", "false");
-				obj.WriteElementString("DomainUrl", string.Empty);
-				obj.WriteElementString("IsWindowsAuthentication", "false");
-				obj.WriteElementString("ISTestLorlaVelConnection", "false");
-				obj.WriteElementString("ISTestDatabaseConnection", "false");
-				obj.WriteEndElement();
-				obj.WriteEndDocument();
+				xmlWriter.WriteStartDocument();
+				xmlWriter.WriteStartElement("LorlaVelConfiguration");
+				xmlWriter.WriteElementString("SNIPPET_URL", string.Empty);
+				xmlWriter.WriteElementString("LOGIN_DOMAIN", string.Empty);
+				xmlWriter.WriteElementString("ACCESS_KEY", string.Empty);
+				xmlWriter.WriteElementString("API_KEY", string.Empty);
+				xmlWriter.WriteElementString("DATABASE_CONNECTION_STR", string.Empty);
+				xmlWriter.WriteElementString("DATASOURCE", string.Empty);
+				xmlWriter.WriteElementString("DBNAME", string.Empty);
+				xmlWriter.WriteElementString("USERID", string.Empty);
+				xmlWriter.WriteElementString("PASSWORD", string.Empty);
+				xmlWriter.WriteElementString("LoyaltyTenderCode", string.Empty);
+				xmlWriter.WriteElementString("GiftCardTenderCode", string.Empty);
+				xmlWriter.WriteElementString("GiftCardSkus", string.Empty);
+				xmlWriter.WriteElementString("EnablebLoyal", "false");
+				xmlWriter.WriteElementString("DomainUrl", string.Empty);
+				xmlWriter.WriteElementString("IsWindowsAuthentication", "false");
+				xmlWriter.WriteElementString("ISTestLorlaVelConnection", "false");
+				xmlWriter.WriteElementString("ISTestDatabaseConnection", "false");
+				xmlWriter.WriteEndElement();
+				xmlWriter.WriteEndDocument();
 				XmlDocument xmlDocument = new XmlDocument();
-				xmlDocument.LoadXml(w.ToString());
+				xmlDocument.LoadXml(stringWriter.ToString());
 				// SaveConfigurationOnStore rebuilds this exact path to reopen the file, so change
 				// both together.
 				xmlDocument.Save($"{folderName}\\POSConnectorSettings-V-3.5.1.xml");
@@ -630,14 +630,13 @@ namespace RMHExtension
 			try
 			{
 				domainUrlErrorMsg.Text = string.Empty;
-				string text = string.Empty;
 				// RunSync blocks the UI thread until the call returns. A call with no arguments
 				// binds here rather than to the overload with the optional parameter.
-				text = AsyncHelper.RunSync<string>(() => GetAccessKey());
-				if (!string.IsNullOrEmpty(text))
+				string accessKey = AsyncHelper.RunSync<string>(() => GetAccessKey());
+				if (!string.IsNullOrEmpty(accessKey))
 				{
-					_lorlaVelAccessApiKey = text;
-					return text;
+					_lorlaVelAccessApiKey = accessKey;
+					return accessKey;
 				}
 			}
 			catch (Exception ex)
@@ -658,14 +657,11 @@ namespace RMHExtension
 				_serviceUrls = GetServiceURL(txtLoginDomain.Text);
 				if (_serviceUrls != null)
 				{
-					if (_serviceUrls != null)
-					{
-						KeyDispenser keyDispenser = new KeyDispenser(_httpClient, txtLoginDomain.Text, _serviceUrls.GridApiUrl);
-						lblAccessKeyError.Text = string.Empty;
-						// The connector key comes from the settings helper; the API key is the one
-						// typed in the form.
-						return await keyDispenser.GetAccessKeyAsync(_configurationHelper.CONNECTOR_KEY, txtApiKey.Text);
-					}
+					KeyDispenser keyDispenser = new KeyDispenser(_httpClient, txtLoginDomain.Text, _serviceUrls.GridApiUrl);
+					lblAccessKeyError.Text = string.Empty;
+					// The connector key comes from the settings helper; the API key is the one
+					// typed in the form.
+					return await keyDispenser.GetAccessKeyAsync(_configurationHelper.CONNECTOR_KEY, txtApiKey.Text);
 				}
 				else
 				{
@@ -682,13 +678,13 @@ namespace RMHExtension
 					ReportLogHelper.Logger.LogErrorEx(ex, "**** frmConfiguration GetAccessKey FAILURE ***");
 				}
 			}
-			catch (Exception ex2)
+			catch (Exception ex)
 			{
-				ReportLogHelper.Logger.LogErrorEx(ex2, "**** frmConfiguration GetAccessKey FAILURE ***");
-				if (ex2.InnerException != null)
+				ReportLogHelper.Logger.LogErrorEx(ex, "**** frmConfiguration GetAccessKey FAILURE ***");
+				if (ex.InnerException != null)
 				{
-					MessageBox.Show(ex2.InnerException.Message);
-					ReportLogHelper.Logger.LogError($"**** FAILURE: GetAccessKey InnerException Exception Error={ex2.InnerException.Message}");
+					MessageBox.Show(ex.InnerException.Message);
+					ReportLogHelper.Logger.LogError($"**** FAILURE: GetAccessKey InnerException Exception Error={ex.InnerException.Message}");
 				}
 			}
 			return string.Empty;
@@ -698,9 +694,8 @@ namespace RMHExtension
 		{
 			try
 			{
-                ServiceUrls res = new ServiceUrls();
-                return AsyncHelper.RunSync<ServiceUrls>(() => lorlaVelService.GetServiceUrlsAsync(_httpClient, loginDomain, domainUrltxt.Text));
-            }
+				return AsyncHelper.RunSync<ServiceUrls>(() => lorlaVelService.GetServiceUrlsAsync(_httpClient, loginDomain, domainUrltxt.Text));
+			}
 			catch (ApiException ex)
 			{
 				if (ex != null && !string.IsNullOrEmpty(ex.Code))
@@ -709,12 +704,12 @@ namespace RMHExtension
 					ReportLogHelper.Logger.LogErrorEx(ex, "**** frmConfiguration GetServiceURL FAILURE ***");
 				}
 			}
-			catch (Exception ex2)
+			catch (Exception ex)
 			{
-				ReportLogHelper.Logger.LogErrorEx(ex2, "**** frmConfiguration GetServiceURL FAILURE ***");
-				if (ex2.InnerException != null)
+				ReportLogHelper.Logger.LogErrorEx(ex, "**** frmConfiguration GetServiceURL FAILURE ***");
+				if (ex.InnerException != null)
 				{
-					MessageBox.Show(ex2.InnerException.Message);
+					MessageBox.Show(ex.InnerException.Message);
 				}
 			}
 			return null;
@@ -872,37 +867,36 @@ namespace RMHExtension
 					}
 				}
 			}
-			catch (Exception ex2)
+			catch (Exception ex)
 			{
-				MessageBox.Show(ex2.Message);
+				MessageBox.Show(ex.Message);
 			}
 			return result;
 		}
 
 		public bool SaveConfiguration()
 		{
-			bool result = false;
 			// The file is saved before the database. Its result is kept only if the database step
 			// throws; a completed database write sets result to true.
-			result = SaveConfigurationOnStore();
+			bool result = SaveConfigurationOnStore();
 			try
 			{
-				string text = ((authenticationComboBox.SelectedItem.ToString() == "Windows Authentication") ? $"Data Source={txtDBDataSource.Text};Initial Catalog={txtDBName.Text};Integrated Security=True;" : string.Format(_connectionStr, txtDBDataSource.Text, txtDBName.Text, txtUserId.Text, txtPassword.Text));
+				string connectionString = ((authenticationComboBox.SelectedItem.ToString() == "Windows Authentication") ? $"Data Source={txtDBDataSource.Text};Initial Catalog={txtDBName.Text};Integrated Security=True;" : string.Format(_connectionStr, txtDBDataSource.Text, txtDBName.Text, txtUserId.Text, txtPassword.Text));
 				// The store id comes from the first tender entry of the current transaction. With
 				// no registered ITransaction or no tender entry this throws. The catch below logs
 				// it and tells the user, and the file save above still stands.
-				List<ITenderEntry> list = new List<ITenderEntry>(_transaction.TenderEntryCollection);
-				object obj = list[0].StoreID.ToString();
-				if (GetStoreConfig((string)obj))
+				List<ITenderEntry> tenderEntries = new List<ITenderEntry>(_transaction.TenderEntryCollection);
+				string storeId = tenderEntries[0].StoreID.ToString();
+				if (GetStoreConfig(storeId))
 				{
 					string cmdText = "UPDATE lorlaVelConfiguration set LOGIN_DOMAIN=@LOGIN_DOMAIN, ACCESS_KEY=@ACCESS_KEY, API_KEY=@API_KEY, LOYALTYTENDERCODE=@LOYALTYTENDERCODE, GIFTCARDTENDERCODE=@GIFTCARDTENDERCODE, GIFTCARDSKU=@GIFTCARDSKU where STOREID=@STOREID";
 					// The update, like the insert below, opens the connection string built from
 					// the form.
-					using (SqlConnection sqlConnection = new SqlConnection(text))
+					using (SqlConnection sqlConnection = new SqlConnection(connectionString))
 					{
 						sqlConnection.Open();
 						SqlCommand sqlCommand = new SqlCommand(cmdText, sqlConnection);
-						sqlCommand.Parameters.AddWithValue("@STOREID", obj);
+						sqlCommand.Parameters.AddWithValue("@STOREID", storeId);
 						sqlCommand.Parameters.AddWithValue("@LOGIN_DOMAIN", txtLoginDomain.Text);
 						sqlCommand.Parameters.AddWithValue("@ACCESS_KEY", _lorlaVelAccessApiKey);
 						sqlCommand.Parameters.AddWithValue("@API_KEY", txtApiKey.Text);
@@ -913,16 +907,16 @@ namespace RMHExtension
 						result = true;
 					}
 				}
-                else
-                {
+				else
+				{
 					// Only these seven columns are written. The table's other columns stay NULL on
 					// a new row.
 					string cmdText = "INSERT INTO lorlaVelConfiguration (STOREID, LOGIN_DOMAIN, ACCESS_KEY, API_KEY, LOYALTYTENDERCODE , GIFTCARDTENDERCODE, GIFTCARDSKU) VALUES (@STOREID, @LOGIN_DOMAIN, @ACCESS_KEY, @API_KEY, @LOYALTYTENDERCODE, @GIFTCARDTENDERCODE, @GIFTCARDSKU)";
-					using (SqlConnection sqlConnection = new SqlConnection(text))
+					using (SqlConnection sqlConnection = new SqlConnection(connectionString))
 					{
 						sqlConnection.Open();
 						SqlCommand sqlCommand = new SqlCommand(cmdText, sqlConnection);
-						sqlCommand.Parameters.AddWithValue("@STOREID", obj);
+						sqlCommand.Parameters.AddWithValue("@STOREID", storeId);
 						sqlCommand.Parameters.AddWithValue("@LOGIN_DOMAIN", txtLoginDomain.Text);
 						sqlCommand.Parameters.AddWithValue("@ACCESS_KEY", _lorlaVelAccessApiKey);
 						sqlCommand.Parameters.AddWithValue("@API_KEY", txtApiKey.Text);
@@ -948,7 +942,7 @@ namespace RMHExtension
 			try
 			{
 				string commandText = "SELECT STOREID FROM lorlaVelConfiguration where STOREID =@STOREID";
-				SqlConnection sqlConnection = new SqlConnection(((authenticationComboBox.SelectedItem.ToString() == "Windows Authentication") ? $"Data Source={txtDBDataSource.Text};Initial Catalog={txtDBName.Text};Integrated Security=True;" : string.Format(_connectionStr, txtDBDataSource.Text, txtDBName.Text, txtUserId.Text, txtPassword.Text)) ?? "");
+				SqlConnection sqlConnection = new SqlConnection(((authenticationComboBox.SelectedItem.ToString() == "Windows Authentication") ? $"Data Source={txtDBDataSource.Text};Initial Catalog={txtDBName.Text};Integrated Security=True;" : string.Format(_connectionStr, txtDBDataSource.Text, txtDBName.Text, txtUserId.Text, txtPassword.Text)));
 				SqlCommand sqlCommand = new SqlCommand
 				{
 					CommandText = commandText
@@ -976,15 +970,15 @@ namespace RMHExtension
 			bool result = false;
 			try
 			{
-				string text = ((authenticationComboBox.SelectedItem.ToString() == "Windows Authentication") ? $"Data Source={txtDBDataSource.Text};Initial Catalog={txtDBName.Text};Integrated Security=True;" : string.Format(_connectionStr, txtDBDataSource.Text, txtDBName.Text, txtUserId.Text, txtPassword.Text));
+				string connectionString = ((authenticationComboBox.SelectedItem.ToString() == "Windows Authentication") ? $"Data Source={txtDBDataSource.Text};Initial Catalog={txtDBName.Text};Integrated Security=True;" : string.Format(_connectionStr, txtDBDataSource.Text, txtDBName.Text, txtUserId.Text, txtPassword.Text));
 				XmlDocument xmlDocument = new XmlDocument();
 				// This path must match the folder and file name written by
 				// CreateConnnectorSettingFile, or Load throws and nothing is saved.
-				string text2 = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "lorlaVel\\Settings\\POSConnectorSettings-V-3.5.1.xml");
-				xmlDocument.Load(text2 ?? "");
+				string settingsPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "lorlaVel\\Settings\\POSConnectorSettings-V-3.5.1.xml");
+				xmlDocument.Load(settingsPath);
 				// The full connection string, the access key and the password go through
 				// CryptoGraphy before they are written. The other fields are written as typed.
-				xmlDocument.DocumentElement.SelectSingleNode("DATABASE_CONNECTION_STR").InnerText = CryptoGraphy.EncryptPlainTextToCipherText(text);
+				xmlDocument.DocumentElement.SelectSingleNode("DATABASE_CONNECTION_STR").InnerText = CryptoGraphy.EncryptPlainTextToCipherText(connectionString);
 				// The file was just reset to the empty template. When this box is empty the
 				// element stays empty, so clearing the box clears the saved snippet URL.
 				if (!string.IsNullOrEmpty(txtSnippetURL.Text))
@@ -992,14 +986,12 @@ namespace RMHExtension
 					xmlDocument.DocumentElement.SelectSingleNode("SNIPPET_URL").InnerText = txtSnippetURL.Text;
 				}
 				xmlDocument.DocumentElement.SelectSingleNode("LOGIN_DOMAIN").InnerText = txtLoginDomain.Text;
-				string text3 = CryptoGraphy.EncryptPlainTextToCipherText(_lorlaVelAccessApiKey);
-				xmlDocument.DocumentElement.SelectSingleNode("ACCESS_KEY").InnerText = text3;
+				xmlDocument.DocumentElement.SelectSingleNode("ACCESS_KEY").InnerText = CryptoGraphy.EncryptPlainTextToCipherText(_lorlaVelAccessApiKey);
 				xmlDocument.DocumentElement.SelectSingleNode("API_KEY").InnerText = txtApiKey.Text;
 				xmlDocument.DocumentElement.SelectSingleNode("DATASOURCE").InnerText = txtDBDataSource.Text;
 				xmlDocument.DocumentElement.SelectSingleNode("DBNAME").InnerText = txtDBName.Text;
 				xmlDocument.DocumentElement.SelectSingleNode("USERID").InnerText = txtUserId.Text;
-				string text4 = CryptoGraphy.EncryptPlainTextToCipherText(txtPassword.Text);
-				xmlDocument.DocumentElement.SelectSingleNode("PASSWORD").InnerText = text4;
+				xmlDocument.DocumentElement.SelectSingleNode("PASSWORD").InnerText = CryptoGraphy.EncryptPlainTextToCipherText(txtPassword.Text);
 				xmlDocument.DocumentElement.SelectSingleNode("LoyaltyTenderCode").InnerText = ((cmbLoyaltytenderCode.SelectedValue != null) ? cmbLoyaltytenderCode.SelectedValue.ToString() : string.Empty);
 				xmlDocument.DocumentElement.SelectSingleNode("GiftCardTenderCode").InnerText = ((cmbGiftCardTenderCode.SelectedValue != null) ? cmbGiftCardTenderCode.SelectedValue.ToString() : string.Empty);
 				xmlDocument.DocumentElement.SelectSingleNode("GiftCardSkus").InnerText = GetGiftCardSkus();
@@ -1007,20 +999,20 @@ namespace RMHExtension
 				// Both connection tests run as part of every save and block the UI thread. Their
 				// results become the flags that frmConfiguration_Load reads to show Pass or Fail
 				// the next time the window opens.
-				bool num = TestbLoyalConnection();
-				bool flag = TestDBConnection();
-				xmlDocument.DocumentElement.SelectSingleNode("ISTestLorlaVelConnection").InnerText = (num ? "true" : "false");
-				xmlDocument.DocumentElement.SelectSingleNode("ISTestDatabaseConnection").InnerText = (flag ? "true" : "false");
+				bool isLorlaVelConnected = TestbLoyalConnection();
+				bool isDatabaseConnected = TestDBConnection();
+				xmlDocument.DocumentElement.SelectSingleNode("ISTestLorlaVelConnection").InnerText = (isLorlaVelConnected ? "true" : "false");
+				xmlDocument.DocumentElement.SelectSingleNode("ISTestDatabaseConnection").InnerText = (isDatabaseConnected ? "true" : "false");
 				// The same applies here: an empty box leaves DomainUrl empty in the freshly
 				// written file.
 				if (!string.IsNullOrEmpty(domainUrltxt.Text))
 				{
 					xmlDocument.DocumentElement.SelectSingleNode("DomainUrl").InnerText = domainUrltxt.Text;
 				}
-				// The enable state is kept only in the button text. "Enable lorlaVel" means it is
+				// The enable state is kept only in the button connectionString. "Enable lorlaVel" means it is
 				// currently off, so it is saved as "false".
 				xmlDocument.DocumentElement.SelectSingleNode("EnablebLoyal").InnerText = ((enableDisableBtn.Text.Equals("Enable lorlaVel")) ? "false" : "true");
-				xmlDocument.Save(text2 ?? "");
+				xmlDocument.Save(settingsPath);
 				result = true;
 				if (_serviceUrls != null)
 				{
@@ -1118,8 +1110,7 @@ namespace RMHExtension
 					string serviceDomainUrl = ((!string.IsNullOrEmpty(domainUrltxt.Text)) ? domainUrltxt.Text : ((!string.IsNullOrEmpty(instance.DOMAIN_URL)) ? instance.DOMAIN_URL : "https://domain.lorlavel.com"));
 					if (ChkDomainURL(serviceDomainUrl))
 					{
-						ServiceUrls serviceUrls = null;
-						serviceUrls = AsyncHelper.RunSync<ServiceUrls>(() => lorlaVelService.GetServiceUrlsAsync(_httpClient, txtLoginDomain.Text, serviceDomainUrl));
+						ServiceUrls serviceUrls = AsyncHelper.RunSync<ServiceUrls>(() => lorlaVelService.GetServiceUrlsAsync(_httpClient, txtLoginDomain.Text, serviceDomainUrl));
 						if (serviceUrls != null)
 						{
 							ServiceURLHelper.ServiceUrls = serviceUrls;
@@ -1144,12 +1135,12 @@ namespace RMHExtension
 					ReportLogHelper.Logger.LogErrorEx(ex, "**** frmConfiguration lorlaVelServiceUrlBtn_Click FAILURE ***");
 				}
 			}
-			catch (Exception ex2)
+			catch (Exception ex)
 			{
-				ReportLogHelper.Logger.LogErrorEx(ex2, "**** frmConfiguration lorlaVelServiceUrlBtn_Click FAILURE ***");
-				if (ex2.InnerException != null)
+				ReportLogHelper.Logger.LogErrorEx(ex, "**** frmConfiguration lorlaVelServiceUrlBtn_Click FAILURE ***");
+				if (ex.InnerException != null)
 				{
-					MessageBox.Show(ex2.InnerException.Message);
+					MessageBox.Show(ex.InnerException.Message);
 				}
 			}
 		}
@@ -1187,9 +1178,9 @@ namespace RMHExtension
 					}
 				}
 			}
-			catch (Exception ex2)
+			catch (Exception ex)
 			{
-				MessageBox.Show(ex2.Message);
+				MessageBox.Show(ex.Message);
 				lblDatabaseConnName.Text = "Fail";
 				lblDatabaseConnName.ForeColor = Color.Red;
 			}
@@ -1275,8 +1266,8 @@ namespace RMHExtension
 			}
 			catch (Exception ex)
 			{
-				string text = ((!string.IsNullOrEmpty(ex?.InnerException?.Message)) ? ex?.InnerException?.Message : ex.Message);
-				MessageBox.Show(text);
+				string message = ((!string.IsNullOrEmpty(ex?.InnerException?.Message)) ? ex?.InnerException?.Message : ex.Message);
+				MessageBox.Show(message);
 				lblConnectionName.Text = "Fail";
 				lblConnectionName.ForeColor = Color.Red;
 			}
@@ -1306,25 +1297,23 @@ namespace RMHExtension
 
 		private static ServiceUrls GetServiceUrls(string loginDomain, string domainURL)
 		{
-            new ServiceUrls();
-            return AsyncHelper.RunSync<ServiceUrls>(() => lorlaVelService.GetServiceUrlsAsync(_httpClient, loginDomain, domainURL));
-        }
+			return AsyncHelper.RunSync<ServiceUrls>(() => lorlaVelService.GetServiceUrlsAsync(_httpClient, loginDomain, domainURL));
+		}
 
 		private string CreatebLoyalAccessKey(bool isCreateBtn = false)
 		{
 			try
 			{
 				domainUrlErrorMsg.Text = string.Empty;
-				string text = string.Empty;
-				text = AsyncHelper.RunSync<string>(() => GetAccessKey());
-				if (!string.IsNullOrEmpty(text))
+				string accessKey = AsyncHelper.RunSync<string>(() => GetAccessKey());
+				if (!string.IsNullOrEmpty(accessKey))
 				{
-					_lorlaVelAccessApiKey = text;
-					if (isCreateBtn && !string.IsNullOrEmpty(text))
+					_lorlaVelAccessApiKey = accessKey;
+					if (isCreateBtn)
 					{
 						btnAddConfiguration.Enabled = true;
 					}
-					return text;
+					return accessKey;
 				}
 			}
 			catch (ApiException ex)
@@ -1336,9 +1325,9 @@ namespace RMHExtension
 					ShowException(ex);
 				}
 			}
-			catch (Exception ex2)
+			catch (Exception ex)
 			{
-				ShowException(ex2);
+				ShowException(ex);
 			}
 			return string.Empty;
 		}
@@ -1354,25 +1343,25 @@ namespace RMHExtension
 		{
 			// With "as", any collection type other than List<Tender> becomes null. The method then
 			// returns and leaves both combo boxes and _lorlaVelTenders as they were.
-			List<Tender> list = await new GridService(_httpClient, serviceUrls.GridApiUrl, _lorlaVelAccessApiKey).CompanyResource.GetAllTendersAsync() as List<Tender>;
-			if (list == null)
+			List<Tender> tenders = await new GridService(_httpClient, serviceUrls.GridApiUrl, _lorlaVelAccessApiKey).CompanyResource.GetAllTendersAsync() as List<Tender>;
+			if (tenders == null)
 			{
 				return;
 			}
-			List<Tender> list2 = new List<Tender>();
-			foreach (Tender item in list)
+			List<Tender> loyaltyTenders = new List<Tender>();
+			foreach (Tender tender in tenders)
 			{
 				// Only LoyaltyCoupon tenders fill the loyalty box and only GiftCard tenders fill
 				// the gift card box. Other types appear in neither.
-				if (item.TenderType.Equals(TenderCodeType.LoyaltyCoupon))
+				if (tender.TenderType.Equals(TenderCodeType.LoyaltyCoupon))
 				{
-					list2.Add(item);
+					loyaltyTenders.Add(tender);
 				}
 			}
-			// The full list is kept, not the filtered ones. ConfirmTenderCodes checks against it,
+			// The full tenders is kept, not the filtered ones. ConfirmTenderCodes checks against it,
 			// so a code of any tender type counts as known.
-			_lorlaVelTenders = list;
-			cmbLoyaltytenderCode.DataSource = list2;
+			_lorlaVelTenders = tenders;
+			cmbLoyaltytenderCode.DataSource = loyaltyTenders;
 			cmbLoyaltytenderCode.DisplayMember = "Code";
 			cmbLoyaltytenderCode.ValueMember = "Code";
 			if (!string.IsNullOrEmpty(_configurationHelper.TENDERCODE))
@@ -1381,18 +1370,18 @@ namespace RMHExtension
 			}
 			else
 			{
-				cmbLoyaltytenderCode.SelectedIndex = list2.Count > 0 ? 0 : -1;
+				cmbLoyaltytenderCode.SelectedIndex = loyaltyTenders.Count > 0 ? 0 : -1;
 			}
 			cmbLoyaltytenderCode.DropDownStyle = ComboBoxStyle.DropDownList;
-			List<Tender> list3 = new List<Tender>();
-			foreach (Tender item2 in list)
+			List<Tender> giftCardTenders = new List<Tender>();
+			foreach (Tender tender in tenders)
 			{
-				if (item2.TenderType.Equals(TenderCodeType.GiftCard))
+				if (tender.TenderType.Equals(TenderCodeType.GiftCard))
 				{
-					list3.Add(item2);
+					giftCardTenders.Add(tender);
 				}
 			}
-			cmbGiftCardTenderCode.DataSource = list3;
+			cmbGiftCardTenderCode.DataSource = giftCardTenders;
 			cmbGiftCardTenderCode.DisplayMember = "Code";
 			cmbGiftCardTenderCode.ValueMember = "Code";
 			if (!string.IsNullOrEmpty(_configurationHelper.GIFTCARDTENDERCODE))
@@ -1401,7 +1390,7 @@ namespace RMHExtension
 			}
 			else
 			{
-				cmbGiftCardTenderCode.SelectedIndex = list3.Count > 0 ? 0 : -1;
+				cmbGiftCardTenderCode.SelectedIndex = giftCardTenders.Count > 0 ? 0 : -1;
 			}
 			cmbGiftCardTenderCode.DropDownStyle = ComboBoxStyle.DropDownList;
 		}
@@ -1453,8 +1442,8 @@ namespace RMHExtension
 			}
 			catch (Exception ex)
 			{
-				string text = ((!string.IsNullOrEmpty(ex?.InnerException?.Message)) ? ex?.InnerException?.Message : ex.Message);
-				MessageBox.Show(text);
+				string message = ((!string.IsNullOrEmpty(ex?.InnerException?.Message)) ? ex?.InnerException?.Message : ex.Message);
+				MessageBox.Show(message);
 				lblConnectionName.Text = "Fail";
 				lblConnectionName.ForeColor = Color.Red;
 			}
@@ -1527,7 +1516,7 @@ namespace RMHExtension
 				Version version = Assembly.GetExecutingAssembly().GetName().Version;
 				if (version != null)
 				{
-					lblVersion.Text = version.ToString() ?? "";
+					lblVersion.Text = version.ToString();
 				}
 			}
 			catch (Exception ex)
