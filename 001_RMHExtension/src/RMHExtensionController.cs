@@ -332,7 +332,7 @@ namespace RMHExtension
 			else
 			{
 				var message = string.Join("&#13;&#10;", cartCommitment?.ReceiptMessage ?? Enumerable.Empty<string>());
-				_transaction.ReceiptMessage_SetCustomMessage(2, message ?? "");
+				_transaction.ReceiptMessage_SetCustomMessage(2, message);
 			}
 		}
 

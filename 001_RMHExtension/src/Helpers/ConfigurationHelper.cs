@@ -47,7 +47,7 @@ namespace RMHExtension.Helpers
                     Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), @"lorlaVel\Settings\POSConnectorSettings-V-3.5.1.xml");
 
                 // Load throws when the file is absent, which lands in the catch below.
-                doc.Load(settingsFilePath ?? "");
+                doc.Load(settingsFilePath);
                 XmlElement root = doc.DocumentElement;
 
                 // Every node except GiftCardSkus is required. SelectSingleNode returns null for a
