@@ -396,7 +396,7 @@ namespace RMHExtension
 
 				if (_transaction.TransactionItemCollection != null && _transaction.TransactionItemCollection.Count == 0)
 				{
-					RMHExtension.Helpers.TransactionDictionary.IsCalCulatedCurrentByCO = false;
+					RMHExtension.Helpers.TransactionDictionary.IsCalculatedCurrentByCO = false;
 				}
 			}
 			catch (Exception ex)
@@ -809,7 +809,7 @@ namespace RMHExtension
 													_transaction.TransactionItem_Remove(item);
 												}
 												SnippetServiceHelper.IsbLoyalSnippetOpen = true;
-												RMHExtension.Helpers.TransactionDictionary.IsCalCulatedCurrentByCO = true;
+												RMHExtension.Helpers.TransactionDictionary.IsCalculatedCurrentByCO = true;
 												ApplybLoyalDiscounts(_transaction);
 											}
 											using (var frmCreateOrder = new frmCreateOrder(_calTransaction, RMHExtension.Helpers.TransactionDictionary.TransactionCartId, deviceSessionKey))
@@ -1162,7 +1162,7 @@ namespace RMHExtension
 														_transaction.TransactionItem_Remove(item);
 													}
 													SnippetServiceHelper.IsbLoyalSnippetOpen = true;
-													RMHExtension.Helpers.TransactionDictionary.IsCalCulatedCurrentByCO = true;
+													RMHExtension.Helpers.TransactionDictionary.IsCalculatedCurrentByCO = true;
 													ApplybLoyalDiscounts(_transaction);
 												}
 												using (var frmCreateOrder = new frmCreateOrder(_calTransaction, RMHExtension.Helpers.TransactionDictionary.TransactionCartId, deviceSessionKey))
@@ -1395,7 +1395,7 @@ namespace RMHExtension
 		{
 			if (!ConfigurationHelper.Instance.IS_Test_LorlaVel_Connection || !ConfigurationHelper.Instance.IS_Test_Database_Connection) return;
 
-			RMHExtension.Helpers.TransactionDictionary.IsCalCulatedCurrentByCO = false;
+			RMHExtension.Helpers.TransactionDictionary.IsCalculatedCurrentByCO = false;
 			LorlaVelStatusPanel.MakeDefaultPanel(_transactionViewModel);
 		}
 
@@ -1538,7 +1538,7 @@ namespace RMHExtension
 		{
 			try
 			{
-				RMHExtension.Helpers.TransactionDictionary.IsCalCulatedCurrentByCO = false;
+				RMHExtension.Helpers.TransactionDictionary.IsCalculatedCurrentByCO = false;
 
 				if (IsPureReturn)
 				{
@@ -1821,7 +1821,7 @@ namespace RMHExtension
 			{
 				if (ConfigurationHelper.Instance.IS_Test_LorlaVel_Connection && ConfigurationHelper.Instance.IS_Test_Database_Connection == true && _transaction.Transaction_Number != 0 && !IsWorkOrder)
 				{
-					RMHExtension.Helpers.TransactionDictionary.IsCalCulatedCurrentByCO = false;
+					RMHExtension.Helpers.TransactionDictionary.IsCalculatedCurrentByCO = false;
 					if (ConfigurationHelper.Instance.ENABLE_lorlaVel.Equals("true"))
 					{
 						// Record the lorlaVel cart Uid as the commitment source external id before the tenders are settled.
@@ -2336,7 +2336,7 @@ namespace RMHExtension
 			{
 				var removedItem = RemoveDiscountedItem(_transaction);
 				CalculatedCart calculatedCart = null;
-				if (!RMHExtension.Helpers.TransactionDictionary.IsCalCulatedCurrentByCO)
+				if (!RMHExtension.Helpers.TransactionDictionary.IsCalculatedCurrentByCO)
 				{
 					calculatedCart = AsyncHelper.RunSync(() => _calTransaction.CalculateCart(_transaction));
 				}

@@ -86,7 +86,7 @@ namespace LorlaVel.Tests.Support
             DeviceProfileHelper._deviceProfile = null;
             TransactionDictionary.Dictionary = null;
             TransactionDictionary.TransactionCartId = string.Empty;
-            TransactionDictionary.IsCalCulatedCurrentByCO = false;
+            TransactionDictionary.IsCalculatedCurrentByCO = false;
             SnippetServiceHelper.IsbLoyalSnippetOpen = false;
             TenderResolver.InvalidateCache();
 

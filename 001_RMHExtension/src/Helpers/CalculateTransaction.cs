@@ -459,7 +459,7 @@ namespace RMHExtension.Helpers
                                 }
                             }
 
-                            if (TransactionDictionary.IsCalCulatedCurrentByCO)
+                            if (TransactionDictionary.IsCalculatedCurrentByCO)
                             {
                                 if (transactionItem == null)
                                 {
@@ -597,7 +597,7 @@ namespace RMHExtension.Helpers
                             }
 
                             // Reached only when no ticket item was found for the line, which
-                            // includes the IsCalCulatedCurrentByCO case where the quantities did
+                            // includes the IsCalculatedCurrentByCO case where the quantities did
                             // not match.
                             ApplyFrequentBuyerDiscount(transaction, line);
                         }

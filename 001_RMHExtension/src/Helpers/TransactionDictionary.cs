@@ -6,7 +6,7 @@ namespace RMHExtension.Helpers
     {
         public static Dictionary<string, string> Dictionary { get; set; }
 
-        public static bool IsCalCulatedCurrentByCO {  get; set; }
+        public static bool IsCalculatedCurrentByCO { get; set; }
         public static string TransactionCartId { get; set; }
         /// <summary>
         /// Returns an empty string for an unknown id, and also when Dictionary was never assigned,
