@@ -552,7 +552,7 @@ namespace RMHExtension
 					string.IsNullOrEmpty(configurations.PASSWORD))
 				{
 					var customSettingHelper = new CustomSettingHelper();
-					customSettingHelper.CreateConnnectorSettingFile();
+					customSettingHelper.CreateConnectorSettingFile();
 					if (parameter.ToString() == "e0f99d3b-4e89-43e9-a97a-8e0df5eaddbd")
 					{
 						var frmConfiguration = new frmConfiguration();

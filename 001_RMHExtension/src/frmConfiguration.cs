@@ -543,7 +543,7 @@ namespace RMHExtension
 				// SaveConfigurationOnStore, called from SaveConfiguration, then loads that file
 				// and fills it in, so the file must be written first. Any element that step leaves
 				// alone stays at its template value.
-				if (CreateConnnectorSettingFile())
+				if (CreateConnectorSettingFile())
 				{
 					// The result is not checked. This step only creates the table when it is
 					// missing, so SaveConfiguration has somewhere to write.
@@ -575,7 +575,7 @@ namespace RMHExtension
 			}
 		}
 
-		public bool CreateConnnectorSettingFile()
+		public bool CreateConnectorSettingFile()
 		{
 			bool result = false;
 			try
@@ -973,7 +973,7 @@ namespace RMHExtension
 				string connectionString = ((authenticationComboBox.SelectedItem.ToString() == "Windows Authentication") ? $"Data Source={txtDBDataSource.Text};Initial Catalog={txtDBName.Text};Integrated Security=True;" : string.Format(_connectionStr, txtDBDataSource.Text, txtDBName.Text, txtUserId.Text, txtPassword.Text));
 				XmlDocument xmlDocument = new XmlDocument();
 				// This path must match the folder and file name written by
-				// CreateConnnectorSettingFile, or Load throws and nothing is saved.
+				// CreateConnectorSettingFile, or Load throws and nothing is saved.
 				string settingsPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "lorlaVel\\Settings\\POSConnectorSettings-V-3.5.1.xml");
 				xmlDocument.Load(settingsPath);
 				// The full connection string, the access key and the password go through

@@ -52,7 +52,7 @@ namespace RMHExtension.Helpers
         /// Returns true when the settings file already exists or was written; false only when an
         /// exception was logged. An existing file is never overwritten.
         /// </summary>
-        public bool CreateConnnectorSettingFile()
+        public bool CreateConnectorSettingFile()
         {
             bool isCreated = false;
             try
@@ -105,7 +105,7 @@ namespace RMHExtension.Helpers
             }
             catch (Exception ex)
             {
-                ReportLogHelper.Logger.LogErrorEx(ex, "**** CustomSettingHelper - CreateConnnectorSettingFile FAILURE ****");
+                ReportLogHelper.Logger.LogErrorEx(ex, "**** CustomSettingHelper - CreateConnectorSettingFile FAILURE ****");
             }
             return isCreated;
         }
