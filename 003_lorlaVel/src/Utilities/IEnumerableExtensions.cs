@@ -91,21 +91,21 @@ namespace lorlaVel.Utilities
             foreach (var item in source) yield return resolver(item);
         }
 
-        public static bool IsNullOrEmpty<T>(this IEnumerable<T>? enumberable)
+        public static bool IsNullOrEmpty<T>(this IEnumerable<T>? enumerable)
         {
-            if (enumberable == null)
+            if (enumerable == null)
             {
                 return true;
             }
 
             // Collections answer from Count without enumerating; any other sequence is asked for
             // at most one element.
-            if (enumberable is ICollection<T> list)
+            if (enumerable is ICollection<T> list)
             {
                 return list.Count == 0;
             }
 
-            return !enumberable.Any();
+            return !enumerable.Any();
         }
 
         /// <summary>
