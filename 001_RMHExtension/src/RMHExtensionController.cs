@@ -569,8 +569,7 @@ namespace RMHExtension
 
 				if (configurations.ENABLE_lorlaVel != null && configurations.ENABLE_lorlaVel.Equals("true") && parameter.ToString() != "e0f99d3b-4e89-43e9-a97a-8e0df5eaddbd")
 				{
-					string deviceSessionKey = string.Empty;
-					deviceSessionKey = AsyncHelper.RunSync(() => _services.GetSessionAsync());
+					string deviceSessionKey = AsyncHelper.RunSync(() => _services.GetSessionAsync());
 					if (!string.IsNullOrEmpty(deviceSessionKey))
 					{
 						DeviceProfileHelper.GetDeviceProfile();
@@ -1552,8 +1551,7 @@ namespace RMHExtension
 					return;
 				}
 
-				CalculatedCart calculatedCart = null;
-				calculatedCart = AsyncHelper.RunSync(() => _services.GetCart(new Guid(RMHExtension.Helpers.TransactionDictionary.TransactionCartId)));
+				CalculatedCart calculatedCart = AsyncHelper.RunSync(() => _services.GetCart(new Guid(RMHExtension.Helpers.TransactionDictionary.TransactionCartId)));
 				if (calculatedCart != null && calculatedCart.Cart != null)
 				{
 					if (calculatedCart.Cart.Customer != null && calculatedCart.Cart.Customer.Uid != Guid.Empty)
@@ -1656,8 +1654,8 @@ namespace RMHExtension
 										var searchCustomer = new lorlaVel.Connectors.LoyaltyEngine.Customer();
 										if (!string.IsNullOrEmpty(_transaction.Transaction_ReferenceNumber) && _transaction.Transaction_ReferenceNumber.StartsWith("LoyaltyNumber="))
 										{
-											var kepCardNum = _transaction.Transaction_ReferenceNumber.Replace("LoyaltyNumber=", string.Empty);
-											searchCustomer.LoyaltyCardNumber = kepCardNum;
+											var loyaltyCardNumber = _transaction.Transaction_ReferenceNumber.Replace("LoyaltyNumber=", string.Empty);
+											searchCustomer.LoyaltyCardNumber = loyaltyCardNumber;
 											transactionCustomer = AsyncHelper.RunSync(() => _services.ResolveCustomer(searchCustomer));
 										}
 
@@ -2113,10 +2111,10 @@ namespace RMHExtension
 
 			var configurations = ConfigurationHelper.Instance;
 
-			var recallTendors = new List<ITenderEntry>(_transaction.RecallTransaction.TenderEntryCollection);
+			var recallTenders = new List<ITenderEntry>(_transaction.RecallTransaction.TenderEntryCollection);
 			if (TenderResolver.IsGiftCardTenderAvailable)
 			{
-				foreach (var source in recallTendors.Where(x => TenderResolver.IsGiftCardTender(x?.Tender?.Code)).ToList())
+				foreach (var source in recallTenders.Where(x => TenderResolver.IsGiftCardTender(x?.Tender?.Code)).ToList())
 				{
 					if (source.Amount != 0)
 					{
@@ -2127,7 +2125,7 @@ namespace RMHExtension
 			}
 			if (TenderResolver.IsLoyaltyTenderAvailable)
 			{
-				var loyaltyTenderEntry = recallTendors.FirstOrDefault(
+				var loyaltyTenderEntry = recallTenders.FirstOrDefault(
 					x => TenderResolver.IsLoyaltyTender(x?.Tender?.Code));
 				if (loyaltyTenderEntry != null && loyaltyTenderEntry.Amount > 0)
 				{
@@ -2153,8 +2151,8 @@ namespace RMHExtension
 							var searchCustomer = new lorlaVel.Connectors.LoyaltyEngine.Customer();
 							if (!string.IsNullOrEmpty(_transaction.Transaction_ReferenceNumber) && _transaction.Transaction_ReferenceNumber.StartsWith("LoyaltyNumber="))
 							{
-								var kepCardNum = _transaction.Transaction_ReferenceNumber.Replace("LoyaltyNumber=", string.Empty);
-								searchCustomer.LoyaltyCardNumber = kepCardNum;
+								var loyaltyCardNumber = _transaction.Transaction_ReferenceNumber.Replace("LoyaltyNumber=", string.Empty);
+								searchCustomer.LoyaltyCardNumber = loyaltyCardNumber;
 								transactionCustomer = AsyncHelper.RunSync(() => _services.ResolveCustomer(searchCustomer));
 							}
 
@@ -2293,7 +2291,7 @@ namespace RMHExtension
 		{
 			try
 			{
-				List<ITransactionItem> list = new List<ITransactionItem>();
+				List<ITransactionItem> discountedItems = new List<ITransactionItem>();
 				List<ITransactionItem> items = new List<ITransactionItem>(_transaction.TransactionItemCollection);
 
 				foreach (var item in items)
@@ -2303,14 +2301,14 @@ namespace RMHExtension
 						if (item.DiscountReasonCode == null ||
 							item.DiscountReasonCode != null && item.DiscountReasonCode.Code == "BFBD")
 						{
-							list.Add(item);
+							discountedItems.Add(item);
 						}
 					}
 				}
 
-				if (list.Count > 0)
+				if (discountedItems.Count > 0)
 				{
-					foreach (var tranItem in list)
+					foreach (var tranItem in discountedItems)
 					{
 						var foundItem = items.Find(t => t.Key != tranItem.Key && t.ItemLookupCode.Equals(tranItem.ItemLookupCode));
 						if (foundItem != null)
@@ -2320,7 +2318,7 @@ namespace RMHExtension
 						}
 					}
 
-					return list;
+					return discountedItems;
 				}
 			}
 			catch (Exception ex)

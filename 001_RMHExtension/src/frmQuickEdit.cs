@@ -208,8 +208,7 @@ namespace RMHExtension
             {
                 if (customer != null)
                 {
-                    ICustomer rbs_Customer = null;
-                    rbs_Customer = Transaction.Customer_Get(customer.Code);
+                    ICustomer rbs_Customer = Transaction.Customer_Get(customer.Code);
                     if (rbs_Customer != null)
                     {
                         // Only non-empty values overwrite, so a blank field in the loyalty record
