@@ -99,7 +99,7 @@ namespace RMHExtension.Helpers
                     Shipments = null
                 };
 
-                var lec = new CalculateCartCommand
+                var calculateCartCommand = new CalculateCartCommand
                 {
                     Uid = Guid.NewGuid(),
                     Cart = cart
@@ -107,13 +107,13 @@ namespace RMHExtension.Helpers
 
                 // On a return the recalled transaction number is sent both as the return source
                 // and as the reference number; when no transaction was recalled both are null.
-                if (lec.Cart != null && transaction != null && transaction.Transaction_IsReturn)
+                if (calculateCartCommand.Cart != null && transaction != null && transaction.Transaction_IsReturn)
                 {
-                    lec.Cart.ReturnSourceExternalId = transaction?.RecallTransaction?.TransactionNumber != null ? transaction.RecallTransaction.TransactionNumber.ToString() : null;
-                    lec.ReferenceNumber = transaction?.RecallTransaction?.TransactionNumber != null ? transaction.RecallTransaction.TransactionNumber.ToString() : null;
+                    calculateCartCommand.Cart.ReturnSourceExternalId = transaction?.RecallTransaction?.TransactionNumber != null ? transaction.RecallTransaction.TransactionNumber.ToString() : null;
+                    calculateCartCommand.ReferenceNumber = transaction?.RecallTransaction?.TransactionNumber != null ? transaction.RecallTransaction.TransactionNumber.ToString() : null;
                 }
 
-                calculatedCart = await _services.CalculateCart(lec);
+                calculatedCart = await _services.CalculateCart(calculateCartCommand);
 
                 if (calculatedCart != null)
                 {
@@ -622,7 +622,7 @@ namespace RMHExtension.Helpers
             if (lines == null || lines.Count == 0 || transactionItems == null)
                 return;
 
-            var hand = new List<ITransactionItem>();
+            var handDiscountedItems = new List<ITransactionItem>();
             foreach (var line in lines)
             {
                 var entry = transactionItems.Find((ITransactionItem t) => t.Key.ToString().Equals(line.ExternalId));
@@ -630,25 +630,25 @@ namespace RMHExtension.Helpers
                     continue;
                 if (!IsManuallyDiscountedSource(entry.PriceSource))
                     continue;
-                if (!hand.Contains(entry))
-                    hand.Add(entry);
+                if (!handDiscountedItems.Contains(entry))
+                    handDiscountedItems.Add(entry);
             }
 
-            if (hand.Count == 0)
+            if (handDiscountedItems.Count == 0)
                 return;
 
             decimal before = transaction.Transaction_Total;
             try
             {
-                transaction.TransactionItems_SetDiscount(hand, DiscountItemMethod.DiscountAmount, 0, null);
-                foreach (var entry in hand)
+                transaction.TransactionItems_SetDiscount(handDiscountedItems, DiscountItemMethod.DiscountAmount, 0, null);
+                foreach (var entry in handDiscountedItems)
                     entry.PriceSource = PriceSource.False;
 
-                ReportLogHelper.LogLocal($"GROUP CLEAR: {hand.Count} hand-discounted line(s), ticket {before} -> {transaction.Transaction_Total}");
+                ReportLogHelper.LogLocal($"GROUP CLEAR: {handDiscountedItems.Count} hand-discounted line(s), ticket {before} -> {transaction.Transaction_Total}");
             }
             catch (Exception ex)
             {
-                ReportLogHelper.LogLocal($"GROUP CLEAR failed on {hand.Count} line(s): {ex.Message}");
+                ReportLogHelper.LogLocal($"GROUP CLEAR failed on {handDiscountedItems.Count} line(s): {ex.Message}");
             }
         }
 
@@ -1063,7 +1063,7 @@ namespace RMHExtension.Helpers
                 item.ItemType = ItemType.ItemTypeNormal;
                 // BODS is kept when the transaction-level reason code is already BODS; otherwise a
                 // free item is booked as BFBD.
-                string str = transaction.Transaction_DiscountReasonCode != null && transaction.Transaction_DiscountReasonCode.Code.Equals("BODS") ? "BODS" : "BFBD";
+                string discountReasonCode = transaction.Transaction_DiscountReasonCode != null && transaction.Transaction_DiscountReasonCode.Code.Equals("BODS") ? "BODS" : "BFBD";
                 if (line.DoNotTax)
                 {
                     IItemTax itemTax = transaction.ItemTax_Create();
@@ -1072,7 +1072,7 @@ namespace RMHExtension.Helpers
                 ITransactionItem transactionItem = transaction.TransactionItem_Add(item, Convert.ToInt32(line.Quantity), false, true);
                 if (line.Discount == line.Price)
                 {
-                    transaction.TransactionItem_SetDiscount(transactionItem, DiscountItemMethod.DiscountPercent, 100, str);
+                    transaction.TransactionItem_SetDiscount(transactionItem, DiscountItemMethod.DiscountPercent, 100, discountReasonCode);
                 }
                 else if (line.Discount < line.Price)
                 {

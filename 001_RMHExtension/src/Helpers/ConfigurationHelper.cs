@@ -60,19 +60,19 @@ namespace RMHExtension.Helpers
                 SNIPPET_URL = !string.IsNullOrEmpty(snippetUrl) ? snippetUrl : ServiceURLHelper.PosSnippetURL;
                 SNIPPETURL = snippetUrl;
                 LOGIN_DOMAIN = root.SelectSingleNode("LOGIN_DOMAIN").InnerText;
-                var accesKey = root.SelectSingleNode("ACCESS_KEY").InnerText;
+                var accessKey = root.SelectSingleNode("ACCESS_KEY").InnerText;
                 // Only non-empty values are decrypted, so an empty node yields string.Empty rather
                 // than a decryption call.
-                ACCESS_KEY = !string.IsNullOrEmpty(accesKey) ? CryptoGraphy.DecryptCipherTextToPlainText(accesKey) : string.Empty;
+                ACCESS_KEY = !string.IsNullOrEmpty(accessKey) ? CryptoGraphy.DecryptCipherTextToPlainText(accessKey) : string.Empty;
                 API_KEY = root.SelectSingleNode("API_KEY").InnerText;
                 CONNECTOR_KEY = "YOUR-CONNECTOR-KEY";
-                string datsourceConn = root.SelectSingleNode("DATABASE_CONNECTION_STR").InnerText;
-                DATABASE_CONNECTION_STR = !string.IsNullOrEmpty(datsourceConn) ? CryptoGraphy.DecryptCipherTextToPlainText(datsourceConn) : string.Empty;
+                string connectionString = root.SelectSingleNode("DATABASE_CONNECTION_STR").InnerText;
+                DATABASE_CONNECTION_STR = !string.IsNullOrEmpty(connectionString) ? CryptoGraphy.DecryptCipherTextToPlainText(connectionString) : string.Empty;
                 DATASOURCE = root.SelectSingleNode("DATASOURCE").InnerText;
                 DBNAME = root.SelectSingleNode("DBNAME").InnerText;
                 USERID = root.SelectSingleNode("USERID").InnerText;
-                var pwsd = root.SelectSingleNode("PASSWORD").InnerText;
-                PASSWORD = !string.IsNullOrEmpty(pwsd) ? CryptoGraphy.DecryptCipherTextToPlainText(pwsd) : string.Empty;
+                var password = root.SelectSingleNode("PASSWORD").InnerText;
+                PASSWORD = !string.IsNullOrEmpty(password) ? CryptoGraphy.DecryptCipherTextToPlainText(password) : string.Empty;
                 TENDERCODE = root.SelectSingleNode("LoyaltyTenderCode").InnerText;
                 var domainUrl = root.SelectSingleNode("DomainUrl").InnerText;
                 DOMAIN_URL = !string.IsNullOrEmpty(domainUrl) ? domainUrl : "https://domain.connector.example";

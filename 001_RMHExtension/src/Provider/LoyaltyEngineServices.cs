@@ -97,7 +97,7 @@ namespace RMHExtension.Provider
             {
                 // MachineName identifies the till. Version is this assembly's version, or null
                 // when none is available.
-                var device1 = new RegisterDeviceCommand()
+                var registerDeviceCommand = new RegisterDeviceCommand()
                 {
                     MachineName = System.Environment.MachineName,
                     Version = GetVersion()
@@ -106,7 +106,7 @@ namespace RMHExtension.Provider
 
                 // The result is returned exactly as received, so a null response reaches the
                 // caller unchanged.
-                var response = await service.SystemResource.RegisterDeviceAsync(device1);
+                var response = await service.SystemResource.RegisterDeviceAsync(registerDeviceCommand);
 
                 return response;
             }
@@ -159,9 +159,9 @@ namespace RMHExtension.Provider
             {
                 // Key is converted with ToString. A null session or Key throws inside the try and
                 // is handled by the general catch.
-                String SessionID = (await service.SystemResource.GetSessionAsync()).Key.ToString();
+                String sessionId = (await service.SystemResource.GetSessionAsync()).Key.ToString();
 
-                return SessionID;
+                return sessionId;
             }
             catch (ApiException ex)
             {
