@@ -272,12 +272,12 @@ namespace RMHExtension
             {
                 if (quickEditWebBrowser.ReadyState == WebBrowserReadyState.Uninitialized)
                 {
-                    var varTs = stopWatch.Elapsed;
+                    var elapsedTime = stopWatch.Elapsed;
                     wbReadyStateCount = wbReadyStateCount + 1;
                     if (wbReadyStateCount > 2)
                     {
                         wbReadyStateCount = 0;
-                        var wbReadyStateElapsedSeconds = varTs.Seconds;
+                        var wbReadyStateElapsedSeconds = elapsedTime.Seconds;
                         if (wbReadyStateElapsedSeconds > 4)
                         {
                             Close();

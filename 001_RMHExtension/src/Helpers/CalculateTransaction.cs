@@ -1043,12 +1043,12 @@ namespace RMHExtension.Helpers
         {
             if (transaction.TransactionItemCollection == null || transaction.TransactionItemCollection.Count == 0) return;
 
-            ITransactionItem findfrequentbuyerItem = transaction.TransactionItemCollection.ToList().Find((ITransactionItem t) => t.ItemLookupCode.Equals(line.ProductCode));
+            ITransactionItem frequentBuyerItem = transaction.TransactionItemCollection.ToList().Find((ITransactionItem t) => t.ItemLookupCode.Equals(line.ProductCode));
 
             bool itemIsSubProduct = false;
-            if (findfrequentbuyerItem != null && line.ParentExternalId != null)
+            if (frequentBuyerItem != null && line.ParentExternalId != null)
             {
-                if (line.ParentExternalId == findfrequentbuyerItem.ID.ToString())
+                if (line.ParentExternalId == frequentBuyerItem.ID.ToString())
                 {
                     itemIsSubProduct = true;
                 }
@@ -1056,9 +1056,9 @@ namespace RMHExtension.Helpers
 
             // && binds tighter than ||, so a sub-product line enters here even when its item was
             // not found on the ticket.
-            if (findfrequentbuyerItem != null && line.Discount == line.Price || itemIsSubProduct)
+            if (frequentBuyerItem != null && line.Discount == line.Price || itemIsSubProduct)
             {
-                IItem item = transaction.Item_GetByID(findfrequentbuyerItem.ID);
+                IItem item = transaction.Item_GetByID(frequentBuyerItem.ID);
                 item.Quantity = Convert.ToInt32(line.Quantity);
                 item.ItemType = ItemType.ItemTypeNormal;
                 // BODS is kept when the transaction-level reason code is already BODS; otherwise a
@@ -1086,10 +1086,10 @@ namespace RMHExtension.Helpers
                 List<ITransactionItem> transactionItems = new List<ITransactionItem>(transaction.TransactionItemCollection);
                 // After the item is added, one unit is taken off the first line of the same
                 // product that has a quantity above one.
-                ITransactionItem itemtoRemove = transactionItems.Find((ITransactionItem t) => t.ItemLookupCode.Equals(findfrequentbuyerItem.ItemLookupCode) && t.Quantity > 1.0);
-                if (itemtoRemove != null)
+                ITransactionItem itemToRemove = transactionItems.Find((ITransactionItem t) => t.ItemLookupCode.Equals(frequentBuyerItem.ItemLookupCode) && t.Quantity > 1.0);
+                if (itemToRemove != null)
                 {
-                    transaction.TransactionItem_DecrementQuantity(itemtoRemove);
+                    transaction.TransactionItem_DecrementQuantity(itemToRemove);
                 }
             }
         }

@@ -515,7 +515,7 @@ namespace RMHExtension.Helpers
         /// </summary>
         public string GetGiftCardNumberbyTransId(int transNum, string tender)
         {
-            string transitNum = string.Empty;
+            string giftCardNumber = string.Empty;
             try
             {
                 using (SqlConnection conn = new SqlConnection(_configurationHelper.DATABASE_CONNECTION_STR))
@@ -528,9 +528,9 @@ namespace RMHExtension.Helpers
                     cmdGetID.Parameters.Add("@Description", System.Data.SqlDbType.NVarChar).Value = tender;
                     cmdGetID.Connection = conn;
                     conn.Open();
-                    transitNum = cmdGetID.ExecuteScalar().ToString();
+                    giftCardNumber = cmdGetID.ExecuteScalar().ToString();
 
-                    return transitNum;
+                    return giftCardNumber;
                 }
             }
             catch (Exception ex)
@@ -538,7 +538,7 @@ namespace RMHExtension.Helpers
                 ReportLogHelper.Logger.LogErrorEx(ex, "**** CustomSettingHelper - GetGiftCardNumberbyTransId FAILURE ****");
             }
 
-            return transitNum;
+            return giftCardNumber;
         }
 
         public void CreateShippingChargeItem(string proCode, string proName)
