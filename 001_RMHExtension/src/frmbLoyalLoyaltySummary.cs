@@ -169,10 +169,10 @@ namespace RMHExtension
                                 itemToAdd.ItemType = RetailHero.POS.Core.Shared.Enumerations.ItemType.Retail;
                                 ITransactionItem newTransactionItem = this._transaction.TransactionItem_Add(itemToAdd, 1, false, true);
                                 _transaction.TransactionItem_SetDiscount(newTransactionItem, RetailHero.POS.Core.Shared.Enumerations.DiscountItemMethod.Percent, 100, item.DiscountReasonCode?.Code);
-                                List<ITransactionItem> list = new List<ITransactionItem>(_transaction.TransactionItemCollection);
+                                List<ITransactionItem> transactionItems = new List<ITransactionItem>(_transaction.TransactionItemCollection);
                                 // The search requires EffectivePrice > 0 so it never picks the
                                 // fully discounted line added just above.
-                                ITransactionItem chosenItem = list.Find(t => t.ItemLookupCode.Equals(tranItem.ItemLookupCode) && t.EffectivePrice > 0);
+                                ITransactionItem chosenItem = transactionItems.Find(t => t.ItemLookupCode.Equals(tranItem.ItemLookupCode) && t.EffectivePrice > 0);
                                 if (chosenItem != null)
                                 {
                                     this._transaction.TransactionItem_DecrementQuantity(chosenItem);
