@@ -162,7 +162,7 @@ namespace RMHExtension.Provider
         /// </summary>
         public RMHExtension.PaymentEngine.CardResponse GetCardBalance(string cardNumber, string tenderCode, Guid? customerUid = null, bool swiped = false)
         {
-            var PaymentEngine = GetPaymentEngineService();
+            var paymentEngine = GetPaymentEngineService();
             LastFailure = null;
             var requestInfo = DescribeRequest(cardNumber, tenderCode, null, null, customerUid);
             try
@@ -175,7 +175,7 @@ namespace RMHExtension.Provider
                 request.CardPin = "";
                 request.Swiped = swiped;
 
-                var result = PaymentEngine.GetCardBalance(_accessKey, _storeCode, _deviceCode, request);
+                var result = paymentEngine.GetCardBalance(_accessKey, _storeCode, _deviceCode, request);
 
                 if (result == null || result.Status != CardRequestStatus.Success)
                 {
@@ -184,8 +184,8 @@ namespace RMHExtension.Provider
 
                 // Closing and then nulling the client on the normal path means the finally block
                 // aborts it only when an exception escaped.
-                PaymentEngine.Close();
-                PaymentEngine = null;
+                paymentEngine.Close();
+                paymentEngine = null;
                 return result;
             }
             catch (Exception ex)
@@ -195,8 +195,8 @@ namespace RMHExtension.Provider
             }
             finally
             {
-                if (PaymentEngine != null)
-                    PaymentEngine.Abort();
+                if (paymentEngine != null)
+                    paymentEngine.Abort();
             }
         }
 
@@ -206,7 +206,7 @@ namespace RMHExtension.Provider
         /// </summary>
         public RMHExtension.PaymentEngine.CardResponse GiftCardActivate(string cardNumber, decimal amount, string customerCode = null)
         {
-            var PaymentEngine = GetPaymentEngineService();
+            var paymentEngine = GetPaymentEngineService();
             LastFailure = null;
             var requestInfo = DescribeRequest(cardNumber, null, null, amount, null) + $", customerCode='{customerCode}'";
             try
@@ -218,15 +218,15 @@ namespace RMHExtension.Provider
                     CustomerCode = customerCode
                 };
 
-                var result = PaymentEngine.GiftCardActivate(_accessKey, _storeCode, _deviceCode, request);
+                var result = paymentEngine.GiftCardActivate(_accessKey, _storeCode, _deviceCode, request);
 
                 if (result == null || result.Status != CardRequestStatus.Success)
                 {
                     RecordNotApproved("GiftCardActivate", result, requestInfo);
                 }
 
-                PaymentEngine.Close();
-                PaymentEngine = null;
+                paymentEngine.Close();
+                paymentEngine = null;
                 return result;
             }
             catch (Exception ex)
@@ -236,8 +236,8 @@ namespace RMHExtension.Provider
             }
             finally
             {
-                if (PaymentEngine != null)
-                    PaymentEngine.Abort();
+                if (paymentEngine != null)
+                    paymentEngine.Abort();
             }
 
         }
@@ -250,7 +250,7 @@ namespace RMHExtension.Provider
         public RMHExtension.PaymentEngine.CardResponse CardAuthorize(string cardNumber, string tenderCode, string transExternalId, decimal amount,
                                                                      string customerCode = null, Guid? customerUid = null, bool swiped = false)
         {
-            PaymentEngineClient PaymentEngine = GetPaymentEngineService();
+            PaymentEngineClient paymentEngine = GetPaymentEngineService();
             CardResponse result = null;
             LastFailure = null;
             var requestInfo = DescribeRequest(cardNumber, tenderCode, transExternalId, amount, customerUid);
@@ -268,7 +268,7 @@ namespace RMHExtension.Provider
                     TransactionExternalId = transExternalId
                 };
 
-                result = PaymentEngine.CardAuthorize(_accessKey, _storeCode, _deviceCode, request);
+                result = paymentEngine.CardAuthorize(_accessKey, _storeCode, _deviceCode, request);
 
                 if (result == null || result.Status != CardRequestStatus.Success)
                 {
@@ -283,8 +283,8 @@ namespace RMHExtension.Provider
             {
                 // Close is never called here, so the client is always aborted once the call
                 // finishes.
-                if (PaymentEngine != null)
-                    PaymentEngine.Abort();
+                if (paymentEngine != null)
+                    paymentEngine.Abort();
             }
 
             return result;
@@ -296,8 +296,8 @@ namespace RMHExtension.Provider
         /// </summary>
         public string CardRefund(string captureTransCode, string transExternalId, decimal amount)
         {
-            string retVal = "";
-            RMHExtension.PaymentEngine.PaymentEngineClient PaymentEngine = GetPaymentEngineService();
+            string refundTransactionCode = "";
+            RMHExtension.PaymentEngine.PaymentEngineClient paymentEngine = GetPaymentEngineService();
             LastFailure = null;
             var requestInfo = DescribeRequest(null, null, transExternalId, amount, null) + $", captureTransCode='{captureTransCode}'";
             try
@@ -307,10 +307,10 @@ namespace RMHExtension.Provider
                 request.TransactionCode = captureTransCode;
                 request.TransactionExternalId = transExternalId;
                 request.ReferenceNumber = transExternalId;
-                var refundResult = PaymentEngine.CardRefund(_accessKey, _storeCode, _deviceCode, request);
+                var refundResult = paymentEngine.CardRefund(_accessKey, _storeCode, _deviceCode, request);
                 if (refundResult != null && refundResult.Status == CardRequestStatus.Success)
                 {
-                    retVal = refundResult.TransactionCode;
+                    refundTransactionCode = refundResult.TransactionCode;
                 }
                 else
                 {
@@ -323,10 +323,10 @@ namespace RMHExtension.Provider
             }
             finally
             {
-                if (PaymentEngine != null)
-                    PaymentEngine.Abort();
+                if (paymentEngine != null)
+                    paymentEngine.Abort();
             }
-            return retVal;
+            return refundTransactionCode;
         }
 
         // Releases an existing AUTH hold at lorlaVel's PaymentEngine.
@@ -334,7 +334,7 @@ namespace RMHExtension.Provider
         {
             // Stays null if the call throws; no exception leaves this method.
             RMHExtension.PaymentEngine.CardResponse release = null;
-            RMHExtension.PaymentEngine.PaymentEngineClient PaymentEngine = GetPaymentEngineService();
+            RMHExtension.PaymentEngine.PaymentEngineClient paymentEngine = GetPaymentEngineService();
             LastFailure = null;
             var requestInfo = $"authTransCode='{authTransCode}'";
             try
@@ -342,15 +342,15 @@ namespace RMHExtension.Provider
                 var request = new RMHExtension.PaymentEngine.CardReleaseRequest();
                 request.TransactionCode = authTransCode;
 
-                release = PaymentEngine.CardRelease(_accessKey, _storeCode, _deviceCode, request);
+                release = paymentEngine.CardRelease(_accessKey, _storeCode, _deviceCode, request);
 
                 if (release == null || release.Status != CardRequestStatus.Success)
                 {
                     RecordNotApproved("CardReleaseAuth", release, requestInfo);
                 }
 
-                PaymentEngine.Close();
-                PaymentEngine = null;
+                paymentEngine.Close();
+                paymentEngine = null;
             }
             catch (Exception ex)
             {
@@ -358,8 +358,8 @@ namespace RMHExtension.Provider
             }
             finally
             {
-                if (PaymentEngine != null)
-                    PaymentEngine.Abort();
+                if (paymentEngine != null)
+                    paymentEngine.Abort();
             }
 
             return release;
@@ -375,7 +375,7 @@ namespace RMHExtension.Provider
         {
             // Stays null if the call throws. Declines are returned so the caller can see Status
             // and Message.
-            PaymentEngineClient PaymentEngine = GetPaymentEngineService();
+            PaymentEngineClient paymentEngine = GetPaymentEngineService();
             CardResponse result = null;
             LastFailure = null;
             var requestInfo = DescribeRequest(null, null, transExternalId, amount, null) + $", authTransCode='{authTransCode}'";
@@ -389,7 +389,7 @@ namespace RMHExtension.Provider
                     ReferenceNumber = transExternalId
                 };
 
-                result = PaymentEngine.CardCapture(_accessKey, _storeCode, _deviceCode, request);
+                result = paymentEngine.CardCapture(_accessKey, _storeCode, _deviceCode, request);
 
                 if (result == null || result.Status != CardRequestStatus.Success)
                 {
@@ -402,8 +402,8 @@ namespace RMHExtension.Provider
             }
             finally
             {
-                if (PaymentEngine != null)
-                    PaymentEngine.Abort();
+                if (paymentEngine != null)
+                    paymentEngine.Abort();
             }
             return result;
         }
@@ -441,7 +441,7 @@ namespace RMHExtension.Provider
         private string CardRedeemAttempt(string cardNumber, string tenderCode, string transExternalId, decimal amount, Guid? customerUid, bool swiped, string commandUid, out CardRequestStatus? status)
         {
             string retVal = "";
-            RMHExtension.PaymentEngine.PaymentEngineClient PaymentEngine = GetPaymentEngineService();
+            RMHExtension.PaymentEngine.PaymentEngineClient paymentEngine = GetPaymentEngineService();
             // Cleared for each attempt, so after a retry LastFailure reflects the second attempt
             // only.
             LastFailure = null;
@@ -464,7 +464,7 @@ namespace RMHExtension.Provider
                 request.ReferenceNumber = transExternalId;
                 request.CommandUid = commandUid;
 
-                var redeemResult = PaymentEngine.CardRedeem(_accessKey, _storeCode, _deviceCode, request);
+                var redeemResult = paymentEngine.CardRedeem(_accessKey, _storeCode, _deviceCode, request);
 
                 // Captured before the checks below so CardRedeem can decide on a retry. It stays
                 // null when there is no response.
@@ -492,8 +492,8 @@ namespace RMHExtension.Provider
             }
             finally
             {
-                if (PaymentEngine != null)
-                    PaymentEngine.Abort();
+                if (paymentEngine != null)
+                    paymentEngine.Abort();
             }
             return retVal;
         }
@@ -505,7 +505,7 @@ namespace RMHExtension.Provider
         public string CardCredit(string cardNumber, string tenderCode, string transExternalId, decimal amount, Guid? customerUid = null, bool swiped = false)
         {
             string retVal = "";
-            RMHExtension.PaymentEngine.PaymentEngineClient PaymentEngine = GetPaymentEngineService();
+            RMHExtension.PaymentEngine.PaymentEngineClient paymentEngine = GetPaymentEngineService();
             LastFailure = null;
             var requestInfo = DescribeRequest(cardNumber, tenderCode, transExternalId, amount, customerUid);
             try
@@ -519,7 +519,7 @@ namespace RMHExtension.Provider
                 request.TransactionExternalId = transExternalId;
                 request.ReferenceNumber = transExternalId;
 
-                var creditResult = PaymentEngine.CardCredit(_accessKey, _storeCode, _deviceCode, request);
+                var creditResult = paymentEngine.CardCredit(_accessKey, _storeCode, _deviceCode, request);
 
                 if (creditResult != null && creditResult.Status == CardRequestStatus.Success)
                 {
@@ -530,8 +530,8 @@ namespace RMHExtension.Provider
                     RecordNotApproved("CardCredit", creditResult, requestInfo);
                 }
 
-                PaymentEngine.Close();
-                PaymentEngine = null;
+                paymentEngine.Close();
+                paymentEngine = null;
             }
             catch (Exception ex)
             {
@@ -539,8 +539,8 @@ namespace RMHExtension.Provider
             }
             finally
             {
-                if (PaymentEngine != null)
-                    PaymentEngine.Abort();
+                if (paymentEngine != null)
+                    paymentEngine.Abort();
             }
             return retVal;
         }
