@@ -31,14 +31,14 @@ namespace RMHExtension.Helpers
 
         public CartCommitment TransactionCommit(CalculatedCart calculatedCart, ITransaction transaction)
         {
-            CartCommitment _commitment = null;
+            CartCommitment commitment = null;
             try
             {
                 // Returns null with no cart or an empty cart Uid. Any exception below also ends in
                 // null, so callers cannot tell a skipped commit from a failed one.
                 if (calculatedCart?.Cart == null || calculatedCart.Cart.Uid == Guid.Empty)
                 {
-                    return _commitment;
+                    return commitment;
                 }
                 // AssignCartCommitmentSourceExternalId does not create _services and uses whatever
                 // instance the last call left here. Calling it before any method that sets
@@ -82,13 +82,13 @@ namespace RMHExtension.Helpers
                     commitCommand.Payments = payments;
                 }
 
-                _commitment = AsyncHelper.RunSync<CartCommitment>(() => this._services.CommitAsync(commitCommand));
+                commitment = AsyncHelper.RunSync<CartCommitment>(() => this._services.CommitAsync(commitCommand));
             }
             catch (Exception e)
             {
                 ReportLogHelper.Logger.LogErrorEx(e, "**** TransactionCompleteHelper - TransactionCommit FAILURE ****");
             }
-            return _commitment;
+            return commitment;
         }
 
         public void AssignCartCommitmentSourceExternalId(Guid cartUid, ITransaction transaction)
