@@ -31,32 +31,32 @@ namespace ConfigSampleApp
         {
             try
             {
-                XmlDocument _xmlDoc = new XmlDocument();
-                _xmlDoc.XmlResolver = null;
+                XmlDocument xmlDoc = new XmlDocument();
+                xmlDoc.XmlResolver = null;
                 
                 String PATH = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), @"lorlaVel\Settings\POSConnectorSettings-V-3.5.1.xml");
 
-                _xmlDoc.Load(PATH);
-                ENABLE_lorlaVel = _xmlDoc.DocumentElement.SelectSingleNode("EnablebLoyal").InnerText;
-                SNIPPET_URL = _xmlDoc.DocumentElement.SelectSingleNode("SNIPPET_URL").InnerText;
-                SNIPPETURL = _xmlDoc.DocumentElement.SelectSingleNode("SNIPPET_URL").InnerText;
-                LOGIN_DOMAIN = _xmlDoc.DocumentElement.SelectSingleNode("LOGIN_DOMAIN").InnerText;
-                ACCESS_KEY = (!string.IsNullOrEmpty(_xmlDoc.DocumentElement.SelectSingleNode("ACCESS_KEY").InnerText)) ? CryptoGraphy.DecryptCipherTextToPlainText(_xmlDoc.DocumentElement.SelectSingleNode("ACCESS_KEY").InnerText) : string.Empty;
-                API_KEY = _xmlDoc.DocumentElement.SelectSingleNode("API_KEY").InnerText;
+                xmlDoc.Load(PATH);
+                ENABLE_lorlaVel = xmlDoc.DocumentElement.SelectSingleNode("EnablebLoyal").InnerText;
+                SNIPPET_URL = xmlDoc.DocumentElement.SelectSingleNode("SNIPPET_URL").InnerText;
+                SNIPPETURL = xmlDoc.DocumentElement.SelectSingleNode("SNIPPET_URL").InnerText;
+                LOGIN_DOMAIN = xmlDoc.DocumentElement.SelectSingleNode("LOGIN_DOMAIN").InnerText;
+                ACCESS_KEY = (!string.IsNullOrEmpty(xmlDoc.DocumentElement.SelectSingleNode("ACCESS_KEY").InnerText)) ? CryptoGraphy.DecryptCipherTextToPlainText(xmlDoc.DocumentElement.SelectSingleNode("ACCESS_KEY").InnerText) : string.Empty;
+                API_KEY = xmlDoc.DocumentElement.SelectSingleNode("API_KEY").InnerText;
                 CONNECTOR_KEY = "YOUR_CONNECTOR_KEY";
-                DATABASE_CONNECTION_STR = (!string.IsNullOrEmpty(_xmlDoc.DocumentElement.SelectSingleNode("DATABASE_CONNECTION_STR").InnerText)) ? (CryptoGraphy.DecryptCipherTextToPlainText(_xmlDoc.DocumentElement.SelectSingleNode("DATABASE_CONNECTION_STR").InnerText)) : string.Empty;
-                DATASOURCE = _xmlDoc.DocumentElement.SelectSingleNode("DATASOURCE").InnerText;
-                DBNAME = _xmlDoc.DocumentElement.SelectSingleNode("DBNAME").InnerText;
-                USERID = _xmlDoc.DocumentElement.SelectSingleNode("USERID").InnerText;
-                PASSWORD = (!string.IsNullOrEmpty(_xmlDoc.DocumentElement.SelectSingleNode("PASSWORD").InnerText)) ? (CryptoGraphy.DecryptCipherTextToPlainText(_xmlDoc.DocumentElement.SelectSingleNode("PASSWORD").InnerText)) : string.Empty;
-                TENDERCODE = _xmlDoc.DocumentElement.SelectSingleNode("LoyaltyTenderCode").InnerText;
-                DOMAIN_URL = (!string.IsNullOrEmpty(_xmlDoc.DocumentElement.SelectSingleNode("DomainUrl").InnerText)) ? _xmlDoc.DocumentElement.SelectSingleNode("DomainUrl").InnerText : "https://domain.lorlavel.com";
-                DOMAINURL = _xmlDoc.DocumentElement.SelectSingleNode("DomainUrl").InnerText;
-                GIFTCARDTENDERCODE = _xmlDoc.DocumentElement.SelectSingleNode("GiftCardTenderCode").InnerText;
-                GIFTCARDSKU = _xmlDoc.DocumentElement.SelectSingleNode("GiftCardSkus").InnerText;
-                IS_WINDOWS_AUTH = _xmlDoc.DocumentElement.SelectSingleNode("IsWindowsAuthentication").InnerText == "true";
-                IS_Test_LorlaVel_Connection = _xmlDoc.DocumentElement.SelectSingleNode("ISTestLorlaVelConnection").InnerText == "true";
-                IS_Test_Database_Connection = _xmlDoc.DocumentElement.SelectSingleNode("ISTestDatabaseConnection").InnerText == "true";
+                DATABASE_CONNECTION_STR = (!string.IsNullOrEmpty(xmlDoc.DocumentElement.SelectSingleNode("DATABASE_CONNECTION_STR").InnerText)) ? (CryptoGraphy.DecryptCipherTextToPlainText(xmlDoc.DocumentElement.SelectSingleNode("DATABASE_CONNECTION_STR").InnerText)) : string.Empty;
+                DATASOURCE = xmlDoc.DocumentElement.SelectSingleNode("DATASOURCE").InnerText;
+                DBNAME = xmlDoc.DocumentElement.SelectSingleNode("DBNAME").InnerText;
+                USERID = xmlDoc.DocumentElement.SelectSingleNode("USERID").InnerText;
+                PASSWORD = (!string.IsNullOrEmpty(xmlDoc.DocumentElement.SelectSingleNode("PASSWORD").InnerText)) ? (CryptoGraphy.DecryptCipherTextToPlainText(xmlDoc.DocumentElement.SelectSingleNode("PASSWORD").InnerText)) : string.Empty;
+                TENDERCODE = xmlDoc.DocumentElement.SelectSingleNode("LoyaltyTenderCode").InnerText;
+                DOMAIN_URL = (!string.IsNullOrEmpty(xmlDoc.DocumentElement.SelectSingleNode("DomainUrl").InnerText)) ? xmlDoc.DocumentElement.SelectSingleNode("DomainUrl").InnerText : "https://domain.lorlavel.com";
+                DOMAINURL = xmlDoc.DocumentElement.SelectSingleNode("DomainUrl").InnerText;
+                GIFTCARDTENDERCODE = xmlDoc.DocumentElement.SelectSingleNode("GiftCardTenderCode").InnerText;
+                GIFTCARDSKU = xmlDoc.DocumentElement.SelectSingleNode("GiftCardSkus").InnerText;
+                IS_WINDOWS_AUTH = xmlDoc.DocumentElement.SelectSingleNode("IsWindowsAuthentication").InnerText == "true";
+                IS_Test_LorlaVel_Connection = xmlDoc.DocumentElement.SelectSingleNode("ISTestLorlaVelConnection").InnerText == "true";
+                IS_Test_Database_Connection = xmlDoc.DocumentElement.SelectSingleNode("ISTestDatabaseConnection").InnerText == "true";
             }
             catch (Exception)
             {
