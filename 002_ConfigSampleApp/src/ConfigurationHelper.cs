@@ -34,9 +34,9 @@ namespace ConfigSampleApp
                 XmlDocument xmlDoc = new XmlDocument();
                 xmlDoc.XmlResolver = null;
                 
-                String PATH = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), @"lorlaVel\Settings\POSConnectorSettings-V-3.5.1.xml");
+                string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), @"lorlaVel\Settings\POSConnectorSettings-V-3.5.1.xml");
 
-                xmlDoc.Load(PATH);
+                xmlDoc.Load(path);
                 ENABLE_lorlaVel = xmlDoc.DocumentElement.SelectSingleNode("EnablebLoyal").InnerText;
                 SNIPPET_URL = xmlDoc.DocumentElement.SelectSingleNode("SNIPPET_URL").InnerText;
                 SNIPPETURL = xmlDoc.DocumentElement.SelectSingleNode("SNIPPET_URL").InnerText;
