@@ -28,29 +28,29 @@ namespace RMHExtension
 	[ExtensionMetadata("RMHExtensionController", "RMHExtension Loader", "lorlaVel", "5135C7E6-B633-4EBB-B80D-9E1C9E86680D", 1, 0, 0)]
 	public class RMHExtensionController : ICustomExtension
 	{
-		private RMHExtension.Helpers.TransactionCompleteHelper _completeHelper = new RMHExtension.Helpers.TransactionCompleteHelper();
+		private TransactionCompleteHelper _completeHelper = new TransactionCompleteHelper();
 
 		private LoyaltyEngineServices _services;
 
-		private RMHExtension.Helpers.CustomButtonHelper _customButtonHelper = new RMHExtension.Helpers.CustomButtonHelper();
+		private CustomButtonHelper _customButtonHelper = new CustomButtonHelper();
 
-		private RMHExtension.Helpers.CustomSettingHelper _customSettingHelper = new RMHExtension.Helpers.CustomSettingHelper();
+		private CustomSettingHelper _customSettingHelper = new CustomSettingHelper();
 
-		private RMHExtension.Helpers.CalculateTransaction _calTransaction;
+		private CalculateTransaction _calTransaction;
 
-		private RetailHero.POS.Core.Shared.Contracts.Models.ITransaction _transaction;
+		private ITransaction _transaction;
 
-		private RetailHero.POS.Core.Shared.Contracts.ViewModels.ITransactionViewModel _transactionViewModel;
+		private ITransactionViewModel _transactionViewModel;
 
-		private RetailHero.POS.Core.Shared.Services.ServiceProvider _serviceProvider = RetailHero.POS.Core.Shared.Services.ServiceProvider.Instance;
+		private ServiceProvider _serviceProvider = ServiceProvider.Instance;
 
-		private RetailHero.POS.Core.Shared.Contracts.Views.ILayoutView _layoutView;
+		private ILayoutView _layoutView;
 
-		private RetailHero.POS.Core.Shared.Contracts.Views.IPOSMainWindow _mainWindow;
+		private IPOSMainWindow _mainWindow;
 
 		private bool _isTenderEventBefore = false;
 
-		private lorlaVel.Connectors.LoyaltyEngine.CalculatedCart _calculatedCart;
+		private CalculatedCart _calculatedCart;
 
 		private string _transactionNumber;
 
@@ -66,20 +66,20 @@ namespace RMHExtension
 				_customButtonHelper.CreateCustomButtons();
 				_customSettingHelper.DefaultCustomSetting();
 				_services = new LoyaltyEngineServices();
-				_calTransaction = new RMHExtension.Helpers.CalculateTransaction(DeviceProfileHelper.GetOrderDiscountCode());
+				_calTransaction = new CalculateTransaction(DeviceProfileHelper.GetOrderDiscountCode());
 				WebBrowserHelper.FixBrowserVersion();
 				WebBrowserHelper.FixBrowserVersion("RetailHero.POS.App");
-				if (_serviceProvider.IsRegistered(typeof(RetailHero.POS.Core.Shared.Contracts.Models.ITransaction)))
+				if (_serviceProvider.IsRegistered(typeof(ITransaction)))
 				{
-					_transaction = ((RetailHero.POS.Core.Shared.Contracts.Models.ITransaction)_serviceProvider.GetService(typeof(RetailHero.POS.Core.Shared.Contracts.Models.ITransaction)));
+					_transaction = (ITransaction)_serviceProvider.GetService(typeof(ITransaction));
 				}
-				if (_serviceProvider.IsRegistered(typeof(RetailHero.POS.Core.Shared.Contracts.ViewModels.ITransactionViewModel)))
+				if (_serviceProvider.IsRegistered(typeof(ITransactionViewModel)))
 				{
-					_transactionViewModel = ((RetailHero.POS.Core.Shared.Contracts.ViewModels.ITransactionViewModel)_serviceProvider.GetService(typeof(RetailHero.POS.Core.Shared.Contracts.ViewModels.ITransactionViewModel)));
+					_transactionViewModel = (ITransactionViewModel)_serviceProvider.GetService(typeof(ITransactionViewModel));
 				}
-				if (_serviceProvider.IsRegistered(typeof(RetailHero.POS.Core.Shared.Contracts.Views.IPOSMainWindow)))
+				if (_serviceProvider.IsRegistered(typeof(IPOSMainWindow)))
 				{
-					_mainWindow = ((RetailHero.POS.Core.Shared.Contracts.Views.IPOSMainWindow)_serviceProvider.GetService(typeof(RetailHero.POS.Core.Shared.Contracts.Views.IPOSMainWindow)));
+					_mainWindow = (IPOSMainWindow)_serviceProvider.GetService(typeof(IPOSMainWindow));
 				}
 				StatusPanelState.Attach(_transaction);
 				LorlaVelStatusPanel.MakeDefaultPanel(_transactionViewModel);
@@ -669,7 +669,7 @@ namespace RMHExtension
 					case "6123559e-9df7-46ef-abf4-a2c273ae145e":
 						if (!string.IsNullOrEmpty(deviceSessionKey))
 						{
-							lorlaVel.Connectors.LoyaltyEngine.Customer transactionCustomer = null;
+							Customer transactionCustomer = null;
 							transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(RMHExtension.Helpers.TransactionDictionary.TransactionCartId)));
 							if (transactionCustomer != null)
 							{
@@ -701,7 +701,7 @@ namespace RMHExtension
 					case "2c963ac1-7752-4bcc-b567-5c9cf8cb0cfd":
 						if (!string.IsNullOrEmpty(deviceSessionKey))
 						{
-							lorlaVel.Connectors.LoyaltyEngine.Customer transactionCustomer = null;
+							Customer transactionCustomer = null;
 							transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(RMHExtension.Helpers.TransactionDictionary.TransactionCartId)));
 							if (transactionCustomer != null)
 							{
@@ -782,7 +782,7 @@ namespace RMHExtension
 					case "ceff974f-d437-4b0b-bfd2-c43db9ab48d0":
 						if (!string.IsNullOrEmpty(deviceSessionKey))
 						{
-							lorlaVel.Connectors.LoyaltyEngine.Customer transactionCustomer = null;
+							Customer transactionCustomer = null;
 							transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(RMHExtension.Helpers.TransactionDictionary.TransactionCartId)));
 							if (transactionCustomer != null)
 							{
@@ -871,7 +871,7 @@ namespace RMHExtension
 							var settings = ConfigurationHelper.Instance;
 							if (TenderResolver.IsLoyaltyTenderAvailable)
 							{
-								lorlaVel.Connectors.LoyaltyEngine.Customer transactionCustomer = null;
+								Customer transactionCustomer = null;
 								transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(RMHExtension.Helpers.TransactionDictionary.TransactionCartId)));
 								if (transactionCustomer != null)
 								{
@@ -1005,7 +1005,7 @@ namespace RMHExtension
 						{
 							if (!string.IsNullOrEmpty(DeviceProfileHelper._deviceProfile.POSSnippetSettings.Capabilities.Find(t => t == "QuickEdit")))
 							{
-								lorlaVel.Connectors.LoyaltyEngine.Customer transactionCustomer = null;
+								Customer transactionCustomer = null;
 								transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(RMHExtension.Helpers.TransactionDictionary.TransactionCartId)));
 								if (transactionCustomer != null)
 								{
@@ -1045,7 +1045,7 @@ namespace RMHExtension
 						{
 							if (!string.IsNullOrEmpty(DeviceProfileHelper._deviceProfile.POSSnippetSettings.Capabilities.Find(t => t == "ViewCustomer")))
 							{
-								lorlaVel.Connectors.LoyaltyEngine.Customer transactionCustomer = null;
+								Customer transactionCustomer = null;
 								transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(RMHExtension.Helpers.TransactionDictionary.TransactionCartId)));
 								if (transactionCustomer != null)
 								{
@@ -1135,7 +1135,7 @@ namespace RMHExtension
 						{
 							if (!string.IsNullOrEmpty(DeviceProfileHelper._deviceProfile.POSSnippetSettings.Capabilities.Find(t => t == "CreateOrder")))
 							{
-								lorlaVel.Connectors.LoyaltyEngine.Customer transactionCustomer = null;
+								Customer transactionCustomer = null;
 								transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(RMHExtension.Helpers.TransactionDictionary.TransactionCartId)));
 								if (transactionCustomer != null)
 								{
@@ -1230,7 +1230,7 @@ namespace RMHExtension
 							var settings = ConfigurationHelper.Instance;
 							if (TenderResolver.IsLoyaltyTenderAvailable)
 							{
-								lorlaVel.Connectors.LoyaltyEngine.Customer transactionCustomer = null;
+								Customer transactionCustomer = null;
 								transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(RMHExtension.Helpers.TransactionDictionary.TransactionCartId)));
 								if (transactionCustomer != null)
 								{
@@ -1313,7 +1313,7 @@ namespace RMHExtension
 			}
 		}
 
-		private decimal GetLoyaltyBalance(lorlaVel.Connectors.LoyaltyEngine.Customer transactionCustomer)
+		private decimal GetLoyaltyBalance(Customer transactionCustomer)
 		{
 			decimal loyaltyBalance = decimal.Zero;
 			try
@@ -1390,7 +1390,7 @@ namespace RMHExtension
 			}
 		}
 
-		private void POSLoginSuccess(RetailHero.POS.Core.Shared.Contracts.Models.ICashier cashier)
+		private void POSLoginSuccess(ICashier cashier)
 		{
 			if (!ConfigurationHelper.Instance.IS_Test_LorlaVel_Connection || !ConfigurationHelper.Instance.IS_Test_Database_Connection) return;
 
@@ -1398,7 +1398,7 @@ namespace RMHExtension
 			LorlaVelStatusPanel.MakeDefaultPanel(_transactionViewModel);
 		}
 
-		private void POSLogoutSuccess(RetailHero.POS.Core.Shared.Contracts.Models.ICashier cashier)
+		private void POSLogoutSuccess(ICashier cashier)
 		{
 			// Clear even when lorlaVel integration tests are off - the panel belongs to no one at logout.
 			StatusPanelState.Clear();
@@ -1483,7 +1483,7 @@ namespace RMHExtension
 			}
 		}
 
-		private void CustomerEventUpdated(RetailHero.POS.Core.Shared.Contracts.Models.ICustomer oldCustomer, RetailHero.POS.Core.Shared.Contracts.Models.ICustomer newCustomer, EventArgs e)
+		private void CustomerEventUpdated(ICustomer oldCustomer, ICustomer newCustomer, EventArgs e)
 		{
 			try
 			{
@@ -1571,7 +1571,7 @@ namespace RMHExtension
 			}
 		}
 
-		private void TenderEvent_AmountChanged(RetailHero.POS.Core.Shared.Contracts.Models.ITenderEntry tender, EventArgs e)
+		private void TenderEvent_AmountChanged(ITenderEntry tender, EventArgs e)
 		{
 			try
 			{
@@ -1647,11 +1647,11 @@ namespace RMHExtension
 							{
 								if (TenderResolver.IsLoyaltyTenderAvailable)
 								{
-									lorlaVel.Connectors.LoyaltyEngine.Customer transactionCustomer = new lorlaVel.Connectors.LoyaltyEngine.Customer();
+									Customer transactionCustomer = new Customer();
 									transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(RMHExtension.Helpers.TransactionDictionary.TransactionCartId)));
 									if (transactionCustomer == null)
 									{
-										var searchCustomer = new lorlaVel.Connectors.LoyaltyEngine.Customer();
+										var searchCustomer = new Customer();
 										if (!string.IsNullOrEmpty(_transaction.Transaction_ReferenceNumber) && _transaction.Transaction_ReferenceNumber.StartsWith("LoyaltyNumber="))
 										{
 											var loyaltyCardNumber = _transaction.Transaction_ReferenceNumber.Replace("LoyaltyNumber=", string.Empty);
@@ -1741,7 +1741,7 @@ namespace RMHExtension
 							{
 								if (TenderResolver.IsLoyaltyTenderAvailable)
 								{
-									lorlaVel.Connectors.LoyaltyEngine.Customer transactionCustomer = null;
+									Customer transactionCustomer = null;
 									transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomerBySourceExternalIdAsync(_transaction.Transaction_Number.ToString()));
 									if (transactionCustomer == null || transactionCustomer?.Uid == Guid.Empty)
 									{
@@ -2101,7 +2101,7 @@ namespace RMHExtension
 		{
 			if (_transaction.RecallTransaction?.TenderEntryCollection == null)
 			{
-				RMHExtension.Helpers.ReportLogHelper.LogLocal(
+				ReportLogHelper.LogLocal(
 					$"SetAmountToExistingGiftAndLoyaltyTenderEntries: SKIPPED (would have thrown before the guard) - " +
 					$"IsReturn={_transaction.Transaction_IsReturn}, RecallType={_transaction.RecallType}, " +
 					$"RecallTransaction={(_transaction.RecallTransaction == null ? "null" : "present")}, " +
@@ -2144,11 +2144,11 @@ namespace RMHExtension
 					var found = tenderEntries.Find(t => TenderResolver.IsGiftCardTender(t.Tender.Code));
 					if (found != null && found.Amount > decimal.Zero)
 					{
-						lorlaVel.Connectors.LoyaltyEngine.Customer transactionCustomer = new lorlaVel.Connectors.LoyaltyEngine.Customer();
+						Customer transactionCustomer = new Customer();
 						transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(RMHExtension.Helpers.TransactionDictionary.TransactionCartId)));
 						if (transactionCustomer == null)
 						{
-							var searchCustomer = new lorlaVel.Connectors.LoyaltyEngine.Customer();
+							var searchCustomer = new Customer();
 							if (!string.IsNullOrEmpty(_transaction.Transaction_ReferenceNumber) && _transaction.Transaction_ReferenceNumber.StartsWith("LoyaltyNumber="))
 							{
 								var loyaltyCardNumber = _transaction.Transaction_ReferenceNumber.Replace("LoyaltyNumber=", string.Empty);
