@@ -48,7 +48,7 @@ namespace RMHExtension
         private string transUniqueIdentifier = string.Empty;
         private string deviceSessionKey = string.Empty;
         private string snippetOriginalUrl = string.Empty;
-        private RetailHero.POS.Core.Shared.Services.ServiceProvider serviceProvider = RetailHero.POS.Core.Shared.Services.ServiceProvider.Instance;
+        private ServiceProvider serviceProvider = ServiceProvider.Instance;
         #endregion
 
         /// <summary>

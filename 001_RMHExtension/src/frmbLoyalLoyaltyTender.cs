@@ -401,7 +401,7 @@ namespace RMHExtension
                             // Example: 50.00 reported and 20.00 already tendered leaves 30.00,
                             // which is both shown and enforced. Only a positive existing amount is
                             // subtracted, and Find returns just the first match.
-                            var tenders = new System.Collections.Generic.List<RetailHero.POS.Core.Shared.Contracts.Models.ITenderEntry>(_transaction.TenderEntryCollection);
+                            var tenders = new System.Collections.Generic.List<ITenderEntry>(_transaction.TenderEntryCollection);
                             var loyaltyTender = tenders.Find(t => Helpers.TenderResolver.IsLoyaltyTender(t.Tender.Code));
                             if (loyaltyTender != null && loyaltyTender.Amount > 0)
                             {

@@ -33,7 +33,7 @@ namespace RMHExtension.Provider
             }
         }
 
-        private RMHExtension.Helpers.ConfigurationHelper _configurationHelper = RMHExtension.Helpers.ConfigurationHelper.Instance;
+        private ConfigurationHelper _configurationHelper = ConfigurationHelper.Instance;
 
         public PaymentEngineConnector(string loginDomain, string accessKey, string storeCode, string deviceCode, string customWebServiceUrl = null)
         {
