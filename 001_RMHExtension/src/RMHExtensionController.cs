@@ -309,8 +309,8 @@ namespace RMHExtension
 					return;
 				}
 
-				if (RMHExtension.Helpers.TransactionDictionary.Dictionary != null && RMHExtension.Helpers.TransactionDictionary.Dictionary.ContainsKey(RMHExtension.Helpers.TransactionDictionary.TransactionCartId) &&
-						RMHExtension.Helpers.TransactionDictionary.Dictionary[RMHExtension.Helpers.TransactionDictionary.TransactionCartId] == "CalculatedCurrent" &&
+				if (TransactionDictionary.Dictionary != null && TransactionDictionary.Dictionary.ContainsKey(TransactionDictionary.TransactionCartId) &&
+						TransactionDictionary.Dictionary[TransactionDictionary.TransactionCartId] == "CalculatedCurrent" &&
 						_calculatedCart != null && _calculatedCart.Cart != null && _calculatedCart.Cart.Uid != Guid.Empty)
 				{
 					cartCommitment = _completeHelper.TransactionCommit(_calculatedCart, _transaction);
@@ -346,7 +346,7 @@ namespace RMHExtension
 
 			if (changedItem.Item != null && changedItem.Item.ExtendedDescription != null && changedItem.Item.ExtendedDescription != "lorlaVelShippingProduct")
 			{
-				TransactionDictionary();
+				MarkCartChanged();
 			}
 		}
 
@@ -360,7 +360,7 @@ namespace RMHExtension
 
 			if (changedItem.Item != null && changedItem.Item.ExtendedDescription != null && changedItem.Item.ExtendedDescription != "lorlaVelShippingProduct")
 			{
-				TransactionDictionary();
+				MarkCartChanged();
 			}
 
 		}
@@ -374,7 +374,7 @@ namespace RMHExtension
 
 			if (item.Item != null && item.Item.ExtendedDescription != null && item.Item.ExtendedDescription != "lorlaVelShippingProduct")
 			{
-				TransactionDictionary();
+				MarkCartChanged();
 			}
 		}
 
@@ -391,12 +391,12 @@ namespace RMHExtension
 
 				if (item.Item != null && item.Item.ExtendedDescription != null && item.Item.ExtendedDescription != "lorlaVelShippingProduct")
 				{
-					TransactionDictionary();
+					MarkCartChanged();
 				}
 
 				if (_transaction.TransactionItemCollection != null && _transaction.TransactionItemCollection.Count == 0)
 				{
-					RMHExtension.Helpers.TransactionDictionary.IsCalculatedCurrentByCO = false;
+					TransactionDictionary.IsCalculatedCurrentByCO = false;
 				}
 			}
 			catch (Exception ex)
@@ -415,7 +415,7 @@ namespace RMHExtension
 
 			if (item.Item != null && item.Item.ExtendedDescription != null && item.Item.ExtendedDescription != "lorlaVelShippingProduct")
 			{
-				TransactionDictionary();
+				MarkCartChanged();
 			}
 		}
 
@@ -427,7 +427,7 @@ namespace RMHExtension
 				return;
 			}
 
-			TransactionDictionary();
+			MarkCartChanged();
 		}
 
 		private void DiscountEvent_TransactionDiscountApplied()
@@ -438,7 +438,7 @@ namespace RMHExtension
 				return;
 			}
 
-			TransactionDictionary();
+			MarkCartChanged();
 		}
 
 		private void DiscountEvent_TransactionDiscountCleared()
@@ -449,7 +449,7 @@ namespace RMHExtension
 				return;
 			}
 
-			TransactionDictionary();
+			MarkCartChanged();
 		}
 
 		private void DiscountEvent_ItemDiscountApplied(ITransactionItem item)
@@ -462,39 +462,39 @@ namespace RMHExtension
 
 			if (item.Item != null && item.Item.ExtendedDescription != null && item.Item.ExtendedDescription != "lorlaVelShippingProduct")
 			{
-				TransactionDictionary();
+				MarkCartChanged();
 			}
 		}
 
-		private void TransactionDictionary()
+		private void MarkCartChanged()
 		{
 			try
 			{
-				if (RMHExtension.Helpers.TransactionDictionary.Dictionary == null)
+				if (TransactionDictionary.Dictionary == null)
 				{
-					RMHExtension.Helpers.TransactionDictionary.Dictionary = new Dictionary<string, string>();
+					TransactionDictionary.Dictionary = new Dictionary<string, string>();
 				}
 
-				var key = RMHExtension.Helpers.TransactionDictionary.TransactionCartId;
-				if (!RMHExtension.Helpers.TransactionDictionary.Dictionary.ContainsKey(key))
+				var key = TransactionDictionary.TransactionCartId;
+				if (!TransactionDictionary.Dictionary.ContainsKey(key))
 				{
-					RMHExtension.Helpers.TransactionDictionary.Dictionary[key] = "CalculatedNotCurrent";
+					TransactionDictionary.Dictionary[key] = "CalculatedNotCurrent";
 				}
 				else
 				{
-					if (RMHExtension.Helpers.TransactionDictionary.Dictionary[key] == "CalculatedCurrent")
+					if (TransactionDictionary.Dictionary[key] == "CalculatedCurrent")
 					{
-						RMHExtension.Helpers.TransactionDictionary.Dictionary[key] = "CalculatedNotCurrent";
+						TransactionDictionary.Dictionary[key] = "CalculatedNotCurrent";
 					}
 					else
 					{
-						RMHExtension.Helpers.TransactionDictionary.Dictionary[key] = "NotCalculated";
+						TransactionDictionary.Dictionary[key] = "NotCalculated";
 					}
 				}
 			}
 			catch (Exception ex)
 			{
-				ReportLogHelper.Logger.LogErrorEx(ex, "**** RMHExtensionController TransactionDictionary FAILURE ***");
+				ReportLogHelper.Logger.LogErrorEx(ex, "**** RMHExtensionController MarkCartChanged FAILURE ***");
 			}
 		}
 
@@ -521,8 +521,8 @@ namespace RMHExtension
 				{
 					if (parameter.ToString() != "e0f99d3b-4e89-43e9-a97a-8e0df5eaddbd")
 					{
-						frmConfigurationSettingsWarning frmCongigurationSettings = new frmConfigurationSettingsWarning();
-						frmCongigurationSettings.ShowDialog();
+						frmConfigurationSettingsWarning frmConfigurationSettings = new frmConfigurationSettingsWarning();
+						frmConfigurationSettings.ShowDialog();
 						return;
 					}
 				}
@@ -534,7 +534,7 @@ namespace RMHExtension
 					return;
 				}
 
-				if (string.IsNullOrEmpty(RMHExtension.Helpers.TransactionDictionary.TransactionCartId))
+				if (string.IsNullOrEmpty(TransactionDictionary.TransactionCartId))
 				{
 					EnsureCartUid();
 				}
@@ -641,7 +641,7 @@ namespace RMHExtension
 					case "779d3fca-2163-490f-ba3e-1abf91458f53":
 						if (!string.IsNullOrEmpty(deviceSessionKey))
 						{
-							using (var frmFindCustomer = new frmFindCustomer(RMHExtension.Helpers.TransactionDictionary.TransactionCartId, deviceSessionKey, _transaction))
+							using (var frmFindCustomer = new frmFindCustomer(TransactionDictionary.TransactionCartId, deviceSessionKey, _transaction))
 							{
 								frmFindCustomer.ShowDialog();
 								_calculatedCart = frmFindCustomer.CalculatedCart;
@@ -656,7 +656,7 @@ namespace RMHExtension
 					case "c5a4d10e-84a0-48c0-b52f-4f28f76a85cb":
 						if (!string.IsNullOrEmpty(deviceSessionKey))
 						{
-							using (var frmQuickSignUp = new frmQuickSignUp(RMHExtension.Helpers.TransactionDictionary.TransactionCartId, deviceSessionKey))
+							using (var frmQuickSignUp = new frmQuickSignUp(TransactionDictionary.TransactionCartId, deviceSessionKey))
 							{
 								frmQuickSignUp.ShowDialog();
 							}
@@ -669,14 +669,13 @@ namespace RMHExtension
 					case "6123559e-9df7-46ef-abf4-a2c273ae145e":
 						if (!string.IsNullOrEmpty(deviceSessionKey))
 						{
-							Customer transactionCustomer = null;
-							transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(RMHExtension.Helpers.TransactionDictionary.TransactionCartId)));
+							Customer transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(TransactionDictionary.TransactionCartId)));
 							if (transactionCustomer != null)
 							{
 								var customerUid = transactionCustomer.Uid;
 								if (transactionCustomer.Uid != Guid.Empty)
 								{
-									using (var frmQuickEdit = new frmQuickEdit(RMHExtension.Helpers.TransactionDictionary.TransactionCartId, deviceSessionKey))
+									using (var frmQuickEdit = new frmQuickEdit(TransactionDictionary.TransactionCartId, deviceSessionKey))
 									{
 										frmQuickEdit.ShowDialog();
 									}
@@ -701,14 +700,13 @@ namespace RMHExtension
 					case "2c963ac1-7752-4bcc-b567-5c9cf8cb0cfd":
 						if (!string.IsNullOrEmpty(deviceSessionKey))
 						{
-							Customer transactionCustomer = null;
-							transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(RMHExtension.Helpers.TransactionDictionary.TransactionCartId)));
+							Customer transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(TransactionDictionary.TransactionCartId)));
 							if (transactionCustomer != null)
 							{
 								var customerUid = transactionCustomer.Uid;
 								if (transactionCustomer.Uid != Guid.Empty)
 								{
-									using (var frmViewCustomer = new frmViewCustomer(RMHExtension.Helpers.TransactionDictionary.TransactionCartId, deviceSessionKey))
+									using (var frmViewCustomer = new frmViewCustomer(TransactionDictionary.TransactionCartId, deviceSessionKey))
 									{
 										frmViewCustomer.ShowDialog();
 									}
@@ -735,7 +733,7 @@ namespace RMHExtension
 						{
 							if (_calculatedCart != null)
 							{
-								using (var frmApplyCoupon = new frmApplyCoupon(_calTransaction, RMHExtension.Helpers.TransactionDictionary.TransactionCartId, deviceSessionKey))
+								using (var frmApplyCoupon = new frmApplyCoupon(_calTransaction, TransactionDictionary.TransactionCartId, deviceSessionKey))
 								{
 									frmApplyCoupon.ShowDialog();
 								}
@@ -782,8 +780,7 @@ namespace RMHExtension
 					case "ceff974f-d437-4b0b-bfd2-c43db9ab48d0":
 						if (!string.IsNullOrEmpty(deviceSessionKey))
 						{
-							Customer transactionCustomer = null;
-							transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(RMHExtension.Helpers.TransactionDictionary.TransactionCartId)));
+							Customer transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(TransactionDictionary.TransactionCartId)));
 							if (transactionCustomer != null)
 							{
 								var customerUid = transactionCustomer.Uid;
@@ -808,10 +805,10 @@ namespace RMHExtension
 													_transaction.TransactionItem_Remove(item);
 												}
 												SnippetServiceHelper.IsbLoyalSnippetOpen = true;
-												RMHExtension.Helpers.TransactionDictionary.IsCalculatedCurrentByCO = true;
+												TransactionDictionary.IsCalculatedCurrentByCO = true;
 												ApplybLoyalDiscounts(_transaction);
 											}
-											using (var frmCreateOrder = new frmCreateOrder(_calTransaction, RMHExtension.Helpers.TransactionDictionary.TransactionCartId, deviceSessionKey))
+											using (var frmCreateOrder = new frmCreateOrder(_calTransaction, TransactionDictionary.TransactionCartId, deviceSessionKey))
 											{
 												frmCreateOrder.ShowDialog();
 											}
@@ -871,8 +868,7 @@ namespace RMHExtension
 							var settings = ConfigurationHelper.Instance;
 							if (TenderResolver.IsLoyaltyTenderAvailable)
 							{
-								Customer transactionCustomer = null;
-								transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(RMHExtension.Helpers.TransactionDictionary.TransactionCartId)));
+								Customer transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(TransactionDictionary.TransactionCartId)));
 								if (transactionCustomer != null)
 								{
 									var customerUid = transactionCustomer.Uid;
@@ -911,7 +907,7 @@ namespace RMHExtension
 					case "3901d1d9-9abd-429e-a7a4-39875cb3b54a":
 						if (!string.IsNullOrEmpty(deviceSessionKey))
 						{
-							using (var frmCheckInventory = new frmCheckInventory(RMHExtension.Helpers.TransactionDictionary.TransactionCartId, deviceSessionKey))
+							using (var frmCheckInventory = new frmCheckInventory(TransactionDictionary.TransactionCartId, deviceSessionKey))
 							{
 								frmCheckInventory.ShowDialog();
 							}
@@ -928,7 +924,7 @@ namespace RMHExtension
 						}
 						else
 						{
-							using (var excludeForm = new frmExcludeDiscount(_calTransaction, RMHExtension.Helpers.TransactionDictionary.TransactionCartId, deviceSessionKey))
+							using (var excludeForm = new frmExcludeDiscount(_calTransaction, TransactionDictionary.TransactionCartId, deviceSessionKey))
 							{
 								excludeForm.ShowDialog();
 							}
@@ -961,7 +957,7 @@ namespace RMHExtension
 						{
 							if (!string.IsNullOrEmpty(DeviceProfileHelper._deviceProfile.POSSnippetSettings.Capabilities.Find(t => t == "FindCustomer")))
 							{
-								using (var frmFindCustomer = new frmFindCustomer(RMHExtension.Helpers.TransactionDictionary.TransactionCartId, deviceSessionKey, _transaction))
+								using (var frmFindCustomer = new frmFindCustomer(TransactionDictionary.TransactionCartId, deviceSessionKey, _transaction))
 								{
 									frmFindCustomer.ShowDialog();
 									_calculatedCart = frmFindCustomer.CalculatedCart;
@@ -984,7 +980,7 @@ namespace RMHExtension
 						{
 							if (!string.IsNullOrEmpty(DeviceProfileHelper._deviceProfile.POSSnippetSettings.Capabilities.Find(t => t == "QuickSignup")))
 							{
-								using (var frmQuickSignUp = new frmQuickSignUp(RMHExtension.Helpers.TransactionDictionary.TransactionCartId, deviceSessionKey))
+								using (var frmQuickSignUp = new frmQuickSignUp(TransactionDictionary.TransactionCartId, deviceSessionKey))
 								{
 									frmQuickSignUp.ShowDialog();
 								}
@@ -1005,14 +1001,13 @@ namespace RMHExtension
 						{
 							if (!string.IsNullOrEmpty(DeviceProfileHelper._deviceProfile.POSSnippetSettings.Capabilities.Find(t => t == "QuickEdit")))
 							{
-								Customer transactionCustomer = null;
-								transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(RMHExtension.Helpers.TransactionDictionary.TransactionCartId)));
+								Customer transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(TransactionDictionary.TransactionCartId)));
 								if (transactionCustomer != null)
 								{
 									var customerUid = transactionCustomer.Uid;
 									if (transactionCustomer.Uid != Guid.Empty)
 									{
-										using (var frmQuickEdit = new frmQuickEdit(RMHExtension.Helpers.TransactionDictionary.TransactionCartId, deviceSessionKey))
+										using (var frmQuickEdit = new frmQuickEdit(TransactionDictionary.TransactionCartId, deviceSessionKey))
 										{
 											frmQuickEdit.ShowDialog();
 										}
@@ -1045,14 +1040,13 @@ namespace RMHExtension
 						{
 							if (!string.IsNullOrEmpty(DeviceProfileHelper._deviceProfile.POSSnippetSettings.Capabilities.Find(t => t == "ViewCustomer")))
 							{
-								Customer transactionCustomer = null;
-								transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(RMHExtension.Helpers.TransactionDictionary.TransactionCartId)));
+								Customer transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(TransactionDictionary.TransactionCartId)));
 								if (transactionCustomer != null)
 								{
 									var customerUid = transactionCustomer.Uid;
 									if (transactionCustomer.Uid != Guid.Empty)
 									{
-										using (var frmViewCustomer = new frmViewCustomer(RMHExtension.Helpers.TransactionDictionary.TransactionCartId, deviceSessionKey))
+										using (var frmViewCustomer = new frmViewCustomer(TransactionDictionary.TransactionCartId, deviceSessionKey))
 										{
 											frmViewCustomer.ShowDialog();
 										}
@@ -1085,7 +1079,7 @@ namespace RMHExtension
 						{
 							if (!string.IsNullOrEmpty(DeviceProfileHelper._deviceProfile.POSSnippetSettings.Capabilities.Find(t => t == "ApplyCoupon")))
 							{
-								using (var frmApplyCoupon = new frmApplyCoupon(_calTransaction, RMHExtension.Helpers.TransactionDictionary.TransactionCartId, deviceSessionKey))
+								using (var frmApplyCoupon = new frmApplyCoupon(_calTransaction, TransactionDictionary.TransactionCartId, deviceSessionKey))
 								{
 									frmApplyCoupon.ShowDialog();
 								}
@@ -1135,8 +1129,7 @@ namespace RMHExtension
 						{
 							if (!string.IsNullOrEmpty(DeviceProfileHelper._deviceProfile.POSSnippetSettings.Capabilities.Find(t => t == "CreateOrder")))
 							{
-								Customer transactionCustomer = null;
-								transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(RMHExtension.Helpers.TransactionDictionary.TransactionCartId)));
+								Customer transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(TransactionDictionary.TransactionCartId)));
 								if (transactionCustomer != null)
 								{
 									var customerUid = transactionCustomer.Uid;
@@ -1161,10 +1154,10 @@ namespace RMHExtension
 														_transaction.TransactionItem_Remove(item);
 													}
 													SnippetServiceHelper.IsbLoyalSnippetOpen = true;
-													RMHExtension.Helpers.TransactionDictionary.IsCalculatedCurrentByCO = true;
+													TransactionDictionary.IsCalculatedCurrentByCO = true;
 													ApplybLoyalDiscounts(_transaction);
 												}
-												using (var frmCreateOrder = new frmCreateOrder(_calTransaction, RMHExtension.Helpers.TransactionDictionary.TransactionCartId, deviceSessionKey))
+												using (var frmCreateOrder = new frmCreateOrder(_calTransaction, TransactionDictionary.TransactionCartId, deviceSessionKey))
 												{
 													frmCreateOrder.ShowDialog();
 												}
@@ -1230,8 +1223,7 @@ namespace RMHExtension
 							var settings = ConfigurationHelper.Instance;
 							if (TenderResolver.IsLoyaltyTenderAvailable)
 							{
-								Customer transactionCustomer = null;
-								transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(RMHExtension.Helpers.TransactionDictionary.TransactionCartId)));
+								Customer transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(TransactionDictionary.TransactionCartId)));
 								if (transactionCustomer != null)
 								{
 									var customerUid = transactionCustomer.Uid;
@@ -1272,7 +1264,7 @@ namespace RMHExtension
 						{
 							if (!string.IsNullOrEmpty(DeviceProfileHelper._deviceProfile.POSSnippetSettings.Capabilities.Find(t => t == "CheckInventory")))
 							{
-								using (var frmCheckInventory = new frmCheckInventory(RMHExtension.Helpers.TransactionDictionary.TransactionCartId, deviceSessionKey))
+								using (var frmCheckInventory = new frmCheckInventory(TransactionDictionary.TransactionCartId, deviceSessionKey))
 								{
 									frmCheckInventory.ShowDialog();
 								}
@@ -1295,7 +1287,7 @@ namespace RMHExtension
 						}
 						else
 						{
-							using (var excludeForm = new frmExcludeDiscount(_calTransaction, RMHExtension.Helpers.TransactionDictionary.TransactionCartId, deviceSessionKey))
+							using (var excludeForm = new frmExcludeDiscount(_calTransaction, TransactionDictionary.TransactionCartId, deviceSessionKey))
 							{
 								excludeForm.ShowDialog();
 							}
@@ -1394,7 +1386,7 @@ namespace RMHExtension
 		{
 			if (!ConfigurationHelper.Instance.IS_Test_LorlaVel_Connection || !ConfigurationHelper.Instance.IS_Test_Database_Connection) return;
 
-			RMHExtension.Helpers.TransactionDictionary.IsCalculatedCurrentByCO = false;
+			TransactionDictionary.IsCalculatedCurrentByCO = false;
 			LorlaVelStatusPanel.MakeDefaultPanel(_transactionViewModel);
 		}
 
@@ -1407,7 +1399,7 @@ namespace RMHExtension
 
 			if (ConfigurationHelper.Instance.ENABLE_lorlaVel.Equals("true"))
 			{
-				RMHExtension.Helpers.TransactionDictionary.TransactionCartId = string.Empty;
+				TransactionDictionary.TransactionCartId = string.Empty;
 				_calTransaction.ClearLinePricing();
 			}
 		}
@@ -1426,7 +1418,7 @@ namespace RMHExtension
 
 			if (configurations.ENABLE_lorlaVel.Equals("true"))
 			{
-				RMHExtension.Helpers.TransactionDictionary.TransactionCartId = string.Empty;
+				TransactionDictionary.TransactionCartId = string.Empty;
 				_calTransaction.ClearLinePricing();
 			}
 		}
@@ -1442,17 +1434,17 @@ namespace RMHExtension
 			}
 
 			// Ties a Guid to this sale for the sale's whole life.
-			if (string.IsNullOrEmpty(RMHExtension.Helpers.TransactionDictionary.TransactionCartId))
+			if (string.IsNullOrEmpty(TransactionDictionary.TransactionCartId))
 			{
 				EnsureCartUid();
 			}
-			_transactionNumber = RMHExtension.Helpers.TransactionDictionary.TransactionCartId;
+			_transactionNumber = TransactionDictionary.TransactionCartId;
 		}
 
 		/// <summary>Ties a new Guid to this sale as its lorlaVel cart id.</summary>
 		private void EnsureCartUid()
 		{
-			RMHExtension.Helpers.TransactionDictionary.TransactionCartId = Guid.NewGuid().ToString();
+			TransactionDictionary.TransactionCartId = Guid.NewGuid().ToString();
 		}
 
 		private void CustomerEventSelected(ICustomer customer, EventArgs e)
@@ -1520,9 +1512,9 @@ namespace RMHExtension
 					return;
 				}
 
-				if (configurations.ENABLE_lorlaVel.Equals("true") && !string.IsNullOrWhiteSpace(RMHExtension.Helpers.TransactionDictionary.TransactionCartId))
+				if (configurations.ENABLE_lorlaVel.Equals("true") && !string.IsNullOrWhiteSpace(TransactionDictionary.TransactionCartId))
 				{
-					AsyncHelper.RunSync(() => _calTransaction.SetEmptyCustomerToCart(RMHExtension.Helpers.TransactionDictionary.TransactionCartId));
+					AsyncHelper.RunSync(() => _calTransaction.SetEmptyCustomerToCart(TransactionDictionary.TransactionCartId));
 				}
 				StatusPanelState.Clear();
 			}
@@ -1537,7 +1529,7 @@ namespace RMHExtension
 		{
 			try
 			{
-				RMHExtension.Helpers.TransactionDictionary.IsCalculatedCurrentByCO = false;
+				TransactionDictionary.IsCalculatedCurrentByCO = false;
 
 				if (IsPureReturn)
 				{
@@ -1546,12 +1538,12 @@ namespace RMHExtension
 
 				_transaction.Customer_Clear();
 
-				if (RMHExtension.Helpers.TransactionDictionary.TransactionCartId == Guid.Empty.ToString() || string.IsNullOrWhiteSpace(RMHExtension.Helpers.TransactionDictionary.TransactionCartId))
+				if (TransactionDictionary.TransactionCartId == Guid.Empty.ToString() || string.IsNullOrWhiteSpace(TransactionDictionary.TransactionCartId))
 				{
 					return;
 				}
 
-				CalculatedCart calculatedCart = AsyncHelper.RunSync(() => _services.GetCart(new Guid(RMHExtension.Helpers.TransactionDictionary.TransactionCartId)));
+				CalculatedCart calculatedCart = AsyncHelper.RunSync(() => _services.GetCart(new Guid(TransactionDictionary.TransactionCartId)));
 				if (calculatedCart != null && calculatedCart.Cart != null)
 				{
 					if (calculatedCart.Cart.Customer != null && calculatedCart.Cart.Customer.Uid != Guid.Empty)
@@ -1648,7 +1640,7 @@ namespace RMHExtension
 								if (TenderResolver.IsLoyaltyTenderAvailable)
 								{
 									Customer transactionCustomer = new Customer();
-									transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(RMHExtension.Helpers.TransactionDictionary.TransactionCartId)));
+									transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(TransactionDictionary.TransactionCartId)));
 									if (transactionCustomer == null)
 									{
 										var searchCustomer = new Customer();
@@ -1669,7 +1661,7 @@ namespace RMHExtension
 
 									ReportLogHelper.LogLocal($"Loyalty tender selected: tenderCode='{selectedTenderEntry.Tender?.Code}', " +
 										$"Balance={_transaction.Transaction_Balance}, Total={_transaction.Transaction_Total}, " +
-										$"cartId={RMHExtension.Helpers.TransactionDictionary.TransactionCartId}, " +
+										$"cartId={TransactionDictionary.TransactionCartId}, " +
 										$"customer={(transactionCustomer == null ? "<not resolved>" : transactionCustomer.Uid.ToString())}");
 
 									if (transactionCustomer != null)
@@ -1741,11 +1733,10 @@ namespace RMHExtension
 							{
 								if (TenderResolver.IsLoyaltyTenderAvailable)
 								{
-									Customer transactionCustomer = null;
-									transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomerBySourceExternalIdAsync(_transaction.Transaction_Number.ToString()));
+									Customer transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomerBySourceExternalIdAsync(_transaction.Transaction_Number.ToString()));
 									if (transactionCustomer == null || transactionCustomer?.Uid == Guid.Empty)
 									{
-										transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(RMHExtension.Helpers.TransactionDictionary.TransactionCartId)));
+										transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(TransactionDictionary.TransactionCartId)));
 									}
 
 									if (transactionCustomer != null)
@@ -1819,7 +1810,7 @@ namespace RMHExtension
 			{
 				if (ConfigurationHelper.Instance.IS_Test_LorlaVel_Connection && ConfigurationHelper.Instance.IS_Test_Database_Connection == true && _transaction.Transaction_Number != 0 && !IsWorkOrder)
 				{
-					RMHExtension.Helpers.TransactionDictionary.IsCalculatedCurrentByCO = false;
+					TransactionDictionary.IsCalculatedCurrentByCO = false;
 					if (ConfigurationHelper.Instance.ENABLE_lorlaVel.Equals("true"))
 					{
 						// Record the lorlaVel cart Uid as the commitment source external id before the tenders are settled.
@@ -1878,7 +1869,7 @@ namespace RMHExtension
 							ReportLogHelper.SubmitLogsAsync(_transaction.Transaction_Number).ConfigureAwait(false));
 
 						// This sale's entry is no longer needed once it completed.
-						RMHExtension.Helpers.TransactionDictionary.Dictionary?.Remove(RMHExtension.Helpers.TransactionDictionary.TransactionCartId);
+						TransactionDictionary.Dictionary?.Remove(TransactionDictionary.TransactionCartId);
 						StatusPanelState.Clear();
 					}
 				}
@@ -1888,7 +1879,7 @@ namespace RMHExtension
 				System.Windows.MessageBox.Show("TransactionEvent_CompletedEvent Exception: " + ex?.Message + " " + ex?.StackTrace);
 				ReportLogHelper.Logger.LogErrorEx(ex, "**** RMHExtensionController TransactionEvent_CompletedEvent FAILURE ***");
 			}
-			RMHExtension.Helpers.TransactionDictionary.TransactionCartId = string.Empty;
+			TransactionDictionary.TransactionCartId = string.Empty;
 			_calTransaction.ClearLinePricing();
 		}
 
@@ -1901,7 +1892,7 @@ namespace RMHExtension
 					return;
 				}
 				_isTenderEventBefore = true;
-				_transactionNumber = RMHExtension.Helpers.TransactionDictionary.TransactionCartId;
+				_transactionNumber = TransactionDictionary.TransactionCartId;
 
 				var transactionItems = _transaction.TransactionItemCollection ?? new ObservableCollectionEx<ITransactionItem>();
 
@@ -2005,7 +1996,7 @@ namespace RMHExtension
 
 				_isTenderEventBefore = true;
 
-				_transactionNumber = RMHExtension.Helpers.TransactionDictionary.TransactionCartId;
+				_transactionNumber = TransactionDictionary.TransactionCartId;
 
 				if (_transaction.TransactionItemCollection == null || _transaction.TransactionItemCollection.Count == 0)
 				{
@@ -2018,9 +2009,9 @@ namespace RMHExtension
 				}
 
 				var configurations = ConfigurationHelper.Instance;
-				if (RMHExtension.Helpers.TransactionDictionary.Dictionary == null ||
-					(RMHExtension.Helpers.TransactionDictionary.Dictionary != null && !RMHExtension.Helpers.TransactionDictionary.Dictionary.ContainsKey(RMHExtension.Helpers.TransactionDictionary.TransactionCartId)) ||
-					(RMHExtension.Helpers.TransactionDictionary.Dictionary != null && RMHExtension.Helpers.TransactionDictionary.Dictionary.ContainsKey(RMHExtension.Helpers.TransactionDictionary.TransactionCartId) && RMHExtension.Helpers.TransactionDictionary.Dictionary[RMHExtension.Helpers.TransactionDictionary.TransactionCartId] != "CalculatedCurrent"))
+				if (TransactionDictionary.Dictionary == null ||
+					(TransactionDictionary.Dictionary != null && !TransactionDictionary.Dictionary.ContainsKey(TransactionDictionary.TransactionCartId)) ||
+					(TransactionDictionary.Dictionary != null && TransactionDictionary.Dictionary.ContainsKey(TransactionDictionary.TransactionCartId) && TransactionDictionary.Dictionary[TransactionDictionary.TransactionCartId] != "CalculatedCurrent"))
 				{
 					if (configurations.ENABLE_lorlaVel.Equals("true"))
 					{
@@ -2040,9 +2031,9 @@ namespace RMHExtension
 				}
 				else
 				{
-					if (RMHExtension.Helpers.TransactionDictionary.Dictionary == null ||
-						(RMHExtension.Helpers.TransactionDictionary.Dictionary != null && !RMHExtension.Helpers.TransactionDictionary.Dictionary.ContainsKey(RMHExtension.Helpers.TransactionDictionary.TransactionCartId)) ||
-						(RMHExtension.Helpers.TransactionDictionary.Dictionary != null && RMHExtension.Helpers.TransactionDictionary.Dictionary.ContainsKey(RMHExtension.Helpers.TransactionDictionary.TransactionCartId) && RMHExtension.Helpers.TransactionDictionary.Dictionary[RMHExtension.Helpers.TransactionDictionary.TransactionCartId] == "CalculatedCurrent"))
+					if (TransactionDictionary.Dictionary == null ||
+						(TransactionDictionary.Dictionary != null && !TransactionDictionary.Dictionary.ContainsKey(TransactionDictionary.TransactionCartId)) ||
+						(TransactionDictionary.Dictionary != null && TransactionDictionary.Dictionary.ContainsKey(TransactionDictionary.TransactionCartId) && TransactionDictionary.Dictionary[TransactionDictionary.TransactionCartId] == "CalculatedCurrent"))
 					{
 						if (_calculatedCart != null && _calculatedCart.Cart != null && configurations.ENABLE_lorlaVel.Equals("true"))
 						{
@@ -2051,7 +2042,7 @@ namespace RMHExtension
 								ShowAlerts(_calculatedCart.LoyaltySummary.Alerts);
 								do
 								{
-									_calculatedCart = AsyncHelper.RunSync(() => _services.GetCart(new Guid(RMHExtension.Helpers.TransactionDictionary.TransactionCartId)));
+									_calculatedCart = AsyncHelper.RunSync(() => _services.GetCart(new Guid(TransactionDictionary.TransactionCartId)));
 									ShowAlerts(_calculatedCart?.LoyaltySummary?.Alerts);
 								} while (_calculatedCart?.LoyaltySummary?.Alerts?.Count > 0);
 							}
@@ -2145,7 +2136,7 @@ namespace RMHExtension
 					if (found != null && found.Amount > decimal.Zero)
 					{
 						Customer transactionCustomer = new Customer();
-						transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(RMHExtension.Helpers.TransactionDictionary.TransactionCartId)));
+						transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(TransactionDictionary.TransactionCartId)));
 						if (transactionCustomer == null)
 						{
 							var searchCustomer = new Customer();
@@ -2193,7 +2184,7 @@ namespace RMHExtension
 					RemoveDiscountedItem(transaction);
 				}
 
-				if (string.IsNullOrEmpty(RMHExtension.Helpers.TransactionDictionary.TransactionCartId))
+				if (string.IsNullOrEmpty(TransactionDictionary.TransactionCartId))
 				{
 					EnsureCartUid();
 				}
@@ -2203,7 +2194,7 @@ namespace RMHExtension
 					_calculatedCart = lorlaVel.Utilities.AsyncHelper.RunSync(() => _calTransaction.CalculateCart(_transaction));
 				}
 				ShowAlerts(_calculatedCart?.LoyaltySummary?.Alerts);
-				if (Guid.TryParse(RMHExtension.Helpers.TransactionDictionary.TransactionCartId, out var cartUid) && cartUid != Guid.Empty)
+				if (Guid.TryParse(TransactionDictionary.TransactionCartId, out var cartUid) && cartUid != Guid.Empty)
 					_calculatedCart = AsyncHelper.RunSync(() => _services.GetCart(cartUid));
 				else
 					_calculatedCart = null;
@@ -2221,12 +2212,12 @@ namespace RMHExtension
 
 					if (!SnippetServiceHelper.IsbLoyalSnippetOpen)
 					{
-						if (RMHExtension.Helpers.TransactionDictionary.Dictionary == null)
+						if (TransactionDictionary.Dictionary == null)
 						{
-							RMHExtension.Helpers.TransactionDictionary.Dictionary = new Dictionary<string, string>();
+							TransactionDictionary.Dictionary = new Dictionary<string, string>();
 						}
 
-						RMHExtension.Helpers.TransactionDictionary.Dictionary[RMHExtension.Helpers.TransactionDictionary.TransactionCartId] = "CalculatedCurrent";
+						TransactionDictionary.Dictionary[TransactionDictionary.TransactionCartId] = "CalculatedCurrent";
 					}
 				}
 				else
@@ -2334,13 +2325,13 @@ namespace RMHExtension
 			{
 				var removedItem = RemoveDiscountedItem(_transaction);
 				CalculatedCart calculatedCart = null;
-				if (!RMHExtension.Helpers.TransactionDictionary.IsCalculatedCurrentByCO)
+				if (!TransactionDictionary.IsCalculatedCurrentByCO)
 				{
 					calculatedCart = AsyncHelper.RunSync(() => _calTransaction.CalculateCart(_transaction));
 				}
 				else
 				{
-					calculatedCart = AsyncHelper.RunSync(() => _services.GetCart(new Guid(RMHExtension.Helpers.TransactionDictionary.TransactionCartId)));
+					calculatedCart = AsyncHelper.RunSync(() => _services.GetCart(new Guid(TransactionDictionary.TransactionCartId)));
 					if (calculatedCart != null && calculatedCart.Cart != null)
 					{
 						calculatedCart.Cart.Shipments = null;
