@@ -672,7 +672,6 @@ namespace RMHExtension
 							Customer transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(TransactionDictionary.TransactionCartId)));
 							if (transactionCustomer != null)
 							{
-								var customerUid = transactionCustomer.Uid;
 								if (transactionCustomer.Uid != Guid.Empty)
 								{
 									using (var frmQuickEdit = new frmQuickEdit(TransactionDictionary.TransactionCartId, deviceSessionKey))
@@ -703,7 +702,6 @@ namespace RMHExtension
 							Customer transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(TransactionDictionary.TransactionCartId)));
 							if (transactionCustomer != null)
 							{
-								var customerUid = transactionCustomer.Uid;
 								if (transactionCustomer.Uid != Guid.Empty)
 								{
 									using (var frmViewCustomer = new frmViewCustomer(TransactionDictionary.TransactionCartId, deviceSessionKey))
@@ -783,7 +781,6 @@ namespace RMHExtension
 							Customer transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(TransactionDictionary.TransactionCartId)));
 							if (transactionCustomer != null)
 							{
-								var customerUid = transactionCustomer.Uid;
 								if (transactionCustomer.Uid != Guid.Empty)
 								{
 									if (_transaction.TransactionItemCollection != null && _transaction.TransactionItemCollection.Count > 0)
@@ -845,7 +842,6 @@ namespace RMHExtension
 					case "45afad19-2eed-4768-ab9f-70adda5d54bc":
 						if (!string.IsNullOrEmpty(deviceSessionKey))
 						{
-							var settings = ConfigurationHelper.Instance;
 							if (TenderResolver.IsGiftCardTenderAvailable)
 							{
 								var frmbLoyalCheckGiftCardBalance = new frmbLoyalCheckGiftCardBalance();
@@ -865,13 +861,11 @@ namespace RMHExtension
 					case "eaf80838-7ca1-4264-8b4c-b5ceba374765":
 						if (!string.IsNullOrEmpty(deviceSessionKey))
 						{
-							var settings = ConfigurationHelper.Instance;
 							if (TenderResolver.IsLoyaltyTenderAvailable)
 							{
 								Customer transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(TransactionDictionary.TransactionCartId)));
 								if (transactionCustomer != null)
 								{
-									var customerUid = transactionCustomer.Uid;
 									if (transactionCustomer.Uid != Guid.Empty)
 									{
 										var balance = GetLoyaltyBalance(transactionCustomer);
@@ -946,7 +940,6 @@ namespace RMHExtension
 		{
 			try
 			{
-				var capabilities = DeviceProfileHelper._deviceProfile.POSSnippetSettings.Capabilities;
 				//Get cart
 				_calculatedCart = AsyncHelper.RunSync(() => _calTransaction.CalculateCart(_transaction));
 
@@ -1004,7 +997,6 @@ namespace RMHExtension
 								Customer transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(TransactionDictionary.TransactionCartId)));
 								if (transactionCustomer != null)
 								{
-									var customerUid = transactionCustomer.Uid;
 									if (transactionCustomer.Uid != Guid.Empty)
 									{
 										using (var frmQuickEdit = new frmQuickEdit(TransactionDictionary.TransactionCartId, deviceSessionKey))
@@ -1043,7 +1035,6 @@ namespace RMHExtension
 								Customer transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(TransactionDictionary.TransactionCartId)));
 								if (transactionCustomer != null)
 								{
-									var customerUid = transactionCustomer.Uid;
 									if (transactionCustomer.Uid != Guid.Empty)
 									{
 										using (var frmViewCustomer = new frmViewCustomer(TransactionDictionary.TransactionCartId, deviceSessionKey))
@@ -1132,7 +1123,6 @@ namespace RMHExtension
 								Customer transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(TransactionDictionary.TransactionCartId)));
 								if (transactionCustomer != null)
 								{
-									var customerUid = transactionCustomer.Uid;
 									if (transactionCustomer.Uid != Guid.Empty)
 									{
 										if (_transaction.TransactionItemCollection != null && _transaction.TransactionItemCollection.Count > 0)
@@ -1200,7 +1190,6 @@ namespace RMHExtension
 					case "45afad19-2eed-4768-ab9f-70adda5d54bc":
 						if (!string.IsNullOrEmpty(deviceSessionKey))
 						{
-							var settings = ConfigurationHelper.Instance;
 							if (TenderResolver.IsGiftCardTenderAvailable)
 							{
 								var frmbLoyalCheckGiftCardBalance = new frmbLoyalCheckGiftCardBalance();
@@ -1220,13 +1209,11 @@ namespace RMHExtension
 					case "eaf80838-7ca1-4264-8b4c-b5ceba374765":
 						if (!string.IsNullOrEmpty(deviceSessionKey))
 						{
-							var settings = ConfigurationHelper.Instance;
 							if (TenderResolver.IsLoyaltyTenderAvailable)
 							{
 								Customer transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(TransactionDictionary.TransactionCartId)));
 								if (transactionCustomer != null)
 								{
-									var customerUid = transactionCustomer.Uid;
 									if (transactionCustomer.Uid != Guid.Empty)
 									{
 										var balance = GetLoyaltyBalance(transactionCustomer);
@@ -1666,7 +1653,6 @@ namespace RMHExtension
 
 									if (transactionCustomer != null)
 									{
-										var customerUid = transactionCustomer.Uid;
 										if (transactionCustomer.Uid != Guid.Empty)
 										{
 											var frmLoyalty = new frmbLoyalLoyaltyTender(selectedTenderEntry, transactionCustomer, false);
@@ -1741,7 +1727,6 @@ namespace RMHExtension
 
 									if (transactionCustomer != null)
 									{
-										var customerUid = transactionCustomer.Uid;
 										if (transactionCustomer.Uid != Guid.Empty)
 										{
 											var frmLoyalty = new frmbLoyalLoyaltyTender(selectedTenderEntry, transactionCustomer, true);
@@ -2157,7 +2142,6 @@ namespace RMHExtension
 
 						if (transactionCustomer != null)
 						{
-							var customerUid = transactionCustomer.Uid;
 							if (transactionCustomer.Uid != Guid.Empty)
 							{
 								// Customer resolved - no warning needed.
