@@ -1312,9 +1312,9 @@ namespace RMHExtension
 				{
 					if (cardResponse != null && cardResponse.AvailableBalance == 0 && cardResponse.Status == PaymentEngine.CardRequestStatus.Approved)
 					{
-						string balance = string.IsNullOrEmpty(cardResponse.Message) == false && cardResponse.Message.StartsWith("Current balance is $0.00") ? "Available balance is $0.00." :
+						string balance = !string.IsNullOrEmpty(cardResponse.Message) && cardResponse.Message.StartsWith("Current balance is $0.00") ? "Available balance is $0.00." :
 										(string.IsNullOrEmpty(cardResponse.Message) ? "Please check tender configurations in master setting." : cardResponse.Message);
-						balance = string.IsNullOrEmpty(cardResponse.Message) == false && cardResponse.Message.StartsWith("Invalid: Gift number () was not found.") ? "Please check tender configurations in master setting." : balance;
+						balance = !string.IsNullOrEmpty(cardResponse.Message) && cardResponse.Message.StartsWith("Invalid: Gift number () was not found.") ? "Please check tender configurations in master setting." : balance;
 						if (balance == "Approved")
 						{
 							balance = "Available balance is $0.00.";
@@ -1325,8 +1325,7 @@ namespace RMHExtension
 					}
 					else if (cardResponse != null && cardResponse.Status == PaymentEngine.CardRequestStatus.Declined)
 					{
-						var message = cardResponse.Message;
-						var frmError = new frmWarning(string.IsNullOrEmpty(cardResponse.Message) == false && cardResponse.Message.StartsWith("Invalid: Gift number () was not found.") ? "Please check tender configurations in master setting." : cardResponse.Message);
+						var frmError = new frmWarning(!string.IsNullOrEmpty(cardResponse.Message) && cardResponse.Message.StartsWith("Invalid: Gift number () was not found.") ? "Please check tender configurations in master setting." : cardResponse.Message);
 						frmError.ShowDialog();
 						return -1;
 					}
@@ -1626,8 +1625,7 @@ namespace RMHExtension
 							{
 								if (TenderResolver.IsLoyaltyTenderAvailable)
 								{
-									Customer transactionCustomer = new Customer();
-									transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(TransactionDictionary.TransactionCartId)));
+									Customer transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(TransactionDictionary.TransactionCartId)));
 									if (transactionCustomer == null)
 									{
 										var searchCustomer = new Customer();
@@ -1793,7 +1791,7 @@ namespace RMHExtension
 			CartCommitment cartCommitment = new CartCommitment();
 			try
 			{
-				if (ConfigurationHelper.Instance.IS_Test_LorlaVel_Connection && ConfigurationHelper.Instance.IS_Test_Database_Connection == true && _transaction.Transaction_Number != 0 && !IsWorkOrder)
+				if (ConfigurationHelper.Instance.IS_Test_LorlaVel_Connection && ConfigurationHelper.Instance.IS_Test_Database_Connection && _transaction.Transaction_Number != 0 && !IsWorkOrder)
 				{
 					TransactionDictionary.IsCalculatedCurrentByCO = false;
 					if (ConfigurationHelper.Instance.ENABLE_lorlaVel.Equals("true"))
@@ -2120,8 +2118,7 @@ namespace RMHExtension
 					var found = tenderEntries.Find(t => TenderResolver.IsGiftCardTender(t.Tender.Code));
 					if (found != null && found.Amount > decimal.Zero)
 					{
-						Customer transactionCustomer = new Customer();
-						transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(TransactionDictionary.TransactionCartId)));
+						Customer transactionCustomer = AsyncHelper.RunSync(() => _services.GetCustomer(new Guid(TransactionDictionary.TransactionCartId)));
 						if (transactionCustomer == null)
 						{
 							var searchCustomer = new Customer();
