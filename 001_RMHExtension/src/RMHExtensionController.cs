@@ -1781,14 +1781,11 @@ namespace RMHExtension
 
 		private string IsbLoyalService()
 		{
-			var transactionLoyaltySummary = string.Empty;
-			var lorlaVelSession = AsyncHelper.RunSync(() => _services.GetSessionAsync());
-			return lorlaVelSession;
+			return AsyncHelper.RunSync(() => _services.GetSessionAsync());
 		}
 
 		private void TransactionEvent_CompletedEvent()
 		{
-			CartCommitment cartCommitment = new CartCommitment();
 			try
 			{
 				if (ConfigurationHelper.Instance.IS_Test_LorlaVel_Connection && ConfigurationHelper.Instance.IS_Test_Database_Connection && _transaction.Transaction_Number != 0 && !IsWorkOrder)
@@ -2083,8 +2080,6 @@ namespace RMHExtension
 				return;
 			}
 
-			var configurations = ConfigurationHelper.Instance;
-
 			var recallTenders = new List<ITenderEntry>(_transaction.RecallTransaction.TenderEntryCollection);
 			if (TenderResolver.IsGiftCardTenderAvailable)
 			{
@@ -2156,7 +2151,7 @@ namespace RMHExtension
 			}
 		}
 
-		private void ApplybLoyalDiscounts(ITransaction transaction, bool isCalCulatedCurrentByCO = false)
+		private void ApplybLoyalDiscounts(ITransaction transaction, bool isCalculatedCurrentByCO = false)
 		{
 			try
 			{
@@ -2170,9 +2165,9 @@ namespace RMHExtension
 					EnsureCartUid();
 				}
 
-				if (!isCalCulatedCurrentByCO)
+				if (!isCalculatedCurrentByCO)
 				{
-					_calculatedCart = lorlaVel.Utilities.AsyncHelper.RunSync(() => _calTransaction.CalculateCart(_transaction));
+					_calculatedCart = AsyncHelper.RunSync(() => _calTransaction.CalculateCart(_transaction));
 				}
 				ShowAlerts(_calculatedCart?.LoyaltySummary?.Alerts);
 				if (Guid.TryParse(TransactionDictionary.TransactionCartId, out var cartUid) && cartUid != Guid.Empty)
@@ -2384,8 +2379,8 @@ namespace RMHExtension
 			}
 			var shownAlerts = new HashSet<Guid>();
 			var cartApproval = AsyncHelper.RunSync(() => _services.ApproveCartAsync(approveCartCommand));
-			int anyAlertsShow = 0;
-			while (anyAlertsShow++ < 5 && cartApproval?.Alerts?.Count > 0)
+			int approvalRounds = 0;
+			while (approvalRounds++ < 5 && cartApproval?.Alerts?.Count > 0)
 			{
 				if (!ShowAlerts(cartApproval.Alerts, shownAlerts)) break;
 				cartApproval = AsyncHelper.RunSync(() => _services.ApproveCartAsync(approveCartCommand));
